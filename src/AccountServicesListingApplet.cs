@@ -5,9 +5,6 @@ namespace Welririx.Billing
     using System.Data;
     using Welririx.Core;
     using Welririx.Core.Business;
-    using Welririx.FileDisplay.Business;
-    using Welririx.FileDisplay.Business.Documentum;
-    using Welririx.FileDisplay.Business.FileNet;
     using Welririx.Search;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;

@@ -1,0 +1,65 @@
+namespace Welririx.Billing
+{
+    using System;
+    using System.Data;
+    using System.Text;
+    using System.Web;
+    using Welririx.Core;
+    using Welririx.Core.Data;
+    using Welririx.UI.Web;
+    using Welririx.UI.Web.Events;
+
+    /// <summary>
+    /// The start page: lists the accounts of the data and opens the module's entry applets for the
+    /// one chosen. It is the caller of the first applet and shows what comes back when it closes.
+    /// </summary>
+    public class Default : System.Web.UI.Page
+    {
+        protected System.Web.UI.WebControls.Literal litStart;
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            AppletSession l_Session = AppletSession.Current;
+            StringBuilder l_Html = new StringBuilder();
+            string l_Open = Request.QueryString["open"];
+            if (!string.IsNullOrEmpty(l_Open))
+            {
+                int l_AccountKey = Converter.CastToInt(Request.QueryString["account"]);
+                l_Session.NavigateUrl = null;
+                l_Session.StartPageValues = null;
+                Result l_Result = Open(l_Session, l_Open, l_AccountKey);
+                if (l_Session.NavigateUrl != null) Response.Redirect(l_Session.NavigateUrl, true);
+                if (!l_Result.IsSuccess) l_Html.Append("<p class=\"wError\">").Append(HttpUtility.HtmlEncode(l_Result.Message)).Append("</p>");
+            }
+            if (l_Session.StartPageValues != null)
+            {
+                l_Html.Append("<p id=\"returned\">Returned: ").Append(HttpUtility.HtmlEncode(string.Join(", ", Array.ConvertAll(l_Session.StartPageValues, Converter.CastToString)))).Append("</p>");
+            }
+            l_Html.Append("<p>Account: <select name=\"account\">");
+            foreach (DataRow l_Row in BillingData.Rows("Account"))
+            {
+                l_Html.AppendFormat("<option value=\"{0}\">{1} {2}</option>", BillingData.Int(l_Row, "AccountKey"),
+                    HttpUtility.HtmlEncode(BillingData.Str(l_Row, "Number")), HttpUtility.HtmlEncode(BillingData.Str(l_Row, "Name")));
+            }
+            l_Html.Append("</select></p><p>");
+            l_Html.Append("<button name=\"open\" value=\"listing\">Account services listing</button> ");
+            l_Html.Append("<button name=\"open\" value=\"sample\">Trade waste sample listing</button></p>");
+            litStart.Text = l_Html.ToString();
+        }
+
+        /// <summary>Opens an entry applet of the module for the chosen account.</summary>
+        private static Result Open(AppletSession p_Session, string p_Entry, int p_AccountKey)
+        {
+            EventDelegate l_StartPage = new EventDelegate("StartPage");
+            switch (p_Entry)
+            {
+                case "listing":
+                    return p_Session.Open("Welririx.Billing.AccountServicesListingApplet", null, l_StartPage, new object[] { p_AccountKey, "" });
+                case "sample":
+                    return p_Session.Open("Welririx.Billing.AccountServicesListingApplet", null, l_StartPage, new object[] { p_AccountKey, "TradeWasteSample" });
+                default:
+                    return new Result(null, 1, ResultSeverity.Error, "Unknown entry " + p_Entry);
+            }
+        }
+    }
+}

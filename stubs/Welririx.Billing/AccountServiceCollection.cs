@@ -1,0 +1,41 @@
+// Stand-in for the business tier's account service collection (Welririx.Billing), over the in-memory data.
+namespace Welririx.Billing
+{
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Data;
+    using Welririx.Core;
+    using Welririx.Core.Data;
+
+    public interface IAccountServiceCollection : IEnumerable
+    {
+        Result GetAccountServices(int p_AccountKey, bool p_AssetOrNonAsset);
+    }
+
+    public class AccountServiceCollection : IAccountServiceCollection
+    {
+        private readonly List<IAccountService> m_Items = new List<IAccountService>();
+
+        /// <summary>
+        /// The account's services: those measured by an asset (meter based, trade waste sample) when
+        /// the flag is set, the others when not; no-data-found when there are none.
+        /// </summary>
+        public Result GetAccountServices(int p_AccountKey, bool p_AssetOrNonAsset)
+        {
+            Result l_Result = Result.Success;
+            m_Items.Clear();
+            foreach (DataRow l_Row in BillingData.Rows("AccountService", "AccountKey", p_AccountKey))
+            {
+                AccountService l_Service = new AccountService { AccountServiceKey = BillingData.Int(l_Row, "AccountServiceKey") };
+                l_Result += l_Service.LoadByKey();
+                if ((l_Service.ServiceOptions.AssetType != ServiceDefinitionAssetType.None) == p_AssetOrNonAsset) m_Items.Add(l_Service);
+            }
+            return l_Result.IsSuccess && m_Items.Count == 0 ? l_Result + Result.NoDataFound : l_Result;
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return m_Items.GetEnumerator();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the framework's Welririx.Core.Converter: tolerant casts, 0 or "" where a value does not convert.
+namespace Welririx.Core
+{
+    using System;
+    using System.Globalization;
+
+    public static class Converter
+    {
+        public static int CastToInt(object p_Value)
+        {
+            if (p_Value == null || p_Value is DBNull) return 0;
+            if (p_Value is Enum) return Convert.ToInt32(p_Value);
+            if (p_Value is IConvertible && !(p_Value is string))
+            {
+                try { return Convert.ToInt32(p_Value, CultureInfo.InvariantCulture); }
+                catch (Exception) { return 0; }
+            }
+            int l_Int;
+            return int.TryParse(p_Value.ToString().Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out l_Int) ? l_Int : 0;
+        }
+
+        public static string CastToString(object p_Value)
+        {
+            return (p_Value == null || p_Value is DBNull) ? "" : Convert.ToString(p_Value, CultureInfo.InvariantCulture);
+        }
+    }
+}

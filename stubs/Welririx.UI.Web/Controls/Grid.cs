@@ -1,0 +1,264 @@
+// Stand-in for the framework's grid (Welririx.UI.Web.Controls): columns from markup or code, rows
+// bound by column ID from a DataTable, row selection posted back, and the GridState a rule reads.
+namespace Welririx.UI.Web.Controls
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Collections.Specialized;
+    using System.Data;
+    using System.Globalization;
+    using System.Linq;
+    using System.Web.UI;
+    using Welririx.Core;
+
+    public class GridColumn : WControl
+    {
+        public GridColumn()
+        {
+        }
+
+        public GridColumn(string p_ID, string p_HeaderText)
+        {
+            ID = p_ID;
+            HeaderText = p_HeaderText;
+        }
+
+        public string HeaderText
+        {
+            get { return Get("HeaderText", ""); }
+            set { Set("HeaderText", value); }
+        }
+
+        public bool HideAlways
+        {
+            get { return Get("HideAlways", false); }
+            set { Set("HideAlways", value); }
+        }
+
+        /// <summary>Path of the value the column shows; the column ID when not set.</summary>
+        public string Bind
+        {
+            get { return Get("Bind", ID); }
+            set { Set("Bind", value); }
+        }
+
+        public override bool Visible
+        {
+            get { return Get("Visible", true); }
+            set { Set("Visible", value); }
+        }
+
+        protected override void Render(HtmlTextWriter p_Writer)
+        {
+        }
+    }
+
+    public class GridColumnCollection : IEnumerable<GridColumn>
+    {
+        private readonly List<GridColumn> m_Columns;
+
+        internal GridColumnCollection(List<GridColumn> p_Columns)
+        {
+            m_Columns = p_Columns;
+        }
+
+        public int Count
+        {
+            get { return m_Columns.Count; }
+        }
+
+        public GridColumn this[string p_ID]
+        {
+            get { return m_Columns.FirstOrDefault(c => c.ID == p_ID); }
+        }
+
+        public GridColumn this[int p_Index]
+        {
+            get { return m_Columns[p_Index]; }
+        }
+
+        public void Add(GridColumn p_Column)
+        {
+            m_Columns.Add(p_Column);
+        }
+
+        public IEnumerator<GridColumn> GetEnumerator()
+        {
+            return m_Columns.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    public class Grid : WControl
+    {
+        public GridColumnCollection Columns
+        {
+            get
+            {
+                List<GridColumn> l_Columns = Get<List<GridColumn>>("Columns", null);
+                if (l_Columns == null)
+                {
+                    l_Columns = Controls.OfType<GridColumn>().ToList();
+                    Set("Columns", l_Columns);
+                }
+                return new GridColumnCollection(l_Columns);
+            }
+        }
+
+        public string KeyColumn
+        {
+            get { return Get("KeyColumn", ""); }
+            set { Set("KeyColumn", value); }
+        }
+
+        public string SortColumn
+        {
+            get { return Get("SortColumn", ""); }
+            set { Set("SortColumn", value); }
+        }
+
+        public bool SortAscending
+        {
+            get { return Get("SortAscending", true); }
+            set { Set("SortAscending", value); }
+        }
+
+        /// <summary>The rows shown.</summary>
+        public DataTable Data
+        {
+            get { return Get<DataTable>("Data", null); }
+        }
+
+        internal List<int> SelectedIndexes
+        {
+            get { return Get("Selected", new List<int>()); }
+            set { Set("Selected", value); }
+        }
+
+        public Result AddData(DataTable p_Data)
+        {
+            return AddData(p_Data, false);
+        }
+
+        public Result AddData(DataTable p_Data, bool p_Append)
+        {
+            DataTable l_Data = p_Append && Data != null ? Data : p_Data.Clone();
+            if (p_Append && Data != null) l_Data.Merge(p_Data, false, MissingSchemaAction.Add);
+            else l_Data.Merge(p_Data);
+            Set("Data", l_Data);
+            SelectedIndexes = new List<int>();
+            return Result.Success;
+        }
+
+        internal override void LoadPosted(NameValueCollection p_Form)
+        {
+            string[] l_Selected = p_Form.GetValues(UniqueID + "$sel");
+            SelectedIndexes = l_Selected == null ? new List<int>() : l_Selected.Select(Converter.CastToInt).ToList();
+        }
+
+        internal override object GetValue()
+        {
+            return new GridState(this);
+        }
+
+        /// <summary>Rows in the order they are shown, each with its index in the data.</summary>
+        internal IEnumerable<KeyValuePair<int, DataRow>> ShownRows()
+        {
+            DataTable l_Data = Data;
+            if (l_Data == null) return new KeyValuePair<int, DataRow>[0];
+            IEnumerable<KeyValuePair<int, DataRow>> l_Rows = l_Data.Rows.Cast<DataRow>().Select((r, i) => new KeyValuePair<int, DataRow>(i, r));
+            if (SortColumn != "" && l_Data.Columns.Contains(SortColumn))
+            {
+                l_Rows = SortAscending ? l_Rows.OrderBy(r => r.Value[SortColumn] as IComparable) : l_Rows.OrderByDescending(r => r.Value[SortColumn] as IComparable);
+            }
+            return l_Rows.ToList();
+        }
+
+        internal static string CellText(object p_Value)
+        {
+            if (p_Value is DateTime)
+            {
+                DateTime l_Date = (DateTime)p_Value;
+                return l_Date == DateTime.MinValue ? "" : l_Date.ToString(l_Date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+            }
+            return Converter.CastToString(p_Value);
+        }
+
+        protected override void Render(HtmlTextWriter p_Writer)
+        {
+            if (!Visible) return;
+            GridColumn[] l_Columns = Columns.Where(c => c.Visible && !c.HideAlways).ToArray();
+            p_Writer.Write("<table class=\"wGrid\" id=\"" + ClientID + "\"><tr><th></th>");
+            foreach (GridColumn l_Column in l_Columns) p_Writer.Write("<th>" + Encode(l_Column.HeaderText) + "</th>");
+            p_Writer.Write("</tr>");
+            List<int> l_Selected = SelectedIndexes;
+            foreach (KeyValuePair<int, DataRow> l_Row in ShownRows())
+            {
+                p_Writer.Write("<tr><td><input type=\"radio\" name=\"" + UniqueID + "$sel\" value=\"" + l_Row.Key + "\"" + (l_Selected.Contains(l_Row.Key) ? " checked" : "") + "/></td>");
+                foreach (GridColumn l_Column in l_Columns)
+                {
+                    object l_Value = l_Row.Value.Table.Columns.Contains(l_Column.Bind) ? l_Row.Value[l_Column.Bind] : null;
+                    p_Writer.Write("<td>" + Encode(CellText(l_Value)) + "</td>");
+                }
+                p_Writer.Write("</tr>");
+            }
+            p_Writer.Write("</table>");
+        }
+    }
+
+    /// <summary>What a rule reads of a grid: its selected rows with their cells.</summary>
+    public class GridState
+    {
+        public GridState(Grid p_Grid)
+        {
+            SelectedRows = new List<GridRow>();
+            DataTable l_Data = p_Grid.Data;
+            if (l_Data == null) return;
+            foreach (int l_Index in p_Grid.SelectedIndexes.Where(i => i >= 0 && i < l_Data.Rows.Count))
+            {
+                SelectedRows.Add(new GridRow(p_Grid, l_Data.Rows[l_Index]));
+            }
+        }
+
+        public List<GridRow> SelectedRows { get; private set; }
+
+        public class GridRow
+        {
+            internal GridRow(Grid p_Grid, DataRow p_Row)
+            {
+                Cells = new CellCollection();
+                foreach (GridColumn l_Column in p_Grid.Columns)
+                {
+                    Cells.Add(new GridCell(l_Column, p_Row.Table.Columns.Contains(l_Column.Bind) ? p_Row[l_Column.Bind] : null));
+                }
+            }
+
+            public CellCollection Cells { get; private set; }
+        }
+
+        public class CellCollection : List<GridCell>
+        {
+            public GridCell this[string p_ID]
+            {
+                get { return this.FirstOrDefault(c => c.Column.ID == p_ID || c.Column.Bind == p_ID); }
+            }
+        }
+
+        public class GridCell
+        {
+            internal GridCell(GridColumn p_Column, object p_Value)
+            {
+                Column = p_Column;
+                Value = p_Value is DBNull ? null : p_Value;
+            }
+
+            public GridColumn Column { get; private set; }
+            public object Value { get; private set; }
+        }
+    }
+}

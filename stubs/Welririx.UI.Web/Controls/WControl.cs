@@ -1,0 +1,123 @@
+// Stand-in for the framework's web controls: the base of every Welririx control. A control keeps its
+// properties in a bag that the applet's view store holds between requests, so the values the applet
+// and the user set, and the controls added at run time, are there on the next request.
+namespace Welririx.UI.Web.Controls
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Collections.Specialized;
+    using System.Web;
+    using System.Web.UI;
+    using System.Web.UI.WebControls;
+
+    [ParseChildren(false), PersistChildren(true)]
+    public abstract class WControl : WebControl
+    {
+        internal Dictionary<string, object> Bag = new Dictionary<string, object>();
+
+        protected WControl() : base(HtmlTextWriterTag.Div)
+        {
+        }
+
+        protected T Get<T>(string p_Key, T p_Default)
+        {
+            object l_Value;
+            return Bag.TryGetValue(p_Key, out l_Value) && l_Value is T ? (T)l_Value : p_Default;
+        }
+
+        protected void Set(string p_Key, object p_Value)
+        {
+            Bag[p_Key] = p_Value;
+        }
+
+        public override bool Visible
+        {
+            get { return Get("Visible", true) && (Parent == null || Parent.Visible); }
+            set { Set("Visible", value); }
+        }
+
+        public override bool Enabled
+        {
+            get { return Get("Enabled", true); }
+            set { Set("Enabled", value); }
+        }
+
+        public override Unit Width
+        {
+            get { return Get("Width", Unit.Empty); }
+            set { Set("Width", value); }
+        }
+
+        /// <summary>Name of the applet method a click on this control raises.</summary>
+        public string ClickRuleId
+        {
+            get { return Get("ClickRuleId", ""); }
+            set { Set("ClickRuleId", value); }
+        }
+
+        /// <summary>The applet method the posted event argument names, or null.</summary>
+        internal virtual string GetRule(string p_Argument)
+        {
+            return ClickRuleId;
+        }
+
+        /// <summary>Takes the value the browser posted for this control.</summary>
+        internal virtual void LoadPosted(NameValueCollection p_Form)
+        {
+        }
+
+        internal virtual object GetValue()
+        {
+            return null;
+        }
+
+        protected override void AddedControl(Control p_Control, int p_Index)
+        {
+            base.AddedControl(p_Control, p_Index);
+            Page l_Page = Page as Page;
+            if (l_Page != null) l_Page.RecordAdded(this, p_Control, p_Index);
+        }
+
+        protected static string Encode(string p_Text)
+        {
+            return HttpUtility.HtmlEncode(p_Text ?? "");
+        }
+
+        /// <summary>HTML of a control the user clicks: a submit button that names the control and the argument.</summary>
+        protected string EventButton(string p_Argument, string p_Text, string p_Class)
+        {
+            return "<button type=\"submit\" name=\"__wevent\" class=\"" + p_Class + "\" value=\"" + Encode(UniqueID + (p_Argument == null ? "" : "|" + p_Argument)) + "\">" + p_Text + "</button>";
+        }
+    }
+
+    /// <summary>What one applet page holds between requests: the control bags by key, and the
+    /// contents swapped in and controls added at run time, in the order they came.</summary>
+    internal class ViewStore
+    {
+        public readonly Dictionary<string, Dictionary<string, object>> Bags = new Dictionary<string, Dictionary<string, object>>();
+        public readonly List<Operation> Operations = new List<Operation>();
+        public int LastId;
+
+        internal class Operation
+        {
+            public bool IsSwap;
+            public string ParentKey;
+            public string Key;
+            public string ID;
+            public Type Type;
+            public int Index;
+            public string Text;
+        }
+
+        /// <summary>Forgets what was under a container whose content is replaced.</summary>
+        public void ForgetBelow(string p_Key)
+        {
+            string l_Prefix = p_Key + "$";
+            Operations.RemoveAll(o => o.Key.StartsWith(l_Prefix) || o.ParentKey == p_Key || o.ParentKey.StartsWith(l_Prefix));
+            foreach (string l_Key in new List<string>(Bags.Keys))
+            {
+                if (l_Key.StartsWith(l_Prefix)) Bags.Remove(l_Key);
+            }
+        }
+    }
+}

@@ -1,0 +1,202 @@
+// Stand-in for the framework's applet bases (Welririx.UI.Web): life cycle, session-held state and
+// components, windows, child and parent calls, control lookup and rule dispatch.
+namespace Welririx.UI.Web
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Reflection;
+    using System.Web;
+    using System.Web.UI;
+    using Welririx.Core;
+    using Welririx.UI.Web.Controls;
+    using Welririx.UI.Web.Events;
+
+    public abstract class VisualApplet
+    {
+        private readonly Dictionary<string, object> m_State = new Dictionary<string, object>();
+        internal readonly List<KeyValuePair<string, object[]>> PendingCalls = new List<KeyValuePair<string, object[]>>();
+        internal readonly Dictionary<string, ViewStore> Views = new Dictionary<string, ViewStore>(StringComparer.OrdinalIgnoreCase);
+
+        protected VisualApplet()
+        {
+            CompList = new ComponentList();
+            VContext = new ViewContext();
+        }
+
+        public int AppletId { get; internal set; }
+        public VisualApplet ParentApplet { get; internal set; }
+        public EventDelegate ParentDelegate { get; internal set; }
+        public ComponentList CompList { get; private set; }
+        public ViewContext VContext { get; private set; }
+        public SignedInUser CurrentUser { get { return SignedInUser.Current; } }
+
+        /// <summary>The page this applet shows, without the applet's address.</summary>
+        public string WindowUrl { get; private set; }
+        public string WindowTitle { get; set; }
+        internal bool NeedsInitialLoad { get; set; }
+        internal string WindowAddress { get { return WindowUrl + (WindowUrl.Contains("?") ? "&" : "?") + "a=" + AppletId; } }
+
+        /// <summary>The page of this applet that is being served, while a request runs.</summary>
+        public Welririx.UI.Web.Controls.Page Page { get; internal set; }
+
+        protected string PagePath
+        {
+            get { return (HttpRuntime.AppDomainAppVirtualPath ?? "").TrimEnd('/'); }
+        }
+
+        protected virtual string PageUrl
+        {
+            get { return null; }
+        }
+
+        internal Result RunSetDefaultValues()
+        {
+            return SetDefaultValues();
+        }
+
+        internal Result RunInitialLoad()
+        {
+            return InitialLoad();
+        }
+
+        internal Result RunInitialLoad(string p_Container)
+        {
+            return InitialLoad(p_Container);
+        }
+
+        protected virtual Result SetDefaultValues()
+        {
+            return Result.Success;
+        }
+
+        protected virtual void CleanUpStateSettings()
+        {
+        }
+
+        protected virtual Result InitialLoad()
+        {
+            return Result.Success;
+        }
+
+        protected virtual Result InitialLoad(string p_Container)
+        {
+            return Result.Success;
+        }
+
+        public object NewComponent(string p_Moniker, SignedInUser p_User)
+        {
+            Type l_Type = AppletSession.FindType(p_Moniker);
+            return l_Type == null || l_Type.IsAbstract || l_Type.IsInterface ? null : Activator.CreateInstance(l_Type);
+        }
+
+        public void SaveStateValue(string p_Key, object p_Value)
+        {
+            m_State[p_Key] = p_Value;
+        }
+
+        public object GetStateValue(string p_Key)
+        {
+            object l_Value;
+            return m_State.TryGetValue(p_Key, out l_Value) ? l_Value : null;
+        }
+
+        public void ClearStateValue(string p_Key)
+        {
+            m_State.Remove(p_Key);
+        }
+
+        /// <summary>Shows the page for this applet: the browser goes there when the request ends.</summary>
+        public Result OpenModalWindow(string p_Url, int p_Width, int p_Height, string p_Title)
+        {
+            WindowUrl = p_Url;
+            WindowTitle = p_Title;
+            NeedsInitialLoad = true;
+            AppletSession.Current.NavigateUrl = WindowAddress;
+            return Result.Success;
+        }
+
+        /// <summary>Ends the applet: the caller's page shows again and its delegate gets the values.</summary>
+        public Result CloseModalView(params object[] p_Values)
+        {
+            AppletSession l_Session = AppletSession.Current;
+            CleanUpStateSettings();
+            l_Session.Remove(this);
+            Result l_Result = l_Session.Deliver(ParentApplet, ParentDelegate == null ? null : ParentDelegate.Method, p_Values);
+            l_Session.NavigateUrl = l_Session.PageOf(ParentApplet);
+            return l_Result;
+        }
+
+        /// <summary>The window's close box: the applet ends and the caller's page shows, with no values.</summary>
+        internal void CloseWindow()
+        {
+            AppletSession l_Session = AppletSession.Current;
+            l_Session.Remove(this);
+            l_Session.NavigateUrl = l_Session.PageOf(ParentApplet);
+        }
+
+        public Result CloseModalView(bool p_Refresh, params object[] p_Values)
+        {
+            return CloseModalView(p_Values);
+        }
+
+        public Result CallChildApplet(string p_AppletName, EventDelegate p_Delegate, params object[] p_Args)
+        {
+            return AppletSession.Current.Open(p_AppletName, this, p_Delegate, p_Args);
+        }
+
+        public Result CallParentDelegate(string p_Method, params object[] p_Values)
+        {
+            return AppletSession.Current.Deliver(ParentApplet, p_Method, p_Values);
+        }
+
+        /// <summary>Calls the applet method of that name, parameterless or taking params object[].</summary>
+        internal Result InvokeRule(string p_Method, object[] p_Values)
+        {
+            MethodInfo l_Method = GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .Where(m => m.Name == p_Method && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length).LastOrDefault();
+            if (l_Method == null)
+            {
+                return new Result(this, 1, ResultSeverity.Error, "Rule " + p_Method + " not found");
+            }
+            object l_Return = l_Method.GetParameters().Length == 0 ? l_Method.Invoke(this, null) : l_Method.Invoke(this, new object[] { p_Values ?? new object[0] });
+            return l_Return as Result ?? Result.Success;
+        }
+
+        public string GetDecoratedName(string p_ID)
+        {
+            return DecorationPrefix + p_ID;
+        }
+
+        internal string DecorationPrefix
+        {
+            get { return "A" + AppletId + "_"; }
+        }
+
+        internal string StripDecoration(string p_ID)
+        {
+            return p_ID != null && p_ID.StartsWith(DecorationPrefix) ? p_ID.Substring(DecorationPrefix.Length) : p_ID;
+        }
+
+        /// <summary>Finds a control of the page being served by its plain or decorated ID.</summary>
+        public Control FindControl(string p_ID)
+        {
+            return Page == null ? null : Page.FindById(StripDecoration(p_ID));
+        }
+
+        /// <summary>The value of a control: a grid's GridState, an edit box's text, a check box's state.</summary>
+        public object GetControlValue(string p_ID)
+        {
+            WControl l_Control = FindControl(p_ID) as WControl;
+            return l_Control == null ? null : l_Control.GetValue();
+        }
+    }
+
+    public abstract class ChildVisualApplet : VisualApplet
+    {
+    }
+
+    public abstract class InfoViewerApplet : VisualApplet
+    {
+    }
+}
