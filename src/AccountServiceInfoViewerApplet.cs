@@ -1,7 +1,6 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Utility;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 

@@ -7,23 +7,14 @@ using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Security;
-using Welririx.Core.Validation;
-using Welririx.Core.Exchange;
-using Welririx.Core.XMLTags;
-using Welririx.Core.XML;
-using Welririx.Core.Services;
-using Welririx.Core.Logging;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.SearchServices;
 
 using Welririx.Billing;
 using Welririx.MeterManagement;
 using Welririx.AssetManagement.Sewer;
 
-using Welririx.Address;
 using Welririx.AssetManagement;
 using Welririx.MeterManagement.Water;
 using System.Data.SqlClient;

@@ -25,9 +25,10 @@ namespace Welririx.Billing
             if (!string.IsNullOrEmpty(l_Open))
             {
                 int l_AccountKey = Converter.CastToInt(Request.QueryString["account"]);
+                int l_ServiceKey = Converter.CastToInt(Request.QueryString["service"]);
                 l_Session.NavigateUrl = null;
                 l_Session.StartPageValues = null;
-                Result l_Result = Open(l_Session, l_Open, l_AccountKey);
+                Result l_Result = Open(l_Session, l_Open, l_AccountKey, l_ServiceKey);
                 if (l_Session.NavigateUrl != null) Response.Redirect(l_Session.NavigateUrl, true);
                 if (!l_Result.IsSuccess) l_Html.Append("<p class=\"wError\">").Append(HttpUtility.HtmlEncode(l_Result.Message)).Append("</p>");
             }
@@ -41,14 +42,23 @@ namespace Welririx.Billing
                 l_Html.AppendFormat("<option value=\"{0}\">{1} {2}</option>", BillingData.Int(l_Row, "AccountKey"),
                     HttpUtility.HtmlEncode(BillingData.Str(l_Row, "Number")), HttpUtility.HtmlEncode(BillingData.Str(l_Row, "Name")));
             }
+            l_Html.Append("</select></p><p>Service: <select name=\"service\">");
+            foreach (DataRow l_Row in BillingData.Rows("AccountService"))
+            {
+                AccountService l_Service = new AccountService { AccountServiceKey = BillingData.Int(l_Row, "AccountServiceKey") };
+                l_Service.LoadByKey();
+                l_Html.AppendFormat("<option value=\"{0}\">{0} {1} - {2} (account {3})</option>", l_Service.AccountServiceKey,
+                    HttpUtility.HtmlEncode(l_Service.ServiceOptions.ServiceDefinition.Service), HttpUtility.HtmlEncode(l_Service.ServiceOptions.ServiceDefinition.Description), l_Service.AccountKey);
+            }
             l_Html.Append("</select></p><p>");
             l_Html.Append("<button name=\"open\" value=\"listing\">Account services listing</button> ");
-            l_Html.Append("<button name=\"open\" value=\"sample\">Trade waste sample listing</button></p>");
+            l_Html.Append("<button name=\"open\" value=\"sample\">Trade waste sample listing</button></p><p>For the service: ");
+            l_Html.Append("<button name=\"open\" value=\"viewer\">Service info viewer</button></p>");
             litStart.Text = l_Html.ToString();
         }
 
-        /// <summary>Opens an entry applet of the module for the chosen account.</summary>
-        private static Result Open(AppletSession p_Session, string p_Entry, int p_AccountKey)
+        /// <summary>Opens an entry applet of the module for the chosen account or service.</summary>
+        private static Result Open(AppletSession p_Session, string p_Entry, int p_AccountKey, int p_ServiceKey)
         {
             EventDelegate l_StartPage = new EventDelegate("StartPage");
             switch (p_Entry)
@@ -57,6 +67,8 @@ namespace Welririx.Billing
                     return p_Session.Open("Welririx.Billing.AccountServicesListingApplet", null, l_StartPage, new object[] { p_AccountKey, "" });
                 case "sample":
                     return p_Session.Open("Welririx.Billing.AccountServicesListingApplet", null, l_StartPage, new object[] { p_AccountKey, "TradeWasteSample" });
+                case "viewer":
+                    return p_Session.Open("Welririx.Billing.AccountServiceInfoViewerApplet", null, l_StartPage, new object[] { p_ServiceKey });
                 default:
                     return new Result(null, 1, ResultSeverity.Error, "Unknown entry " + p_Entry);
             }

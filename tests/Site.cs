@@ -74,6 +74,41 @@ namespace Welririx.Billing.Tests
             return Html;
         }
 
+        /// <summary>Opens an entry of the start page for a service.</summary>
+        public string OpenService(string p_Entry, int p_ServiceKey)
+        {
+            return Get("Default.aspx?service=" + p_ServiceKey + "&open=" + p_Entry);
+        }
+
+        /// <summary>The event value of the first clickable control whose value contains the text.</summary>
+        public string EventOf(string p_Part)
+        {
+            foreach (Match l_Button in Regex.Matches(Html, "<button[^>]*name=\"__wevent\"[^>]*>"))
+            {
+                string l_Value = Attribute(l_Button.Value, "value");
+                if (l_Value != null && l_Value.Contains(p_Part)) return l_Value;
+            }
+            throw new Exception("No control " + p_Part + " on " + Address);
+        }
+
+        /// <summary>The value shown in the text box whose ID ends with the text.</summary>
+        public string Value(string p_IdEnd)
+        {
+            Match l_Match = Regex.Match(Html, "<input[^>]*id=\"[^\"]*" + p_IdEnd + "\"[^>]*>");
+            return l_Match.Success ? Attribute(l_Match.Value, "value") : null;
+        }
+
+        /// <summary>The titles of the group areas shown, in order.</summary>
+        public List<string> Legends
+        {
+            get
+            {
+                List<string> l_Legends = new List<string>();
+                foreach (Match l_Match in Regex.Matches(Html, "<legend>([^<]*)</legend>")) l_Legends.Add(HttpUtility.HtmlDecode(l_Match.Groups[1].Value));
+                return l_Legends;
+            }
+        }
+
         /// <summary>The window title of the applet page shown.</summary>
         public string Title
         {
@@ -84,7 +119,7 @@ namespace Welririx.Billing.Tests
         public List<string[]> GridRows(string p_GridId)
         {
             List<string[]> l_Rows = new List<string[]>();
-            string l_Table = Regex.Match(Html, "<table class=\"wGrid\" id=\"[^\"]*" + p_GridId + "\">.*?</table>", RegexOptions.Singleline).Value;
+            string l_Table = Regex.Match(Html, "<table class=\"wGrid\" id=\"[^\"]*" + p_GridId + "[^\"]*\">.*?</table>", RegexOptions.Singleline).Value;
             foreach (Match l_Row in Regex.Matches(l_Table, "<tr><td><input.*?</tr>", RegexOptions.Singleline))
             {
                 List<string> l_Cells = new List<string>();

@@ -15,9 +15,36 @@ namespace Welririx.Billing
         StormWater = Storm,
     }
 
+    /// <summary>How often a service is billed; the value is its one-letter code.</summary>
+    public enum BillingFrequency
+    {
+        None = ' ',
+        Monthly = 'M',
+        Quarterly = 'Q',
+        Annually = 'A',
+    }
+
+    /// <summary>A custom field of a service: shown where it has a title.</summary>
+    public class ServiceField
+    {
+        public ServiceField()
+        {
+            Title = "";
+        }
+
+        public string Title { get; set; }
+    }
+
     public interface IServiceOptions
     {
         int ServiceOptionsKey { get; set; }
+        ServiceField ServiceField1 { get; }
+        ServiceField ServiceField2 { get; }
+        ServiceField ServiceField3 { get; }
+        bool IsFixedChargeInAdvance { get; }
+        bool IsProratedWhenServiceStarts { get; }
+        bool IsProratedWhenServiceStops { get; }
+        BillingFrequency Frequency { get; }
         ServiceDefinitionAssetType AssetType { get; set; }
         IServiceDefinition ServiceDefinition { get; }
         Result LoadByKey();
@@ -36,7 +63,18 @@ namespace Welririx.Billing
         public ServiceOptions()
         {
             ServiceDefinition = new ServiceDefinition();
+            ServiceField1 = new ServiceField();
+            ServiceField2 = new ServiceField();
+            ServiceField3 = new ServiceField();
         }
+
+        public ServiceField ServiceField1 { get; private set; }
+        public ServiceField ServiceField2 { get; private set; }
+        public ServiceField ServiceField3 { get; private set; }
+        public bool IsFixedChargeInAdvance { get; private set; }
+        public bool IsProratedWhenServiceStarts { get; private set; }
+        public bool IsProratedWhenServiceStops { get; private set; }
+        public BillingFrequency Frequency { get; private set; }
 
         public int ServiceOptionsKey { get; set; }
         public ServiceDefinitionAssetType AssetType { get; set; }
@@ -47,6 +85,13 @@ namespace Welririx.Billing
             DataRow l_Row = BillingData.Row("ServiceOptions", "ServiceOptionsKey", ServiceOptionsKey);
             if (l_Row == null) return new Result(this, 1, ResultSeverity.Error, "Service options " + ServiceOptionsKey + " not found");
             AssetType = BillingData.Enum<ServiceDefinitionAssetType>(l_Row, "AssetType");
+            ServiceField1.Title = BillingData.Str(l_Row, "ServiceField1Title");
+            ServiceField2.Title = BillingData.Str(l_Row, "ServiceField2Title");
+            ServiceField3.Title = BillingData.Str(l_Row, "ServiceField3Title");
+            IsFixedChargeInAdvance = BillingData.Bool(l_Row, "IsFixedChargeInAdvance");
+            IsProratedWhenServiceStarts = BillingData.Bool(l_Row, "IsProratedWhenServiceStarts");
+            IsProratedWhenServiceStops = BillingData.Bool(l_Row, "IsProratedWhenServiceStops");
+            Frequency = BillingData.Enum<BillingFrequency>(l_Row, "Frequency");
             ServiceDefinition.ServiceDefinitionKey = BillingData.Int(l_Row, "ServiceDefinitionKey");
             return ServiceDefinition.LoadByKey();
         }

@@ -163,6 +163,48 @@ namespace Welririx.UI.Web
             return l_Return as Result ?? Result.Success;
         }
 
+        /// <summary>Replaces a container's content by a user control, then raises InitialLoad(container).</summary>
+        public Result SwapView(string p_Container, string p_Ascx)
+        {
+            UserControlContainer l_Container = FindControl(p_Container) as UserControlContainer;
+            if (l_Container == null)
+            {
+                return new Result(this, 1, ResultSeverity.Error, "Container " + p_Container + " not found");
+            }
+            Page.Swap(l_Container, p_Ascx);
+            return InitialLoad(StripDecoration(p_Container));
+        }
+
+        /// <summary>The message box the page shows, if any.</summary>
+        internal MessageBox PendingMessageBox { get; set; }
+
+        public Result OpenMessageBox(string p_Text)
+        {
+            return ShowMessageBox(p_Text, null, null, "Ok");
+        }
+
+        internal Result ShowMessageBox(string p_Text, string p_Title, EventDelegate p_Delegate, params string[] p_Buttons)
+        {
+            PendingMessageBox = new MessageBox { Text = p_Text, Title = p_Title, Delegate = p_Delegate, Buttons = p_Buttons };
+            return Result.Success;
+        }
+
+        /// <summary>A press on a message box button: the delegate's method gets the button as its first value.</summary>
+        internal Result PressMessageBox(string p_Button)
+        {
+            MessageBox l_Box = PendingMessageBox;
+            PendingMessageBox = null;
+            return l_Box == null || l_Box.Delegate == null ? Result.Success : InvokeRule(l_Box.Delegate.Method, new object[] { p_Button });
+        }
+
+        internal class MessageBox
+        {
+            public string Text;
+            public string Title;
+            public EventDelegate Delegate;
+            public string[] Buttons;
+        }
+
         public string GetDecoratedName(string p_ID)
         {
             return DecorationPrefix + p_ID;

@@ -12,11 +12,24 @@ namespace Welririx.UI.Web.Controls
             set { Set("Text", value); }
         }
 
+        /// <summary>Text is HTML, written as it is.</summary>
+        public bool SetInnerHtml
+        {
+            get { return Get("SetInnerHtml", false); }
+            set { Set("SetInnerHtml", value); }
+        }
+
+        internal override string GetRule(string p_Argument)
+        {
+            return ClickRuleId != "" ? ClickRuleId : InfoViewer;
+        }
+
         protected override void Render(HtmlTextWriter p_Writer)
         {
             if (!Visible) return;
-            if (ClickRuleId != "" && Enabled) p_Writer.Write(EventButton(null, Encode(Text), "wLink"));
-            else p_Writer.Write("<span id=\"" + ClientID + "\">" + Encode(Text) + "</span>");
+            string l_Text = SetInnerHtml ? Text : Encode(Text);
+            if (GetRule(null) != "" && Enabled) p_Writer.Write(EventButton(null, l_Text, "wLink"));
+            else p_Writer.Write("<span id=\"" + ClientID + "\">" + l_Text + "</span>");
         }
     }
 
@@ -52,9 +65,31 @@ namespace Welririx.UI.Web.Controls
         }
     }
 
-    /// <summary>A titled group of controls.</summary>
+    /// <summary>A titled group of controls: those of the markup, then those placed by column and row.</summary>
     public class GroupArea : WControl
     {
+        public GroupArea()
+        {
+            PositionedControls = new PositionedControlCollection(this);
+        }
+
+        public PositionedControlCollection PositionedControls { get; private set; }
+
+        /// <summary>Column and row of each placed control, by control ID.</summary>
+        internal System.Collections.Generic.Dictionary<string, int[]> Positions
+        {
+            get
+            {
+                System.Collections.Generic.Dictionary<string, int[]> l_Positions = Get<System.Collections.Generic.Dictionary<string, int[]>>("Positions", null);
+                if (l_Positions == null)
+                {
+                    l_Positions = new System.Collections.Generic.Dictionary<string, int[]>();
+                    Set("Positions", l_Positions);
+                }
+                return l_Positions;
+            }
+        }
+
         public string Title
         {
             get { return Get("Title", ""); }
@@ -71,8 +106,25 @@ namespace Welririx.UI.Web.Controls
         {
             if (!Visible) return;
             p_Writer.Write("<fieldset id=\"" + ClientID + "\">" + (Title == "" ? "" : "<legend>" + Encode(Title) + "</legend>"));
-            RenderChildren(p_Writer);
-            p_Writer.Write("</fieldset>");
+            System.Collections.Generic.Dictionary<string, int[]> l_Positions = Positions;
+            System.Collections.Generic.List<Control> l_Placed = new System.Collections.Generic.List<Control>();
+            foreach (Control l_Child in Controls)
+            {
+                if (l_Child.ID != null && l_Positions.ContainsKey(l_Child.ID)) l_Placed.Add(l_Child);
+                else l_Child.RenderControl(p_Writer);
+            }
+            int l_Row = int.MinValue;
+            foreach (Control l_Child in System.Linq.Enumerable.ThenBy(System.Linq.Enumerable.OrderBy(l_Placed, c => l_Positions[c.ID][1]), c => l_Positions[c.ID][0]))
+            {
+                if (l_Positions[l_Child.ID][1] != l_Row)
+                {
+                    p_Writer.Write(l_Row == int.MinValue ? "<div class=\"wRow\">" : "</div><div class=\"wRow\">");
+                    l_Row = l_Positions[l_Child.ID][1];
+                }
+                l_Child.RenderControl(p_Writer);
+                p_Writer.Write(" ");
+            }
+            p_Writer.Write(l_Row == int.MinValue ? "</fieldset>" : "</div></fieldset>");
         }
     }
 
@@ -86,7 +138,7 @@ namespace Welririx.UI.Web.Controls
             l_Page.Recording = false;
             Controls.Clear();
             Control l_Content = l_Page.LoadControl(p_Ascx);
-            l_Content.ID = "uc";
+            l_Content.ID = ID + "_uc";
             Controls.Add(l_Content);
             l_Page.Recording = l_Recording;
         }
@@ -97,6 +149,72 @@ namespace Welririx.UI.Web.Controls
             p_Writer.Write("<div id=\"" + ClientID + "\">");
             RenderChildren(p_Writer);
             p_Writer.Write("</div>");
+        }
+    }
+}
+
+namespace Welririx.UI.Web.Controls
+{
+    using System.Linq;
+    using System.Web.UI;
+
+    /// <summary>Places controls in a group area by column and row.</summary>
+    public class PositionedControlCollection
+    {
+        private readonly GroupArea m_Owner;
+
+        internal PositionedControlCollection(GroupArea p_Owner)
+        {
+            m_Owner = p_Owner;
+        }
+
+        public void AddAtPosition(Control p_Control, int p_Column, int p_Row)
+        {
+            if (string.IsNullOrEmpty(p_Control.ID)) p_Control.ID = m_Owner.ID + "_p" + p_Column + "_" + p_Row;
+            m_Owner.Positions[p_Control.ID] = new[] { p_Column, p_Row };
+            m_Owner.Controls.Add(p_Control);
+        }
+
+        /// <summary>Places the controls in a new row below the others.</summary>
+        public void AddControlRow(params Control[] p_Controls)
+        {
+            int l_Row = m_Owner.Positions.Values.Select(p => p[1] + 1).DefaultIfEmpty(0).Max();
+            for (int i = 0; i < p_Controls.Length; i++) AddAtPosition(p_Controls[i], i + 1, l_Row);
+        }
+    }
+
+    /// <summary>Text made of a template and labels: {0}, {1}... are the labels' texts, {img:x} a bullet.</summary>
+    public class TextTemplate : WControl
+    {
+        public System.Collections.Generic.List<Label> Labels
+        {
+            get
+            {
+                System.Collections.Generic.List<Label> l_Labels = Get<System.Collections.Generic.List<Label>>("Labels", null);
+                if (l_Labels == null)
+                {
+                    l_Labels = new System.Collections.Generic.List<Label>();
+                    Set("Labels", l_Labels);
+                }
+                return l_Labels;
+            }
+        }
+
+        public string Template
+        {
+            get { return Get("Template", ""); }
+            set { Set("Template", value); }
+        }
+
+        protected override void Render(HtmlTextWriter p_Writer)
+        {
+            if (!Visible) return;
+            string l_Html = System.Text.RegularExpressions.Regex.Replace(Encode(Template), "\\{img:[^}]*\\}", "&bull; ");
+            for (int i = 0; i < Labels.Count; i++)
+            {
+                l_Html = l_Html.Replace("{" + i + "}", Labels[i].SetInnerHtml ? Labels[i].Text : Encode(Labels[i].Text));
+            }
+            p_Writer.Write("<span class=\"wTextTemplate\" id=\"" + ClientID + "\">" + l_Html + "</span>");
         }
     }
 }

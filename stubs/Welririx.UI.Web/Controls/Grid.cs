@@ -30,6 +30,25 @@ namespace Welririx.UI.Web.Controls
             set { Set("HeaderText", value); }
         }
 
+        public EditBox.TextFormats Format
+        {
+            get { return Get("Format", EditBox.TextFormats.Default); }
+            set { Set("Format", value); }
+        }
+
+        /// <summary>Applet a click on the cell opens with the value of ZoomColumn.</summary>
+        public string Zoom
+        {
+            get { return Get("Zoom", ""); }
+            set { Set("Zoom", value); }
+        }
+
+        public string ZoomColumn
+        {
+            get { return Get("ZoomColumn", ""); }
+            set { Set("ZoomColumn", value); }
+        }
+
         public bool HideAlways
         {
             get { return Get("HideAlways", false); }
@@ -108,6 +127,41 @@ namespace Welririx.UI.Web.Controls
                 }
                 return new GridColumnCollection(l_Columns);
             }
+        }
+
+        public bool FollowsRightEdge
+        {
+            get { return Get("FollowsRightEdge", false); }
+            set { Set("FollowsRightEdge", value); }
+        }
+
+        public bool CanAdd
+        {
+            get { return Get("CanAdd", false); }
+            set { Set("CanAdd", value); }
+        }
+
+        public bool CanEdit
+        {
+            get { return Get("CanEdit", false); }
+            set { Set("CanEdit", value); }
+        }
+
+        public bool CanDelete
+        {
+            get { return Get("CanDelete", false); }
+            set { Set("CanDelete", value); }
+        }
+
+        /// <summary>A click on a zoom cell ("zoom|column|row"): opens the column's applet with the zoom column's value.</summary>
+        internal Result Zoom(VisualApplet p_Applet, string p_Argument)
+        {
+            string[] l_Parts = p_Argument.Split('|');
+            GridColumn l_Column = Columns[l_Parts[1]];
+            int l_Row = Converter.CastToInt(l_Parts[2]);
+            if (l_Column == null || Data == null || l_Row >= Data.Rows.Count) return Result.Success;
+            object l_Value = Data.Rows[l_Row][l_Column.ZoomColumn == "" ? l_Column.Bind : l_Column.ZoomColumn];
+            return p_Applet.CallChildApplet(l_Column.Zoom, null, l_Value);
         }
 
         public string KeyColumn
@@ -203,7 +257,8 @@ namespace Welririx.UI.Web.Controls
                 foreach (GridColumn l_Column in l_Columns)
                 {
                     object l_Value = l_Row.Value.Table.Columns.Contains(l_Column.Bind) ? l_Row.Value[l_Column.Bind] : null;
-                    p_Writer.Write("<td>" + Encode(CellText(l_Value)) + "</td>");
+                    string l_Text = Encode(CellText(l_Value));
+                    p_Writer.Write("<td>" + (l_Column.Zoom != "" && l_Text != "" ? EventButton("zoom|" + l_Column.ID + "|" + l_Row.Key, l_Text, "wLink") : l_Text) + "</td>");
                 }
                 p_Writer.Write("</tr>");
             }

@@ -66,7 +66,11 @@ namespace Welririx.UI.Web.Controls
                 l_Result += Applet.InvokeRule(l_Call.Key, l_Call.Value);
             }
             string l_Event = Request.HttpMethod == "POST" ? (Request.Form["__wevent"] ?? Request.Form["__weventtarget"]) : null;
-            if (l_Event == "__close")
+            if (l_Event != null && l_Event.StartsWith("__msg|"))
+            {
+                l_Result += Applet.PressMessageBox(l_Event.Substring(6));
+            }
+            else if (l_Event == "__close")
             {
                 Applet.CloseWindow();
             }
@@ -76,7 +80,11 @@ namespace Welririx.UI.Web.Controls
                 string l_Argument = l_Bar < 0 ? null : l_Event.Substring(l_Bar + 1);
                 WControl l_Control = FindByKey(l_Bar < 0 ? l_Event : l_Event.Substring(0, l_Bar)) as WControl;
                 string l_Rule = l_Control == null ? null : l_Control.GetRule(l_Argument);
-                if (!string.IsNullOrEmpty(l_Rule))
+                if (l_Control is Grid && l_Argument != null && l_Argument.StartsWith("zoom|"))
+                {
+                    l_Result += ((Grid)l_Control).Zoom(Applet, l_Argument);
+                }
+                else if (!string.IsNullOrEmpty(l_Rule))
                 {
                     Applet.VContext.SourceID = Applet.GetDecoratedName(l_Control.ID);
                     l_Result += Applet.InvokeRule(l_Rule, l_Argument == null ? new object[0] : new object[] { l_Argument });
@@ -223,6 +231,17 @@ namespace Welririx.UI.Web.Controls
             foreach (string l_Message in m_Messages)
             {
                 l_Html.Append("<div class=\"wError\">").Append(HttpUtility.HtmlEncode(l_Message)).Append("</div>");
+            }
+            VisualApplet.MessageBox l_Box = Applet.PendingMessageBox;
+            if (l_Box != null)
+            {
+                l_Html.Append("<div class=\"wMsg\" id=\"wMessageBox\">").Append(l_Box.Title == null ? "" : "<b>" + HttpUtility.HtmlEncode(l_Box.Title) + "</b><br/>")
+                      .Append("<span id=\"wMessageText\">").Append(HttpUtility.HtmlEncode(l_Box.Text)).Append("</span><br/>");
+                foreach (string l_Button in l_Box.Buttons)
+                {
+                    l_Html.Append("<button type=\"submit\" name=\"__wevent\" value=\"__msg|").Append(l_Button).Append("\">").Append(l_Button).Append("</button> ");
+                }
+                l_Html.Append("</div>");
             }
             if (Form != null) Form.Controls.AddAt(0, new LiteralControl(l_Html.ToString()));
         }

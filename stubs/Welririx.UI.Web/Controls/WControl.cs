@@ -78,6 +78,41 @@ namespace Welririx.UI.Web.Controls
             if (l_Page != null) l_Page.RecordAdded(this, p_Control, p_Index);
         }
 
+        /// <summary>Name of the applet method a click on the shown value raises (a zoom).</summary>
+        public string InfoViewer
+        {
+            get { return Get("InfoViewer", ""); }
+            set { Set("InfoViewer", value); }
+        }
+
+        /// <summary>Path of the value shown: a CompList ID, then properties.</summary>
+        public string Bind
+        {
+            get { return Get("Bind", ""); }
+            set { Set("Bind", value); }
+        }
+
+        /// <summary>Follows the Bind path from the applet's CompList; false when it does not resolve.</summary>
+        protected bool TryGetBound(out object p_Value, out System.Reflection.PropertyInfo p_Property, out object p_Owner)
+        {
+            p_Value = null;
+            p_Property = null;
+            p_Owner = null;
+            Page l_Page = Page as Page;
+            string[] l_Path = Bind.Split('.');
+            if (l_Page == null || l_Page.Applet == null || Bind == "") return false;
+            object l_Current = l_Page.Applet.CompList.GetByID(l_Path[0]);
+            for (int i = 1; i < l_Path.Length && l_Current != null; i++)
+            {
+                p_Owner = l_Current;
+                p_Property = l_Current.GetType().GetProperty(l_Path[i]);
+                if (p_Property == null) return false;
+                l_Current = p_Property.GetValue(l_Current, null);
+            }
+            p_Value = l_Current;
+            return l_Path.Length > 1 && p_Property != null;
+        }
+
         protected static string Encode(string p_Text)
         {
             return HttpUtility.HtmlEncode(p_Text ?? "");
