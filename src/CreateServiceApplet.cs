@@ -1443,9 +1443,8 @@ namespace Welririx.Billing
                     DataRow[] arrServicePosition = dtServicePosition.Select(strFilter);
                     if (arrServicePosition.Length > 0)
                     {
-                        // The existing row at the current index is removed and a replacement row
-                        // is appended. AddServicePositionInformationRow then numbers the new row
-                        // by the table's row count at that moment, not by the removed index.
+                        // The existing row at the current index is removed; the replacement row
+                        // takes its place and its index below.
                         dtServicePosition.Rows[iCurrentPosition].Delete();
                         dtServicePosition.AcceptChanges();
                     }
@@ -1455,6 +1454,14 @@ namespace Welririx.Billing
                     if (objService != null)
                     {
                         res += AddServicePositionInformationRow(objService.StartDateTime.Date, p_iAddressKey, p_iPosition, p_strAddress, p_bIsNewAddressPosition);
+                        DataRow drAdded = dtServicePosition.Rows[dtServicePosition.Rows.Count - 1];
+                        object[] arrAddedValues = drAdded.ItemArray;
+                        arrAddedValues[0] = iCurrentPosition;
+                        dtServicePosition.Rows.Remove(drAdded);
+                        DataRow drReplacement = dtServicePosition.NewRow();
+                        drReplacement.ItemArray = arrAddedValues;
+                        dtServicePosition.Rows.InsertAt(drReplacement, iCurrentPosition);
+                        dtServicePosition.AcceptChanges();
                     }
                     else
                     {
@@ -1964,7 +1971,7 @@ namespace Welririx.Billing
             // handlers stay on the current page.
             if (res.IsSuccess)
             {
-                if (bIsValid)
+                if (bIsValid && bIsUpdated)
                 {
                     res += UpdateServicePositionInformationRow(p_iCurrentPositionIndex);
                 }

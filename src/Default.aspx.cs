@@ -52,7 +52,8 @@ namespace Welririx.Billing
             }
             l_Html.Append("</select></p><p>");
             l_Html.Append("<button name=\"open\" value=\"listing\">Account services listing</button> ");
-            l_Html.Append("<button name=\"open\" value=\"sample\">Trade waste sample listing</button></p><p>For the service: ");
+            l_Html.Append("<button name=\"open\" value=\"sample\">Trade waste sample listing</button> ");
+            l_Html.Append("<button name=\"open\" value=\"create\">Add service</button></p><p>For the service: ");
             l_Html.Append("<button name=\"open\" value=\"viewer\">Service info viewer</button></p>");
             litStart.Text = l_Html.ToString();
         }
@@ -67,6 +68,8 @@ namespace Welririx.Billing
                     return p_Session.Open("Welririx.Billing.AccountServicesListingApplet", null, l_StartPage, new object[] { p_AccountKey, "" });
                 case "sample":
                     return p_Session.Open("Welririx.Billing.AccountServicesListingApplet", null, l_StartPage, new object[] { p_AccountKey, "TradeWasteSample" });
+                case "create":
+                    return p_Session.Open("Welririx.Billing.CreateServiceApplet", null, l_StartPage, new object[] { p_AccountKey });
                 case "viewer":
                     return p_Session.Open("Welririx.Billing.AccountServiceInfoViewerApplet", null, l_StartPage, new object[] { p_ServiceKey });
                 default:

@@ -6,7 +6,6 @@ using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Utilities;
 using Welririx.Search;
 using Welririx.Addresses;
 

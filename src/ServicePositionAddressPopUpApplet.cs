@@ -5,7 +5,6 @@ namespace Welririx.Billing
 	using Welririx.Addresses;
 	using Welririx.Search;
 	using Welririx.Core.Business;
-	using Welririx.Addresses.Enums;
 
 	/// <summary>
 	/// Summary description for ServicePositionAddressPopUpApplet.	

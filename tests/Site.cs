@@ -39,10 +39,31 @@ namespace Welririx.Billing.Tests
         public string Click(string p_Event, params string[] p_NamesAndValues)
         {
             Dictionary<string, string> l_Fields = FormFields();
-            for (int i = 0; i + 1 < p_NamesAndValues.Length; i += 2) l_Fields[p_NamesAndValues[i]] = p_NamesAndValues[i + 1];
+            for (int i = 0; i + 1 < p_NamesAndValues.Length; i += 2) l_Fields[FieldName(p_NamesAndValues[i])] = p_NamesAndValues[i + 1];
             l_Fields["__wevent"] = p_Event;
             string l_Action = HttpUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             return Read(m_Client.PostAsync(new Uri(Address, l_Action), new FormUrlEncodedContent(l_Fields)).Result);
+        }
+
+        /// <summary>The posted name of a field given by its name or by the ID it ends with.</summary>
+        private string FieldName(string p_Name)
+        {
+            foreach (Match l_Name in Regex.Matches(Html, "name=\"([^\"]*)\""))
+            {
+                string l_Field = HttpUtility.HtmlDecode(l_Name.Groups[1].Value);
+                if (l_Field == p_Name || l_Field.EndsWith("$" + p_Name)) return l_Field;
+            }
+            return p_Name;
+        }
+
+        /// <summary>The text of the message box shown, or null.</summary>
+        public string MessageBox
+        {
+            get
+            {
+                Match l_Match = Regex.Match(Html, "<span id=\"wMessageText\">([^<]*)</span>");
+                return l_Match.Success ? HttpUtility.HtmlDecode(l_Match.Groups[1].Value) : null;
+            }
         }
 
         private Dictionary<string, string> FormFields()
@@ -54,10 +75,27 @@ namespace Welririx.Billing.Tests
                 string l_Name = Attribute(l_Tag, "name");
                 string l_Type = Attribute(l_Tag, "type") ?? "text";
                 if (l_Name == null || l_Type == "submit") continue;
-                if ((l_Type == "radio" || l_Type == "checkbox") && !l_Tag.Contains(" checked")) continue;
+                if ((l_Type == "radio" || l_Type == "checkbox") && !l_Tag.Contains(" checked") || l_Tag.Contains(" disabled")) continue;
                 l_Fields[l_Name] = Attribute(l_Tag, "value") ?? (l_Type == "checkbox" ? "on" : "");
             }
+            foreach (Match l_Select in Regex.Matches(Html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                Match l_Option = Regex.Match(l_Select.Groups[2].Value, "<option value=\"([^\"]*)\" selected");
+                if (!l_Option.Success) l_Option = Regex.Match(l_Select.Groups[2].Value, "<option value=\"([^\"]*)\"");
+                if (l_Option.Success) l_Fields[l_Select.Groups[1].Value] = HttpUtility.HtmlDecode(l_Option.Groups[1].Value);
+            }
             return l_Fields;
+        }
+
+        /// <summary>The page's text without tags, values of text boxes in brackets.</summary>
+        public string Text
+        {
+            get
+            {
+                string l_Text = Regex.Replace(Html, "<style.*?</style>|<input type=\"hidden\"[^>]*>", "", RegexOptions.Singleline);
+                l_Text = Regex.Replace(l_Text, "<input[^>]*value=\"([^\"]*)\"[^>]*>", "[$1]");
+                return Regex.Replace(HttpUtility.HtmlDecode(Regex.Replace(l_Text, "<[^>]+>", " ")), "\\s+", " ");
+            }
         }
 
         private static string Attribute(string p_Tag, string p_Name)

@@ -21,6 +21,12 @@ namespace Welririx.AssetManagement
     public class Asset
     {
         public int AssetKey { get; set; }
+
+        /// <summary>The meter ID of the asset.</summary>
+        public string ID
+        {
+            get { return BillingData.Str(BillingData.Row("Meter", "AssetKey", AssetKey), "ID"); }
+        }
     }
 
     public interface ILocationHistory
@@ -100,6 +106,49 @@ namespace Welririx.AssetManagement
         public IEnumerator GetEnumerator()
         {
             return m_Items.GetEnumerator();
+        }
+    }
+}
+
+namespace Welririx.AssetManagement
+{
+    using System.Linq;
+    using Welririx.Billing;
+    using Welririx.Core;
+    using Welririx.Core.Data;
+
+    public class AssetTypeOfLocation
+    {
+        public int AssetType { get; set; }
+    }
+
+    public interface IAssetLocation
+    {
+        IAddress Address { get; }
+        AssetTypeOfLocation AssetType { get; }
+        int Position { get; }
+        Result GetMaxPosition();
+    }
+
+    /// <summary>The places at an address where meters of a kind stand, one per position (table AssetLocation).</summary>
+    public class AssetLocation : IAssetLocation
+    {
+        public AssetLocation()
+        {
+            Address = new Address();
+            AssetType = new AssetTypeOfLocation();
+        }
+
+        public IAddress Address { get; private set; }
+        public AssetTypeOfLocation AssetType { get; private set; }
+        public int Position { get; private set; }
+
+        /// <summary>The highest position at the address for the asset type; no data when there is none.</summary>
+        public Result GetMaxPosition()
+        {
+            Position = BillingData.Rows("AssetLocation", "AddressKey", Address.AddressKey)
+                .Where(r => BillingData.Int(r, "AssetType") == AssetType.AssetType).Select(r => BillingData.Int(r, "Position")).DefaultIfEmpty(0).Max();
+            return Position == 0 ? Result.NoDataFound : Result.Success;
         }
     }
 }

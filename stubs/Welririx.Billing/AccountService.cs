@@ -20,7 +20,10 @@ namespace Welririx.Billing
         double ServiceField2Value { get; set; }
         double ServiceField3Value { get; set; }
         AccountServicePositionCollection AccountServicePositions { get; }
+        IAccount Account { get; }
         Result LoadByKey();
+        Result GetActiveAccountService(int p_AccountKey, int p_ServiceDefinitionKey);
+        Result CreateAccountService(IAccountServicePosition p_UseForDaysPosition);
     }
 
     public class AccountService : IAccountService
@@ -33,7 +36,10 @@ namespace Welririx.Billing
             ServiceClass1 = new ServiceClass();
             Area = new ServiceArea();
             AccountServicePositions = new AccountServicePositionCollection();
+            Account = new Account();
         }
+
+        public IAccount Account { get; private set; }
 
         public int AccountServiceKey { get; set; }
         public int AccountKey { get; set; }
@@ -49,11 +55,81 @@ namespace Welririx.Billing
         public double ServiceField3Value { get; set; }
         public AccountServicePositionCollection AccountServicePositions { get; private set; }
 
+        /// <summary>Whether a row is a service in force: not stopped before today.</summary>
+        internal static bool IsActive(DataRow p_Row)
+        {
+            DateTime l_Stop = BillingData.Date(p_Row, "StopDateTime");
+            return l_Stop == DateTime.MinValue || l_Stop >= DateTime.Today;
+        }
+
+        /// <summary>Takes the key of the account's active service of the definition; 0 when there is none.</summary>
+        public Result GetActiveAccountService(int p_AccountKey, int p_ServiceDefinitionKey)
+        {
+            AccountServiceKey = 0;
+            foreach (DataRow l_Row in BillingData.Rows("AccountService", "AccountKey", p_AccountKey))
+            {
+                DataRow l_Options = BillingData.Row("ServiceOptions", "ServiceOptionsKey", BillingData.Int(l_Row, "ServiceOptionsKey"));
+                if (IsActive(l_Row) && BillingData.Int(l_Options, "ServiceDefinitionKey") == p_ServiceDefinitionKey)
+                {
+                    AccountServiceKey = BillingData.Int(l_Row, "AccountServiceKey");
+                    return Result.Success;
+                }
+            }
+            return Result.NoDataFound;
+        }
+
+        /// <summary>
+        /// Adds the service for its account with its positions, and writes the cleared
+        /// use-for-days flag of the account's stored position.
+        /// </summary>
+        public Result CreateAccountService(IAccountServicePosition p_UseForDaysPosition)
+        {
+            if (Account.AccountKey <= 1 || ServiceOptions.ServiceDefinition.ServiceDefinitionKey <= 1)
+            {
+                return new Result(this, 1, ResultSeverity.Error, "The service has no account or definition");
+            }
+            lock (BillingData.SyncRoot)
+            {
+                DataRow l_Row = BillingData.NewRow("AccountService", "AccountServiceKey");
+                AccountServiceKey = BillingData.Int(l_Row, "AccountServiceKey");
+                AccountKey = Account.AccountKey;
+                BillingData.Set(l_Row, "AccountKey", AccountKey);
+                BillingData.Set(l_Row, "ServiceOptionsKey", ServiceOptions.ServiceOptionsKey);
+                Write(l_Row);
+                foreach (AccountServicePosition l_Position in AccountServicePositions)
+                {
+                    l_Position.AccountServiceKey = AccountServiceKey;
+                    l_Position.Insert();
+                }
+                if (p_UseForDaysPosition != null && p_UseForDaysPosition.AccountServicePositionKey > 1)
+                {
+                    DataRow l_Stored = BillingData.Row("AccountServicePosition", "AccountServicePositionKey", p_UseForDaysPosition.AccountServicePositionKey);
+                    if (l_Stored != null) BillingData.Set(l_Stored, "UseForDaysBetweenReadings", p_UseForDaysPosition.UseForDaysBetweenReadings);
+                }
+            }
+            return Result.Success;
+        }
+
+        /// <summary>Writes the service's own values to its row.</summary>
+        internal void Write(DataRow p_Row)
+        {
+            BillingData.Set(p_Row, "StartDateTime", StartDateTime);
+            BillingData.Set(p_Row, "StopDateTime", StopDateTime);
+            BillingData.Set(p_Row, "StatusCode", Status.Code);
+            BillingData.Set(p_Row, "ServiceClass1Code", ServiceClass1.Code);
+            BillingData.Set(p_Row, "AreaCode", Area.Code);
+            BillingData.Set(p_Row, "ServiceField1Value", ServiceField1Value);
+            BillingData.Set(p_Row, "ServiceField2Value", ServiceField2Value);
+            BillingData.Set(p_Row, "ServiceField3Value", ServiceField3Value);
+        }
+
         public Result LoadByKey()
         {
             DataRow l_Row = BillingData.Row("AccountService", "AccountServiceKey", AccountServiceKey);
             if (l_Row == null) return new Result(this, 1, ResultSeverity.Error, "Account service " + AccountServiceKey + " not found");
             AccountKey = BillingData.Int(l_Row, "AccountKey");
+            Account.AccountKey = AccountKey;
+            Account.LoadByKey();
             StartDateTime = BillingData.Date(l_Row, "StartDateTime");
             StopDateTime = BillingData.Date(l_Row, "StopDateTime");
             Status.Read(BillingData.Str(l_Row, "StatusCode"));

@@ -28,7 +28,7 @@ namespace Welririx.Billing
             {
                 AccountService l_Service = new AccountService { AccountServiceKey = BillingData.Int(l_Row, "AccountServiceKey") };
                 l_Result += l_Service.LoadByKey();
-                if ((l_Service.ServiceOptions.AssetType != ServiceDefinitionAssetType.None) == p_AssetOrNonAsset) m_Items.Add(l_Service);
+                if (((int)l_Service.ServiceOptions.AssetType > 1) == p_AssetOrNonAsset) m_Items.Add(l_Service);
             }
             return l_Result.IsSuccess && m_Items.Count == 0 ? l_Result + Result.NoDataFound : l_Result;
         }

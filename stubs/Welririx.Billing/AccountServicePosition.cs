@@ -3,6 +3,7 @@
 namespace Welririx.Billing
 {
     using System;
+    using System.Collections;
     using System.Collections.Generic;
     using System.Data;
     using Welririx.Core;
@@ -20,7 +21,9 @@ namespace Welririx.Billing
         bool IncludeUsageHistoryInBillOutput { get; set; }
         bool IsGraphable { get; set; }
         bool HideReadingsOnBill { get; set; }
+        double WinterAverage { get; set; }
         Result LoadByKey();
+        Result GetUseForDaysServicePosition(int p_AccountKey);
     }
 
     public class AccountServicePosition : IAccountServicePosition
@@ -41,6 +44,48 @@ namespace Welririx.Billing
         public bool IncludeUsageHistoryInBillOutput { get; set; }
         public bool IsGraphable { get; set; }
         public bool HideReadingsOnBill { get; set; }
+        public double WinterAverage { get; set; }
+
+        /// <summary>Loads the position of the account's services in force that is used for days between readings.</summary>
+        public Result GetUseForDaysServicePosition(int p_AccountKey)
+        {
+            foreach (DataRow l_Service in BillingData.Rows("AccountService", "AccountKey", p_AccountKey))
+            {
+                if (!AccountService.IsActive(l_Service)) continue;
+                foreach (DataRow l_Row in BillingData.Rows("AccountServicePosition", "AccountServiceKey", BillingData.Int(l_Service, "AccountServiceKey")))
+                {
+                    if (BillingData.Bool(l_Row, "UseForDaysBetweenReadings"))
+                    {
+                        Read(l_Row);
+                        return Result.Success;
+                    }
+                }
+            }
+            return Result.NoDataFound;
+        }
+
+        /// <summary>Adds the position as a new row of its service.</summary>
+        internal void Insert()
+        {
+            DataRow l_Row = BillingData.NewRow("AccountServicePosition", "AccountServicePositionKey");
+            AccountServicePositionKey = BillingData.Int(l_Row, "AccountServicePositionKey");
+            Write(l_Row);
+        }
+
+        internal void Write(DataRow p_Row)
+        {
+            BillingData.Set(p_Row, "AccountServiceKey", AccountServiceKey);
+            BillingData.Set(p_Row, "AddressKey", Address.AddressKey);
+            BillingData.Set(p_Row, "Position", Position);
+            BillingData.Set(p_Row, "StartDateTime", StartDateTime);
+            BillingData.Set(p_Row, "StopDateTime", StopDateTime);
+            BillingData.Set(p_Row, "WinterAverage", WinterAverage);
+            BillingData.Set(p_Row, "IsSubtractive", IsSubtractive);
+            BillingData.Set(p_Row, "UseForDaysBetweenReadings", UseForDaysBetweenReadings);
+            BillingData.Set(p_Row, "IncludeUsageHistoryInBillOutput", IncludeUsageHistoryInBillOutput);
+            BillingData.Set(p_Row, "IsGraphable", IsGraphable);
+            BillingData.Set(p_Row, "HideReadingsOnBill", HideReadingsOnBill);
+        }
 
         public Result LoadByKey()
         {
@@ -63,12 +108,41 @@ namespace Welririx.Billing
             IncludeUsageHistoryInBillOutput = BillingData.Bool(p_Row, "IncludeUsageHistoryInBillOutput");
             IsGraphable = BillingData.Bool(p_Row, "IsGraphable");
             HideReadingsOnBill = BillingData.Bool(p_Row, "HideReadingsOnBill");
+            WinterAverage = BillingData.Dbl(p_Row, "WinterAverage");
         }
     }
 
     /// <summary>The positions of an account service.</summary>
-    public class AccountServicePositionCollection : List<IAccountServicePosition>
+    public class AccountServicePositionCollection : IEnumerable
     {
+        private readonly List<IAccountServicePosition> m_Items = new List<IAccountServicePosition>();
+
+        public int Count
+        {
+            get { return m_Items.Count; }
+        }
+
+        public IAccountServicePosition this[int p_Index]
+        {
+            get { return m_Items[p_Index]; }
+        }
+
+        public Result Add(IAccountServicePosition p_Position)
+        {
+            m_Items.Add(p_Position);
+            return Result.Success;
+        }
+
+        public void Clear()
+        {
+            m_Items.Clear();
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return m_Items.GetEnumerator();
+        }
+
         internal void LoadForService(int p_AccountServiceKey)
         {
             Clear();

@@ -19,6 +19,25 @@ namespace Welririx.Core
             return int.TryParse(p_Value.ToString().Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out l_Int) ? l_Int : 0;
         }
 
+        public static double CastToDouble(object p_Value)
+        {
+            if (p_Value == null || p_Value is DBNull) return 0;
+            if (p_Value is IConvertible && !(p_Value is string))
+            {
+                try { return Convert.ToDouble(p_Value, CultureInfo.InvariantCulture); }
+                catch (Exception) { return 0; }
+            }
+            double l_Double;
+            return double.TryParse(p_Value.ToString().Trim(), NumberStyles.Float, CultureInfo.CurrentCulture, out l_Double) ? l_Double : 0;
+        }
+
+        /// <summary>"true", "yes", "on" and "1" are true, whatever the case; anything else is false.</summary>
+        public static bool StringToBoolean(string p_Value)
+        {
+            string l_Value = (p_Value ?? "").Trim().ToLowerInvariant();
+            return l_Value == "true" || l_Value == "yes" || l_Value == "on" || l_Value == "1";
+        }
+
         public static string CastToString(object p_Value)
         {
             return (p_Value == null || p_Value is DBNull) ? "" : Convert.ToString(p_Value, CultureInfo.InvariantCulture);

@@ -17,6 +17,7 @@ namespace Welririx.MeterManagement.Water
         int SequenceNumber { get; }
         Route Route { get; }
         Result Load(DBOperativeCollection p_Conditions);
+        Result GetRouteAddressInformation(int p_AddressKey, int p_Position);
     }
 
     public class RouteAddresses : IRouteAddresses
@@ -28,6 +29,15 @@ namespace Welririx.MeterManagement.Water
 
         public int SequenceNumber { get; private set; }
         public Route Route { get; private set; }
+
+        /// <summary>Loads the route address of the address and position.</summary>
+        public Result GetRouteAddressInformation(int p_AddressKey, int p_Position)
+        {
+            DBOperativeCollection l_Conditions = new DBOperativeCollection();
+            l_Conditions.Add(new IDOperativeByCommonID("MeterManagement.Water", "RouteAddresses.Address.AddressKey", ComparisonOperator.Equal, p_AddressKey));
+            l_Conditions.Add(new IDOperativeByCommonID("MeterManagement.Water", "RouteAddresses.Position", ComparisonOperator.Equal, p_Position));
+            return Load(l_Conditions);
+        }
 
         /// <summary>Loads the first route address that meets the conditions.</summary>
         public Result Load(DBOperativeCollection p_Conditions)

@@ -109,6 +109,7 @@ namespace Welririx.UI.Web
         /// <summary>Shows the page for this applet: the browser goes there when the request ends.</summary>
         public Result OpenModalWindow(string p_Url, int p_Width, int p_Height, string p_Title)
         {
+            Views.Remove(System.IO.Path.GetFileName(p_Url));
             WindowUrl = p_Url;
             WindowTitle = p_Title;
             NeedsInitialLoad = true;
@@ -183,6 +184,40 @@ namespace Welririx.UI.Web
             return ShowMessageBox(p_Text, null, null, "Ok");
         }
 
+        public Result OpenMessageBox(string p_Text, CmdShowMessageBox.MessageBoxType p_Type)
+        {
+            return ShowMessageBox(p_Text, null, null, Buttons(p_Type, CmdShowMessageBox.MessageBoxButton.Ok));
+        }
+
+        public Result OpenMessageBox(string p_Text, CmdShowMessageBox.MessageBoxType p_Type, string p_Title)
+        {
+            return ShowMessageBox(p_Text, p_Title, null, Buttons(p_Type, CmdShowMessageBox.MessageBoxButton.Ok));
+        }
+
+        public Result OpenMessageBox(string p_Text, CmdShowMessageBox.MessageBoxType p_Type, string p_Title, string p_Icon, EventDelegate p_Delegate, object p_Argument)
+        {
+            return ShowMessageBox(p_Text, p_Title, p_Delegate, Buttons(p_Type, CmdShowMessageBox.MessageBoxButton.Ok));
+        }
+
+        /// <summary>A message box whose button press calls the delegate with "Yes", "No", "Cancel" or "Ok".</summary>
+        public Result OpenMessageBox(string p_Text, CmdShowMessageBox.MessageBoxType p_Type, EventDelegate p_Delegate, CmdShowMessageBox.MessageBoxButton p_Button)
+        {
+            return ShowMessageBox(p_Text, null, p_Delegate, Buttons(p_Type, p_Button));
+        }
+
+        public Result OpenMessageBox(string p_Text, CmdShowMessageBox.MessageBoxType p_Type, AppletEventMethod p_Method, CmdShowMessageBox.MessageBoxButton p_Button)
+        {
+            return ShowMessageBox(p_Text, null, new EventDelegate(p_Method), Buttons(p_Type, p_Button));
+        }
+
+        /// <summary>Yes/No boxes ask; any other box has Ok, or Yes and No when its buttons say YesNo.</summary>
+        private static string[] Buttons(CmdShowMessageBox.MessageBoxType p_Type, CmdShowMessageBox.MessageBoxButton p_Button)
+        {
+            if (p_Type == CmdShowMessageBox.MessageBoxType.YesNoCancel) return new[] { "Yes", "No", "Cancel" };
+            if (p_Type == CmdShowMessageBox.MessageBoxType.YesNo || p_Button == CmdShowMessageBox.MessageBoxButton.YesNo) return new[] { "Yes", "No" };
+            return new[] { "Ok" };
+        }
+
         internal Result ShowMessageBox(string p_Text, string p_Title, EventDelegate p_Delegate, params string[] p_Buttons)
         {
             PendingMessageBox = new MessageBox { Text = p_Text, Title = p_Title, Delegate = p_Delegate, Buttons = p_Buttons };
@@ -203,6 +238,60 @@ namespace Welririx.UI.Web
             public string Title;
             public EventDelegate Delegate;
             public string[] Buttons;
+        }
+
+        /// <summary>Shows another page of this applet: a new showing, with InitialLoad.</summary>
+        public Result SetViewPage(string p_Url)
+        {
+            Views.Remove(System.IO.Path.GetFileName(p_Url));
+            WindowUrl = p_Url;
+            NeedsInitialLoad = true;
+            AppletSession.Current.NavigateUrl = WindowAddress;
+            return Result.Success;
+        }
+
+        /// <summary>Checks the required and formatted controls of the page; each that fails shows its message.</summary>
+        public bool ValidatePageControls()
+        {
+            bool l_Valid = true;
+            foreach (WControl l_Control in Welririx.UI.Web.Controls.Page.WControls(Page))
+            {
+                if (l_Control.Visible && l_Control.Enabled && !l_Control.Validate()) l_Valid = false;
+            }
+            return l_Valid;
+        }
+
+        public Result SetValidationMessage(string p_ID, string p_Message)
+        {
+            WControl l_Control = FindControl(p_ID) as WControl;
+            if (l_Control == null) return new Result(this, 1, ResultSeverity.Error, "Control " + p_ID + " not found");
+            l_Control.ValidationMessage = p_Message;
+            return Result.Success;
+        }
+
+        public Result SetControlValue(string p_ID, object p_Value)
+        {
+            WControl l_Control = FindControl(p_ID) as WControl;
+            if (l_Control == null) return new Result(this, 1, ResultSeverity.Error, "Control " + p_ID + " not found");
+            l_Control.SetValue(p_Value);
+            return Result.Success;
+        }
+
+        /// <summary>As SetControlValue: the control whose whole ID, plain or decorated, is given.</summary>
+        public Result SetControlValueContaining(string p_ID, object p_Value)
+        {
+            return SetControlValue(p_ID, p_Value);
+        }
+
+        /// <summary>As GetControlValue: the control whose whole ID, plain or decorated, is given.</summary>
+        public object GetControlValueContaining(string p_ID)
+        {
+            return GetControlValue(p_ID);
+        }
+
+        public object GetControlValContaining(string p_ID)
+        {
+            return GetControlValue(p_ID);
         }
 
         public string GetDecoratedName(string p_ID)

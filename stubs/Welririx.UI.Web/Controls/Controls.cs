@@ -2,10 +2,21 @@
 namespace Welririx.UI.Web.Controls
 {
     using System.Web.UI;
+    using Welririx.Core;
 
     /// <summary>Text, or a link when it names a click rule.</summary>
     public class Label : WControl
     {
+        internal override void SetValue(object p_Value)
+        {
+            Text = Converter.CastToString(p_Value);
+        }
+
+        internal override object GetValue()
+        {
+            return Text;
+        }
+
         public string Text
         {
             get { return Get("Text", ""); }
@@ -28,7 +39,7 @@ namespace Welririx.UI.Web.Controls
         {
             if (!Visible) return;
             string l_Text = SetInnerHtml ? Text : Encode(Text);
-            if (GetRule(null) != "" && Enabled) p_Writer.Write(EventButton(null, l_Text, "wLink"));
+            if (GetRule(null) != "" && Enabled && InfoViewerEnabled) p_Writer.Write(EventButton(null, l_Text, "wLink"));
             else p_Writer.Write("<span id=\"" + ClientID + "\">" + l_Text + "</span>");
         }
     }
@@ -215,6 +226,83 @@ namespace Welririx.UI.Web.Controls
                 l_Html = l_Html.Replace("{" + i + "}", Labels[i].SetInnerHtml ? Labels[i].Text : Encode(Labels[i].Text));
             }
             p_Writer.Write("<span class=\"wTextTemplate\" id=\"" + ClientID + "\">" + l_Html + "</span>");
+        }
+    }
+}
+
+namespace Welririx.UI.Web.Controls
+{
+    using System.Collections.Specialized;
+    using System.Web.UI;
+    using Welririx.Core;
+
+    /// <summary>A check box; a click raises its rule where it names one.</summary>
+    public class CheckBox : WControl
+    {
+        public bool Checked
+        {
+            get { return Get("Checked", false); }
+            set { Set("Checked", value); }
+        }
+
+        public string Text
+        {
+            get { return Get("Text", ""); }
+            set { Set("Text", value); }
+        }
+
+        internal override void LoadPosted(NameValueCollection p_Form)
+        {
+            if (p_Form[UniqueID + "$shown"] != null && Enabled) Checked = p_Form[UniqueID] != null;
+        }
+
+        internal override object GetValue()
+        {
+            return Checked;
+        }
+
+        internal override void SetValue(object p_Value)
+        {
+            Checked = Converter.CastToString(p_Value) == "True";
+        }
+
+        protected override void Render(HtmlTextWriter p_Writer)
+        {
+            if (!Visible) return;
+            p_Writer.Write("<span class=\"wCheck\"><input type=\"hidden\" name=\"" + UniqueID + "$shown\" value=\"1\"/><input type=\"checkbox\" id=\"" + ClientID + "\" name=\"" + UniqueID + "\""
+                + (Checked ? " checked" : "") + (Enabled ? "" : " disabled")
+                + (ClickRuleId != "" ? " onclick=\"document.getElementById('__weventtarget').value='" + UniqueID + "';this.form.submit()\"" : "")
+                + "/><label for=\"" + ClientID + "\">" + Encode(Text) + "</label></span>");
+        }
+    }
+
+    /// <summary>The layout of a search: the component that searches, the criteria box and the result grid.</summary>
+    public class SearchGridLayout : WControl
+    {
+        public string Moniker
+        {
+            get { return Get("Moniker", ""); }
+            set { Set("Moniker", value); }
+        }
+
+        public string CriteriaID
+        {
+            get { return Get("CriteriaID", ""); }
+            set { Set("CriteriaID", value); }
+        }
+
+        public string GridID
+        {
+            get { return Get("GridID", ""); }
+            set { Set("GridID", value); }
+        }
+
+        protected override void Render(HtmlTextWriter p_Writer)
+        {
+            if (!Visible) return;
+            p_Writer.Write("<div id=\"" + ClientID + "\">");
+            RenderChildren(p_Writer);
+            p_Writer.Write("</div>");
         }
     }
 }

@@ -72,12 +72,6 @@ namespace Welririx.UI.Web.Controls
             set { Set("MaxLength", value); }
         }
 
-        public bool Required
-        {
-            get { return Get("Required", false); }
-            set { Set("Required", value); }
-        }
-
         public string Moniker
         {
             get { return Get("Moniker", ""); }
@@ -168,10 +162,32 @@ namespace Welririx.UI.Web.Controls
             }
         }
 
+        internal override string Caption
+        {
+            get { return LabelText != "" ? LabelText : ID; }
+        }
+
+        /// <summary>Required boxes need text; date and number boxes need a date or number.</summary>
+        internal override bool Validate()
+        {
+            string l_Text = DisplayText.Trim();
+            DateTime l_Date;
+            double l_Number;
+            if (l_Text == "") ValidationMessage = Required ? Caption + ": a value is required" : "";
+            else if ((FormatType == TextFormats.Date || FormatType == TextFormats.DateTime || FormatType == TextFormats.ShortDateTime) && !DateTime.TryParse(l_Text, out l_Date)) ValidationMessage = Caption + ": not a date";
+            else if ((FormatType == TextFormats.Integer || FormatType == TextFormats.Double || FormatType == TextFormats.Number || FormatType == TextFormats.DecimalValue || FormatType == TextFormats.Balance) && !double.TryParse(l_Text, out l_Number)) ValidationMessage = Caption + ": not a number";
+            return ValidationMessage == "";
+        }
+
+        internal override void SetValue(object p_Value)
+        {
+            Text = p_Value is DateTime ? Format(p_Value) : Converter.CastToString(p_Value);
+        }
+
         internal override object GetValue()
         {
             string l_Text = DisplayText;
-            return (FormatType == TextFormats.Date || FormatType == TextFormats.DateTime || FormatType == TextFormats.ShortDateTime) && l_Text.Trim() == "" ? null : l_Text;
+            return FormatType == TextFormats.Date && l_Text.Trim() == "" ? null : l_Text;
         }
 
         protected override void Render(HtmlTextWriter p_Writer)
@@ -180,7 +196,7 @@ namespace Welririx.UI.Web.Controls
             string l_Text = DisplayText;
             p_Writer.Write("<span class=\"wEdit\">");
             if (LabelText != "") p_Writer.Write("<label for=\"" + ClientID + "\" title=\"" + Encode(LabelTip) + "\">" + Encode(LabelText) + "</label> ");
-            if (InfoViewer != "" && l_Text != "")
+            if (InfoViewer != "" && l_Text != "" && InfoViewerEnabled)
             {
                 p_Writer.Write(EventButton("zoom", Encode(l_Text), "wLink"));
             }

@@ -18,6 +18,18 @@ namespace Welririx.UI.Web.Controls
         private bool m_Recording;
         private readonly List<string> m_Messages = new List<string>();
 
+        /// <summary>Carries out a command of the applet on the controls of the response.</summary>
+        public Result AddCommand(Command p_Command)
+        {
+            p_Command.Apply(this);
+            return Result.Success;
+        }
+
+        public CommandCollection Commands
+        {
+            get { return new CommandCollection(this); }
+        }
+
         /// <summary>The applet this page shows.</summary>
         public VisualApplet Applet { get; private set; }
 
@@ -43,7 +55,11 @@ namespace Welririx.UI.Web.Controls
             Restore();
             if (Request.HttpMethod == "POST")
             {
-                foreach (WControl l_Control in WControls(this)) l_Control.LoadPosted(Request.Form);
+                foreach (WControl l_Control in WControls(this))
+                {
+                    l_Control.ValidationMessage = "";
+                    l_Control.LoadPosted(Request.Form);
+                }
             }
             base.OnLoad(e);
             Process();
@@ -93,7 +109,7 @@ namespace Welririx.UI.Web.Controls
             if (!l_Result.IsSuccess) m_Messages.Add(l_Result.Message);
             string l_Target = l_Session.NavigateUrl;
             l_Session.NavigateUrl = null;
-            if (l_Target != null && l_Target != Applet.WindowAddress)
+            if (l_Target != null && (l_Target != Applet.WindowAddress || Applet.NeedsInitialLoad))
             {
                 Response.Redirect(l_Target, true);
             }
@@ -115,6 +131,15 @@ namespace Welririx.UI.Web.Controls
             {
                 yield return l_Control;
                 foreach (Control l_Child in AllControls(l_Control)) yield return l_Child;
+            }
+        }
+
+        /// <summary>The controls of a type anywhere on the page.</summary>
+        public IEnumerable<T> FindAll<T>() where T : Control
+        {
+            foreach (Control l_Control in AllControls(this))
+            {
+                if (l_Control is T) yield return (T)l_Control;
             }
         }
 
@@ -228,6 +253,10 @@ namespace Welririx.UI.Web.Controls
             l_Html.Append("<input type=\"hidden\" id=\"__weventtarget\" name=\"__weventtarget\" value=\"\"/>");
             l_Html.Append("<div class=\"wTitle\"><span id=\"wWindowTitle\">").Append(HttpUtility.HtmlEncode(WindowTitle ?? ""))
                   .Append("</span><button type=\"submit\" name=\"__wevent\" value=\"__close\" title=\"Close\">x</button></div>");
+            foreach (WControl l_Control in WControls(this))
+            {
+                if (l_Control.ValidationMessage != "" && l_Control.Visible) m_Messages.Add(l_Control.ValidationMessage);
+            }
             foreach (string l_Message in m_Messages)
             {
                 l_Html.Append("<div class=\"wError\">").Append(HttpUtility.HtmlEncode(l_Message)).Append("</div>");

@@ -85,6 +85,44 @@ namespace Welririx.UI.Web.Controls
             set { Set("InfoViewer", value); }
         }
 
+        /// <summary>Whether the InfoViewer link can be clicked.</summary>
+        public bool InfoViewerEnabled
+        {
+            get { return Get("InfoViewerEnabled", true); }
+            set { Set("InfoViewerEnabled", value); }
+        }
+
+        /// <summary>A value must be given (checked by ValidatePageControls).</summary>
+        public bool Required
+        {
+            get { return Get("Required", false); }
+            set { Set("Required", value); }
+        }
+
+        /// <summary>The message shown for this control until the next postback.</summary>
+        public string ValidationMessage
+        {
+            get { return Get("ValidationMessage", ""); }
+            set { Set("ValidationMessage", value); }
+        }
+
+        /// <summary>Name the control is known by in messages.</summary>
+        internal virtual string Caption
+        {
+            get { return ID; }
+        }
+
+        /// <summary>Whether the control holds a valid value; sets its validation message when not.</summary>
+        internal virtual bool Validate()
+        {
+            return true;
+        }
+
+        /// <summary>Sets the control's value, as SetControlValue does.</summary>
+        internal virtual void SetValue(object p_Value)
+        {
+        }
+
         /// <summary>Path of the value shown: a CompList ID, then properties.</summary>
         public string Bind
         {

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<w:GroupArea runat="server" ID="gaServiceCustomField" Title="SERVICE FIELDS" />

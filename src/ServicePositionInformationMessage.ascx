@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<w:Label runat="server" ID="lblMessage" SetInnerHtml="true" />
