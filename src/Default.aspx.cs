@@ -7,7 +7,6 @@ namespace Welririx.Billing
     using Welririx.Core;
     using Welririx.Core.Data;
     using Welririx.UI.Web;
-    using Welririx.UI.Web.Events;
 
     /// <summary>
     /// The start page: lists the accounts of the data and opens the module's entry applets for the
@@ -54,14 +53,16 @@ namespace Welririx.Billing
             l_Html.Append("<button name=\"open\" value=\"listing\">Account services listing</button> ");
             l_Html.Append("<button name=\"open\" value=\"sample\">Trade waste sample listing</button> ");
             l_Html.Append("<button name=\"open\" value=\"create\">Add service</button></p><p>For the service: ");
-            l_Html.Append("<button name=\"open\" value=\"viewer\">Service info viewer</button></p>");
+            l_Html.Append("<button name=\"open\" value=\"viewer\">Service info viewer</button> ");
+            l_Html.Append("<button name=\"open\" value=\"modify\">Modify service</button> ");
+            l_Html.Append("<button name=\"open\" value=\"remove\">Stop or delete service</button></p>");
             litStart.Text = l_Html.ToString();
         }
 
         /// <summary>Opens an entry applet of the module for the chosen account or service.</summary>
         private static Result Open(AppletSession p_Session, string p_Entry, int p_AccountKey, int p_ServiceKey)
         {
-            EventDelegate l_StartPage = new EventDelegate("StartPage");
+            const string l_StartPage = "StartPage";
             switch (p_Entry)
             {
                 case "listing":
@@ -70,6 +71,10 @@ namespace Welririx.Billing
                     return p_Session.Open("Welririx.Billing.AccountServicesListingApplet", null, l_StartPage, new object[] { p_AccountKey, "TradeWasteSample" });
                 case "create":
                     return p_Session.Open("Welririx.Billing.CreateServiceApplet", null, l_StartPage, new object[] { p_AccountKey });
+                case "modify":
+                    return p_Session.Open("Welririx.Billing.ModifyServiceApplet", null, l_StartPage, new object[] { p_ServiceKey });
+                case "remove":
+                    return p_Session.Open("Welririx.Billing.RemoveServiceApplet", null, l_StartPage, new object[] { p_ServiceKey });
                 case "viewer":
                     return p_Session.Open("Welririx.Billing.AccountServiceInfoViewerApplet", null, l_StartPage, new object[] { p_ServiceKey });
                 default:

@@ -8,7 +8,6 @@ using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Billing;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
 using Welririx.AssetManagement;
 using Welririx.AssetManagement.Water;
 using Welririx.AssetManagement.Sewer;
@@ -1285,8 +1284,8 @@ namespace Welririx.Billing
                 result += GetIntStateValue(m_SV_CurrentPositionIndex, ref iCurrentPositionIndex);
                 if (result.IsSuccess)
                 {
-                    // Rows are found by their stored gcCurrentIndex value. The delete below,
-                    // though, goes by the row's place in the Rows collection.
+                    // Rows are found by their stored gcCurrentIndex value, which is also their
+                    // place in the Rows collection.
                     string strExprssion = "gcCurrentIndex = " + iCurrentPositionIndex;
                     DataRow[] row = dtServicePosition.Select(strExprssion);
                     if (row.Length > 0)
@@ -1297,9 +1296,16 @@ namespace Welririx.Billing
                     IAccountService objService = CompList.GetByID(m_SERVICE) as IAccountService;
                     if (objService != null)
                     {
-                        // The replacement row is appended with gcCurrentIndex set to the row count
-                        // after the delete.
+                        // The replacement row takes the place and the index of the deleted row.
                         result += AddUnAssociatedServicePositionInformationRow(objService.StartDateTime.Date, p_iAddressKey, p_iPosition, p_strAddress, false, true);
+                        DataRow drAdded = dtServicePosition.Rows[dtServicePosition.Rows.Count - 1];
+                        object[] arrAddedValues = drAdded.ItemArray;
+                        arrAddedValues[0] = iCurrentPositionIndex;
+                        dtServicePosition.Rows.Remove(drAdded);
+                        DataRow drReplacement = dtServicePosition.NewRow();
+                        drReplacement.ItemArray = arrAddedValues;
+                        dtServicePosition.Rows.InsertAt(drReplacement, iCurrentPositionIndex);
+                        dtServicePosition.AcceptChanges();
                     }
                     else
                     {

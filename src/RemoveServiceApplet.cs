@@ -4,8 +4,6 @@ namespace Welririx.Billing
 	using System.Security;
 	using Welririx.Core;
 	using Welririx.Core.Business;
-	using Welririx.Core.DataManager;
-	using Welririx.Utilities;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 

@@ -19,11 +19,16 @@ namespace Welririx.Billing
         double ServiceField1Value { get; set; }
         double ServiceField2Value { get; set; }
         double ServiceField3Value { get; set; }
-        AccountServicePositionCollection AccountServicePositions { get; }
+        IAccountServicePositionCollection AccountServicePositions { get; }
         IAccount Account { get; }
         Result LoadByKey();
         Result GetActiveAccountService(int p_AccountKey, int p_ServiceDefinitionKey);
         Result CreateAccountService(IAccountServicePosition p_UseForDaysPosition);
+        Result IsServiceInBillingProcess(ref bool p_InBillingProcess);
+        Result MaintainAccountService(DataTable p_Positions, IAccountServicePosition p_UseForDaysPosition);
+        Result StopAccountService();
+        Result RemoveService();
+        Result Clear();
     }
 
     public class AccountService : IAccountService
@@ -53,7 +58,7 @@ namespace Welririx.Billing
         public double ServiceField1Value { get; set; }
         public double ServiceField2Value { get; set; }
         public double ServiceField3Value { get; set; }
-        public AccountServicePositionCollection AccountServicePositions { get; private set; }
+        public IAccountServicePositionCollection AccountServicePositions { get; private set; }
 
         /// <summary>Whether a row is a service in force: not stopped before today.</summary>
         internal static bool IsActive(DataRow p_Row)
@@ -101,12 +106,105 @@ namespace Welririx.Billing
                     l_Position.AccountServiceKey = AccountServiceKey;
                     l_Position.Insert();
                 }
-                if (p_UseForDaysPosition != null && p_UseForDaysPosition.AccountServicePositionKey > 1)
-                {
-                    DataRow l_Stored = BillingData.Row("AccountServicePosition", "AccountServicePositionKey", p_UseForDaysPosition.AccountServicePositionKey);
-                    if (l_Stored != null) BillingData.Set(l_Stored, "UseForDaysBetweenReadings", p_UseForDaysPosition.UseForDaysBetweenReadings);
-                }
+                WriteUseForDays(p_UseForDaysPosition);
             }
+            return Result.Success;
+        }
+
+        /// <summary>Writes the use-for-days flag of the account's stored position, which the wizard may have cleared.</summary>
+        private static void WriteUseForDays(IAccountServicePosition p_UseForDaysPosition)
+        {
+            if (p_UseForDaysPosition == null || p_UseForDaysPosition.AccountServicePositionKey <= 1) return;
+            DataRow l_Stored = BillingData.Row("AccountServicePosition", "AccountServicePositionKey", p_UseForDaysPosition.AccountServicePositionKey);
+            if (l_Stored != null) BillingData.Set(l_Stored, "UseForDaysBetweenReadings", p_UseForDaysPosition.UseForDaysBetweenReadings);
+        }
+
+        /// <summary>Whether the service is in a billing process (it has been billed).</summary>
+        public Result IsServiceInBillingProcess(ref bool p_InBillingProcess)
+        {
+            p_InBillingProcess = BillingData.Bool(BillingData.Row("AccountService", "AccountServiceKey", AccountServiceKey), "InBillingProcess");
+            return Result.Success;
+        }
+
+        /// <summary>
+        /// Saves the service and its positions from the wizard's table: stored rows are updated,
+        /// or removed when not to be used (kept with their to-date while in billing); new rows in
+        /// use are added.
+        /// </summary>
+        public Result MaintainAccountService(DataTable p_Positions, IAccountServicePosition p_UseForDaysPosition)
+        {
+            DataRow l_Row = BillingData.Row("AccountService", "AccountServiceKey", AccountServiceKey);
+            if (l_Row == null) return new Result(this, 1, ResultSeverity.Error, "Account service " + AccountServiceKey + " not found");
+            bool l_InBilling = false;
+            IsServiceInBillingProcess(ref l_InBilling);
+            lock (BillingData.SyncRoot)
+            {
+                Write(l_Row);
+                foreach (DataRow l_Entry in p_Positions.Rows)
+                {
+                    int l_Key = Converter.CastToInt(l_Entry["gcServicePositionKey"]);
+                    bool l_DoNotUse = (bool)l_Entry["gcDoNotUse"];
+                    DataRow l_Stored = l_Key > 1 ? BillingData.Row("AccountServicePosition", "AccountServicePositionKey", l_Key) : null;
+                    if (l_Stored != null && l_DoNotUse && !l_InBilling)
+                    {
+                        BillingData.Delete(l_Stored);
+                    }
+                    else if (l_Stored != null || !l_DoNotUse)
+                    {
+                        AccountServicePosition l_Position = new AccountServicePosition
+                        {
+                            AccountServicePositionKey = l_Key,
+                            AccountServiceKey = AccountServiceKey,
+                            Position = Converter.CastToInt(l_Entry["gcPosition"]),
+                            StartDateTime = Convert.ToDateTime(l_Entry["gcStartDate"]),
+                            StopDateTime = Convert.ToDateTime(l_Entry["gcStopDate"]),
+                            WinterAverage = Converter.CastToDouble(l_Entry["gcWinterAverage"]),
+                            IsSubtractive = (bool)l_Entry["gcSubtractive"],
+                            HideReadingsOnBill = (bool)l_Entry["gcHideReading"],
+                            IncludeUsageHistoryInBillOutput = (bool)l_Entry["gcIncludeReading"],
+                            UseForDaysBetweenReadings = (bool)l_Entry["gcUseForDays"],
+                            IsGraphable = (bool)l_Entry["gcGraphable"],
+                        };
+                        l_Position.Address.AddressKey = Converter.CastToInt(l_Entry["gcAddressKey"]);
+                        if (l_Stored != null) l_Position.Write(l_Stored);
+                        else l_Position.Insert();
+                    }
+                }
+                WriteUseForDays(p_UseForDaysPosition);
+            }
+            return Result.Success;
+        }
+
+        /// <summary>Writes the stop date of the service.</summary>
+        public Result StopAccountService()
+        {
+            DataRow l_Row = BillingData.Row("AccountService", "AccountServiceKey", AccountServiceKey);
+            if (l_Row == null) return new Result(this, 1, ResultSeverity.Error, "Account service " + AccountServiceKey + " not found");
+            BillingData.Set(l_Row, "StopDateTime", StopDateTime);
+            return Result.Success;
+        }
+
+        /// <summary>Deletes the service and its positions.</summary>
+        public Result RemoveService()
+        {
+            DataRow l_Row = BillingData.Row("AccountService", "AccountServiceKey", AccountServiceKey);
+            if (l_Row == null) return new Result(this, 1, ResultSeverity.Error, "Account service " + AccountServiceKey + " not found");
+            lock (BillingData.SyncRoot)
+            {
+                foreach (DataRow l_Position in BillingData.Rows("AccountServicePosition", "AccountServiceKey", AccountServiceKey)) BillingData.Delete(l_Position);
+                BillingData.Delete(l_Row);
+            }
+            return Result.Success;
+        }
+
+        /// <summary>Empties the component.</summary>
+        public Result Clear()
+        {
+            AccountServiceKey = 0;
+            AccountKey = 0;
+            StartDateTime = StopDateTime = DateTime.MinValue;
+            ServiceField1Value = ServiceField2Value = ServiceField3Value = 0;
+            AccountServicePositions.Clear();
             return Result.Success;
         }
 
@@ -138,7 +236,7 @@ namespace Welririx.Billing
             ServiceField1Value = BillingData.Dbl(l_Row, "ServiceField1Value");
             ServiceField2Value = BillingData.Dbl(l_Row, "ServiceField2Value");
             ServiceField3Value = BillingData.Dbl(l_Row, "ServiceField3Value");
-            AccountServicePositions.LoadForService(AccountServiceKey);
+            ((AccountServicePositionCollection)AccountServicePositions).LoadForService(AccountServiceKey);
             AddressService.AddressServiceKey = BillingData.Int(l_Row, "AddressServiceKey");
             Result l_Result = AddressService.AddressServiceKey > 1 ? AddressService.LoadByKey() : Result.Success;
             ServiceOptions.ServiceOptionsKey = BillingData.Int(l_Row, "ServiceOptionsKey");

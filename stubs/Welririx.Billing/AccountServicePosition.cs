@@ -24,6 +24,17 @@ namespace Welririx.Billing
         double WinterAverage { get; set; }
         Result LoadByKey();
         Result GetUseForDaysServicePosition(int p_AccountKey);
+        Result Clear();
+        Result LoadAssociatedServicePosition(int p_AccountServiceKey, int p_AddressKey, int p_Position);
+    }
+
+    public interface IAccountServicePositionCollection : IEnumerable
+    {
+        int Count { get; }
+        Result Add(IAccountServicePosition p_Position);
+        void Clear();
+        Result CopyFrom(IAccountServicePositionCollection p_Positions);
+        Result RemoveByKey(int p_AccountServicePositionKey);
     }
 
     public class AccountServicePosition : IAccountServicePosition
@@ -45,6 +56,33 @@ namespace Welririx.Billing
         public bool IsGraphable { get; set; }
         public bool HideReadingsOnBill { get; set; }
         public double WinterAverage { get; set; }
+
+        public Result Clear()
+        {
+            AccountServicePositionKey = 0;
+            AccountServiceKey = 0;
+            Position = 0;
+            Address.AddressKey = 0;
+            StartDateTime = DateTime.MinValue;
+            StopDateTime = DateTime.MinValue;
+            IsSubtractive = UseForDaysBetweenReadings = IncludeUsageHistoryInBillOutput = IsGraphable = HideReadingsOnBill = false;
+            WinterAverage = 0;
+            return Result.Success;
+        }
+
+        /// <summary>Loads the stored position of the service at the address and position; no data when there is none.</summary>
+        public Result LoadAssociatedServicePosition(int p_AccountServiceKey, int p_AddressKey, int p_Position)
+        {
+            foreach (DataRow l_Row in BillingData.Rows("AccountServicePosition", "AccountServiceKey", p_AccountServiceKey))
+            {
+                if (BillingData.Int(l_Row, "AddressKey") == p_AddressKey && BillingData.Int(l_Row, "Position") == p_Position)
+                {
+                    Read(l_Row);
+                    return Result.Success;
+                }
+            }
+            return Result.NoDataFound;
+        }
 
         /// <summary>Loads the position of the account's services in force that is used for days between readings.</summary>
         public Result GetUseForDaysServicePosition(int p_AccountKey)
@@ -113,7 +151,7 @@ namespace Welririx.Billing
     }
 
     /// <summary>The positions of an account service.</summary>
-    public class AccountServicePositionCollection : IEnumerable
+    public class AccountServicePositionCollection : IAccountServicePositionCollection
     {
         private readonly List<IAccountServicePosition> m_Items = new List<IAccountServicePosition>();
 
@@ -136,6 +174,19 @@ namespace Welririx.Billing
         public void Clear()
         {
             m_Items.Clear();
+        }
+
+        public Result CopyFrom(IAccountServicePositionCollection p_Positions)
+        {
+            m_Items.Clear();
+            foreach (IAccountServicePosition l_Position in p_Positions) m_Items.Add(l_Position);
+            return Result.Success;
+        }
+
+        public Result RemoveByKey(int p_AccountServicePositionKey)
+        {
+            m_Items.RemoveAll(p => p.AccountServicePositionKey == p_AccountServicePositionKey);
+            return Result.Success;
         }
 
         public IEnumerator GetEnumerator()

@@ -55,7 +55,7 @@ namespace Welririx.UI.Web
         }
 
         /// <summary>Creates the applet by class name, runs SetDefaultValues, then the InitView that fits the arguments.</summary>
-        public Result Open(string p_AppletName, VisualApplet p_Parent, EventDelegate p_Delegate, object[] p_Args)
+        public Result Open(string p_AppletName, VisualApplet p_Parent, string p_DelegateMethod, object[] p_Args)
         {
             Type l_Type = FindType(p_AppletName);
             if (l_Type == null || !typeof(VisualApplet).IsAssignableFrom(l_Type))
@@ -65,7 +65,7 @@ namespace Welririx.UI.Web
             VisualApplet l_Applet = (VisualApplet)Activator.CreateInstance(l_Type);
             l_Applet.AppletId = ++m_LastId;
             l_Applet.ParentApplet = p_Parent;
-            l_Applet.ParentDelegate = p_Delegate;
+            l_Applet.ParentDelegate = p_DelegateMethod == null ? null : new ParentDelegateInfo(p_DelegateMethod);
             m_Applets[l_Applet.AppletId] = l_Applet;
             Result l_Result = l_Applet.RunSetDefaultValues();
             if (l_Result.IsSuccess)

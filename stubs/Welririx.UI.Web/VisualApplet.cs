@@ -26,7 +26,7 @@ namespace Welririx.UI.Web
 
         public int AppletId { get; internal set; }
         public VisualApplet ParentApplet { get; internal set; }
-        public EventDelegate ParentDelegate { get; internal set; }
+        public ParentDelegateInfo ParentDelegate { get; internal set; }
         public ComponentList CompList { get; private set; }
         public ViewContext VContext { get; private set; }
         public SignedInUser CurrentUser { get { return SignedInUser.Current; } }
@@ -39,6 +39,12 @@ namespace Welririx.UI.Web
 
         /// <summary>The page of this applet that is being served, while a request runs.</summary>
         public Welririx.UI.Web.Controls.Page Page { get; internal set; }
+
+        /// <summary>The string table, as ServerApplication.Strings.</summary>
+        protected StringTable Strings
+        {
+            get { return ServerApplication.Strings; }
+        }
 
         protected string PagePath
         {
@@ -143,7 +149,7 @@ namespace Welririx.UI.Web
 
         public Result CallChildApplet(string p_AppletName, EventDelegate p_Delegate, params object[] p_Args)
         {
-            return AppletSession.Current.Open(p_AppletName, this, p_Delegate, p_Args);
+            return AppletSession.Current.Open(p_AppletName, this, p_Delegate == null ? null : p_Delegate.Method.Name, p_Args);
         }
 
         public Result CallParentDelegate(string p_Method, params object[] p_Values)
@@ -205,11 +211,6 @@ namespace Welririx.UI.Web
             return ShowMessageBox(p_Text, null, p_Delegate, Buttons(p_Type, p_Button));
         }
 
-        public Result OpenMessageBox(string p_Text, CmdShowMessageBox.MessageBoxType p_Type, AppletEventMethod p_Method, CmdShowMessageBox.MessageBoxButton p_Button)
-        {
-            return ShowMessageBox(p_Text, null, new EventDelegate(p_Method), Buttons(p_Type, p_Button));
-        }
-
         /// <summary>Yes/No boxes ask; any other box has Ok, or Yes and No when its buttons say YesNo.</summary>
         private static string[] Buttons(CmdShowMessageBox.MessageBoxType p_Type, CmdShowMessageBox.MessageBoxButton p_Button)
         {
@@ -220,7 +221,7 @@ namespace Welririx.UI.Web
 
         internal Result ShowMessageBox(string p_Text, string p_Title, EventDelegate p_Delegate, params string[] p_Buttons)
         {
-            PendingMessageBox = new MessageBox { Text = p_Text, Title = p_Title, Delegate = p_Delegate, Buttons = p_Buttons };
+            PendingMessageBox = new MessageBox { Text = p_Text, Title = p_Title, Method = p_Delegate == null ? null : p_Delegate.Method.Name, Buttons = p_Buttons };
             return Result.Success;
         }
 
@@ -229,14 +230,14 @@ namespace Welririx.UI.Web
         {
             MessageBox l_Box = PendingMessageBox;
             PendingMessageBox = null;
-            return l_Box == null || l_Box.Delegate == null ? Result.Success : InvokeRule(l_Box.Delegate.Method, new object[] { p_Button });
+            return l_Box == null || l_Box.Method == null ? Result.Success : InvokeRule(l_Box.Method, new object[] { p_Button });
         }
 
         internal class MessageBox
         {
             public string Text;
             public string Title;
-            public EventDelegate Delegate;
+            public string Method;
             public string[] Buttons;
         }
 

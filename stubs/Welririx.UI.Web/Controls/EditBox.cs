@@ -14,6 +14,7 @@ namespace Welririx.UI.Web.Controls
     {
         public enum TextFormats
         {
+            NONE,
             Default,
             Text,
             String,
@@ -28,6 +29,8 @@ namespace Welririx.UI.Web.Controls
             Number,
             DecimalValue,
             Balance,
+            Numeric,
+            MonthlyDefaultAvgF,
         }
 
         public string Text
@@ -115,7 +118,7 @@ namespace Welririx.UI.Web.Controls
                 DateTime l_Date = (DateTime)p_Value;
                 return l_Date == DateTime.MinValue ? "" : FormatType == TextFormats.DateTime || FormatType == TextFormats.ShortDateTime ? l_Date.ToString("g") : l_Date.ToShortDateString();
             }
-            if (p_Value is double && (FormatType == TextFormats.Integer || FormatType == TextFormats.IntegerValue)) return Math.Round((double)p_Value).ToString(CultureInfo.InvariantCulture);
+            if (p_Value is double && (FormatType == TextFormats.Integer || FormatType == TextFormats.IntegerValue || FormatType == TextFormats.MonthlyDefaultAvgF)) return Math.Round((double)p_Value).ToString(CultureInfo.InvariantCulture);
             return Converter.CastToString(p_Value);
         }
 
@@ -175,7 +178,7 @@ namespace Welririx.UI.Web.Controls
             double l_Number;
             if (l_Text == "") ValidationMessage = Required ? Caption + ": a value is required" : "";
             else if ((FormatType == TextFormats.Date || FormatType == TextFormats.DateTime || FormatType == TextFormats.ShortDateTime) && !DateTime.TryParse(l_Text, out l_Date)) ValidationMessage = Caption + ": not a date";
-            else if ((FormatType == TextFormats.Integer || FormatType == TextFormats.Double || FormatType == TextFormats.Number || FormatType == TextFormats.DecimalValue || FormatType == TextFormats.Balance) && !double.TryParse(l_Text, out l_Number)) ValidationMessage = Caption + ": not a number";
+            else if ((FormatType == TextFormats.Integer || FormatType == TextFormats.Double || FormatType == TextFormats.Number || FormatType == TextFormats.Numeric || FormatType == TextFormats.DecimalValue || FormatType == TextFormats.Balance) && !double.TryParse(l_Text, out l_Number)) ValidationMessage = Caption + ": not a number";
             return ValidationMessage == "";
         }
 

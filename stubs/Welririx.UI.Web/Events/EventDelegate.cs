@@ -1,22 +1,18 @@
 // Stand-in for the framework's Welririx.UI.Web.Events: the delegate an applet hands to a child or a
-// message box; it is kept with the applet in the session and called back by method name.
+// message box, and what a child knows of its parent's delegate. Applets live in the session, so a
+// delegate is called back by its method name on the applet that handed it.
 namespace Welririx.UI.Web.Events
 {
-    public delegate Welririx.Core.Result AppletEventMethod(params object[] p_Values);
+    public delegate Welririx.Core.Result EventDelegate(params object[] p_Values);
 
-    public class EventDelegate
+    /// <summary>The parent's delegate as a child sees it: the name of the method called back.</summary>
+    public class ParentDelegateInfo
     {
-        public EventDelegate(AppletEventMethod p_Method)
-        {
-            Method = p_Method.Method.Name;
-        }
-
-        public EventDelegate(string p_Method)
+        public ParentDelegateInfo(string p_Method)
         {
             Method = p_Method;
         }
 
-        /// <summary>Name of the applet method that is called back.</summary>
         public string Method { get; private set; }
     }
 }
