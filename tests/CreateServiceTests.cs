@@ -62,7 +62,7 @@ namespace Welririx.Billing.Tests
             Assert.Equal("An active service of this kind already exists on the account.", l_Site.MessageBox);
             Assert.Contains("CreateServiceInformation.aspx", l_Site.Address.ToString());
 
-            l_Site.Click("ebServiceName", "ebServiceName", "GRB");
+            l_Site.Click("ebServiceName", "ebServiceName", "QTY");
             l_Site.Click("button1", "ebServiceFromDate", "12/01/2026", "ebServiceToDate", "11/01/2026");
             Assert.Equal("The to date must be later than the from date.", l_Site.MessageBox);
             l_Site.Click("button1", "ebServiceFromDate", "");

@@ -47,14 +47,16 @@ namespace Welririx.Billing.Tests
         public void DeleteRemovesAnUnbilledServiceFromTheListing()
         {
             Site l_Site = new Site();
-            l_Site.OpenService("remove", 8);
+            l_Site.Open("listing", 2);
+            Assert.Equal(new[] { "5", "9" }, l_Site.GridRows("gdAccountServices").Select(r => r[1]).ToArray());
+            l_Site.OpenService("remove", 9);
             Assert.Contains("RemoveServiceDeletionConfirmation.aspx", l_Site.Address.ToString());
             l_Site.Click("btnYes");
             Assert.Contains("GRB Service sucessfully deleted.", l_Site.Text);
             l_Site.Click("button1");
             Assert.Contains("Returned: Close", l_Site.Html);
-            l_Site.Open("listing", 3);
-            Assert.Equal(new[] { "7" }, l_Site.GridRows("gdAccountServices").Select(r => r[1]).ToArray());
+            l_Site.Open("listing", 2);
+            Assert.Equal(new[] { "5" }, l_Site.GridRows("gdAccountServices").Select(r => r[1]).ToArray());
         }
 
         [Fact]
