@@ -10,9 +10,6 @@ namespace Welririx.Billing
     using System.Web.UI.WebControls;
     using System.Web.UI.WebControls.WebParts;
     using Welririx.Core;
-    using Welririx.FileDisplay.Business;
-    using Welririx.FileDisplay.Business.Documentum;
-    using Welririx.FileDisplay.Business.FileNet;
     using Welririx.Search;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;

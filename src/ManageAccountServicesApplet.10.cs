@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using Welririx.Billing.WebServices;
 using Welririx.Core;
 using Welririx.Core.Business;
 

@@ -6,27 +6,14 @@ namespace Welririx.Billing
     using System.Text;
     using System.Web.UI;
 
-    using Welririx.Address;
     using Welririx.AssetManagement;
-    using Welririx.BillingCommon;
     using Welririx.Core;
     using Welririx.Core.Business;
-    using Welririx.Core.Configuration;
-    using Welririx.Core.DataAccess;
-    using Welririx.Core.ServerApplication;
-    using Welririx.UI.Types;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
-    using Welririx.UI.Web.Controls.CmdShowReport;
-    using Welririx.UI.Web.Controls.CmdShowMessageBox;
-    using Welririx.UI.Web.Controls.CmdOpenModalView;
+    using static Welririx.UI.Web.Controls.CmdShowMessageBox;
     using Welririx.UI.Web.Events;
-    using Welririx.Widgets.ReportViewer;
-    using Welririx.Work;
     using Welririx.AssetManagement;
-    using Welririx.UI.Web.Grid;
-    using Welririx.Location;
-    using Welririx.SI;
     using Welririx.AssetManagement.Water;
 
     public partial class ManageAccountServicesApplet : Welririx.UI.Web.InfoViewerApplet

@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Welririx.Common;
 using Welririx.Core;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;

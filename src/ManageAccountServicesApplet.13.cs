@@ -1,11 +1,9 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Utility;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.BillingCommon.Valuations;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;

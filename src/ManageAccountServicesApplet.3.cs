@@ -3,29 +3,14 @@ using System.Web.UI;
 using System.Data.SqlClient;
 using System.Collections;
 using System.Collections.Generic;
-using Welririx.Licensing;
 using Welririx.Core;
 using Welririx.Security;
 using Welririx.Core.Business;
-using Welririx.Core.Configuration;
-using Welririx.Core.ServerApplication;
-using Welririx.Core.Collections;
-using Welririx.Core.Analysis;
-using Welririx.Core.Find;
-using Welririx.Core.Find.Conditions;
-using Welririx.Core.Find.FindCriteria;
-using Welririx.Core.MetaData;
-using Welririx.DA.Common;
-using Welririx.Proxy.Server;
-using Welririx.Exchange.Server;
 using Welririx.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Billing;
-using Welririx.Address;
-using Welririx.UI.Web.ClientAgent;
-using Welririx.Billing.Applets.BillingCommonApplet;
 
 
 namespace Welririx.Billing

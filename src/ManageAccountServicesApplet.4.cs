@@ -9,31 +9,12 @@ using System.Web.UI.HtmlControls;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Data;
 using Welririx.Core;
-using Welririx.Core.Search;
-using Welririx.Core.ServerApplication;
 using Welririx.Core.Business;
-using Welririx.Core.Email;
-using Welririx.Core.Storage.Files;
-using Welririx.Core.Roles;
-using Welririx.UI.ServerControls;
-using Welririx.UI.Web.Controls.Navigation;
-using Welririx.Framework.MessageService.BaseClasses;
-using Welririx.Framework.MessageService.Interfaces;
-using Welririx.IFW.MessageBase.BaseClasses;
-using Welririx.IFW.MessageBase.Interfaces;
-using Welririx.IFW.BAM.Interfaces;
-using Welririx.IFW.SDM.Interfaces;
-using Welririx.Global.Strings;
-using Welririx.UI.ServerControls.WebControlConverter;
-using Welririx.Enumerations;
-using Welririx.UI.ServerControls.Controls.DynamicGUI;
 using Welririx.AssetManagement;
 using Welririx.AssetManagement.Water;
 using Welririx.AssetManagement.Sewer;
 using Welririx.AssetManagement.Storm;
-using Welririx.Billing.ComponentInterface;
 
 
 namespace Welririx.Billing

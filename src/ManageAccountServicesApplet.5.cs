@@ -9,12 +9,8 @@ using Welririx.AssetManagement;
 using Welririx.AssetManagement.Water;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Layouts;
-using Welririx.Core.Validation;
 using Welririx.Core.Business;
 using Welririx.Property;
-using Welririx.FinancialManagement.Billing;
-using Welririx.Customer;
 
 namespace Welririx.Billing
 {

@@ -6,11 +6,8 @@ using System.Data;
 using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Essentials;
 using Welririx.UI.Web;
-using Welririx.UI.Web.ExtensionMethods;
 using Welririx.UI.Web.Controls;
-using Welririx.Core.Business.Extensions;
 
 namespace Welririx.Billing
 {

@@ -1,18 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Welririx.Core;
-using Welririx.Core.WorkFlow;
 using Welririx.Core.Business;
-using Welririx.Core.Exceptions;
-using Welririx.Framework.Common.Constants;
-using Welririx.Collections;
 using Welririx.UI.Web.Controls;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Welririx.UI.Web;
 using System.Web.UI.HtmlControls;
-using Welririx.CodeObject.BillableDataOverride;
 
 namespace Welririx.Billing
 {

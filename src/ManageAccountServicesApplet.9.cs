@@ -5,19 +5,10 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Web.UI.HtmlControls;
 
-using Welririx.Billing.Business;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Diarize;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.Utility.LogEvent.Collection;
-using Welririx.Utility.LogEvent.Interface;
-using Welririx.Utility.Parameter.Collection;
-using Welririx.Utility.Transaction;
-using Welririx.Utility.TransactionRepository.Component;
-using Welririx.Utility.TransactionRepository.Interface;
-using InspectorInterfaces;
 #endregion
 namespace Welririx.Billing
 {

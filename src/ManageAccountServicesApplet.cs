@@ -5,15 +5,12 @@ using System.Data.SqlClient;
 using System.Security;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Utility;
-using Welririx.Core.ServerApplication;
 
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 
 using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace Welririx.Billing {
     public partial class ManageAccountServicesApplet : InfoViewerApplet {

@@ -9,7 +9,6 @@ namespace Welririx.Billing
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;
-	using Welririx.Core.ServerApplication;
 
 	/// <summary>
 	/// Represents the applet class for ServiceDefintionsPopup.aspx

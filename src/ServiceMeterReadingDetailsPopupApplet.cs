@@ -8,7 +8,6 @@ namespace Welririx.Billing
 	using Welririx.UI.Web.Controls;
 	using Welririx.AssetManagement;
 	using Welririx.UI.Web.Events;
-	using Welririx.Core.ServerApplication;
 	using Welririx.Core.Business;
 
 	/// <summary>

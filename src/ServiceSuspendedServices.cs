@@ -5,9 +5,7 @@ namespace Welririx.Billing
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;
-	using Welririx.Core.ServerApplication;
 	using Welririx.Core.Business;
-	using Welririx.Core.Security;
 
 	/// <summary>
 	/// Represents the page class for ServiceSuspendedServices.aspx

@@ -7,7 +7,6 @@ namespace Welririx.Billing
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;
-	using Welririx.Core.ServerApplication;
 
 	/// <summary>
 	/// Summary description for ServiceSuspendedServicesApplet.

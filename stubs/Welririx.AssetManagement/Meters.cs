@@ -25,7 +25,17 @@ namespace Welririx.AssetManagement
         }
 
         public int AssetKey { get; set; }
-        public string ID { get; private set; }
+        public string ID { get; set; }
+
+        /// <summary>Loads the meter of the ID.</summary>
+        public Result LoadByID()
+        {
+            DataRow l_Row = BillingData.Rows("Meter").FirstOrDefault(r => BillingData.Str(r, "ID") == ID);
+            if (l_Row == null) return Result.NoDataFound;
+            AssetKey = BillingData.Int(l_Row, "AssetKey");
+            Read(l_Row);
+            return Result.Success;
+        }
         public DateTime InstalledDate { get; private set; }
         public double AverageMonthlyUsage { get; private set; }
         public CodeAndDescription ServiceStatus { get; private set; }
@@ -50,7 +60,20 @@ namespace Welririx.AssetManagement
 
     public class ReadingReason
     {
+        public ReadingReason() { Code = ""; }
         public string Code { get; set; }
+    }
+
+    public class Reader
+    {
+        public Reader() { Name = ""; }
+        public string Name { get; set; }
+    }
+
+    /// <summary>A collection that loads the readings of meters in a period (the readings of a service position).</summary>
+    public interface IMeterReadingLoader
+    {
+        Result LoadForAssets(List<int> p_AssetKeys, DateTime p_From, DateTime p_To);
     }
 
     /// <summary>A reading of a meter, read from table MeterReading.</summary>
@@ -59,9 +82,36 @@ namespace Welririx.AssetManagement
         public MeterReadingBase()
         {
             Reason = new ReadingReason();
+            Source = new ReadingReason();
+            ProblemCode = new ReadingReason();
+            ReadBy = new Reader();
+            ReaderCode = new ReadingReason();
+            FieldNotes = Inspection = "";
         }
 
         public int ReadingKey { get; set; }
+        public int AssetKey { get; set; }
+        public bool IsCycle { get; set; }
+        public bool IsEstimate { get; set; }
+        public bool IsInitial { get; set; }
+        public bool IsFinal { get; set; }
+        public bool IsReadyToBill { get; set; }
+        public bool IsNoRead { get; set; }
+        public bool IsAudit { get; set; }
+        public ReadingReason ReaderCode { get; private set; }
+        public Reader ReadBy { get; private set; }
+        public ReadingReason Source { get; private set; }
+        public ReadingReason ProblemCode { get; private set; }
+        public string FieldNotes { get; set; }
+        public string Inspection { get; set; }
+
+        public Result LoadByKey()
+        {
+            DataRow l_Row = BillingData.Row("MeterReading", "ReadingKey", ReadingKey);
+            if (l_Row == null) return Result.NoDataFound;
+            Read(l_Row);
+            return Result.Success;
+        }
         public DateTime ReadingDateTime { get; set; }
         public double Reading { get; set; }
         public double HighReading { get; set; }
@@ -82,13 +132,59 @@ namespace Welririx.AssetManagement
             CompoundUsage = BillingData.Dbl(p_Row, "CompoundUsage");
             CompoundBillableUsage = BillingData.Dbl(p_Row, "CompoundBillableUsage");
             Reason.Code = BillingData.Str(p_Row, "ReasonCode");
+            AssetKey = BillingData.Int(p_Row, "AssetKey");
+            IsCycle = BillingData.Bool(p_Row, "IsCycle");
+            IsEstimate = BillingData.Bool(p_Row, "IsEstimate");
+            IsInitial = BillingData.Bool(p_Row, "IsInitial");
+            IsFinal = BillingData.Bool(p_Row, "IsFinal");
+            IsReadyToBill = BillingData.Bool(p_Row, "IsReadyToBill");
+            IsNoRead = BillingData.Bool(p_Row, "IsNoRead");
+            IsAudit = BillingData.Bool(p_Row, "IsAudit");
+            ReaderCode.Code = BillingData.Str(p_Row, "ReaderCode");
+            ReadBy.Name = BillingData.Str(p_Row, "ReadBy");
+            Source.Code = BillingData.Str(p_Row, "SourceCode");
+            ProblemCode.Code = BillingData.Str(p_Row, "ProblemCode");
+            FieldNotes = BillingData.Str(p_Row, "FieldNotes");
+            Inspection = BillingData.Str(p_Row, "Inspection");
         }
     }
 
     /// <summary>The readings of one meter.</summary>
-    public class MeterReadingCollectionBase<TReading> : IEnumerable where TReading : MeterReadingBase, new()
+    public class MeterReadingCollectionBase<TReading> : Welririx.Core.Business.IComponentCollection, IMeterReadingLoader where TReading : MeterReadingBase, new()
     {
         private readonly List<TReading> m_Items = new List<TReading>();
+
+        public int Count
+        {
+            get { return m_Items.Count; }
+        }
+
+        public object this[int p_Index]
+        {
+            get { return m_Items[p_Index]; }
+        }
+
+        /// <summary>The readings of the meters in the period, the oldest first.</summary>
+        public Result LoadForAssets(List<int> p_AssetKeys, DateTime p_From, DateTime p_To)
+        {
+            m_Items.Clear();
+            foreach (DataRow l_Row in BillingData.Rows("MeterReading").Where(r => p_AssetKeys.Contains(BillingData.Int(r, "AssetKey"))
+                && BillingData.Date(r, "ReadingDateTime") >= p_From && BillingData.Date(r, "ReadingDateTime") <= p_To).OrderBy(r => BillingData.Date(r, "ReadingDateTime")))
+            {
+                TReading l_Reading = new TReading();
+                l_Reading.Read(l_Row);
+                m_Items.Add(l_Reading);
+            }
+            return m_Items.Count == 0 ? Result.NoDataFound : Result.Success;
+        }
+
+        /// <summary>The latest reading of the meter in the period.</summary>
+        public Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, DateTime p_From, DateTime p_To)
+        {
+            Result l_Result = LoadForAssets(new List<int> { p_AssetKey }, p_From, p_To);
+            if (m_Items.Count > 1) m_Items.RemoveRange(0, m_Items.Count - 1);
+            return l_Result;
+        }
 
         protected Result LoadForAsset(int p_AssetKey)
         {
@@ -119,17 +215,20 @@ namespace Welririx.AssetManagement.Water
     {
         Simple,
         Complex,
+        Compound = Complex,
     }
 
     public class WaterUnitType : CodeAndDescription
     {
         public MeterRegisterConfig Configuration { get; set; }
+        public string UnitOfMeasure { get; set; }
     }
 
     public interface IWaterMeter
     {
         int AssetKey { get; set; }
-        string ID { get; }
+        string ID { get; set; }
+        Result LoadByID();
         System.DateTime InstalledDate { get; }
         double AverageMonthlyUsage { get; }
         WaterUnitType UnitType { get; }
@@ -152,12 +251,24 @@ namespace Welririx.AssetManagement.Water
             UnitType.Code = BillingData.Str(p_Row, "UnitTypeCode");
             UnitType.Description = BillingData.Str(p_Row, "UnitTypeDescription");
             UnitType.Configuration = BillingData.Enum<MeterRegisterConfig>(p_Row, "Configuration");
+            UnitType.UnitOfMeasure = BillingData.Str(p_Row, "UnitOfMeasure");
         }
     }
 
     public interface IMeterReading
     {
-        int ReadingKey { get; }
+        int ReadingKey { get; set; }
+        Result LoadByKey();
+        bool IsCycle { get; }
+        bool IsEstimate { get; }
+        bool IsInitial { get; }
+        bool IsFinal { get; }
+        bool IsReadyToBill { get; }
+        ReadingReason ReaderCode { get; }
+        Reader ReadBy { get; }
+        ReadingReason Source { get; }
+        string FieldNotes { get; }
+        string Inspection { get; }
         System.DateTime ReadingDateTime { get; }
         double Reading { get; }
         double HighReading { get; }
@@ -166,15 +277,25 @@ namespace Welririx.AssetManagement.Water
         double CompoundUsage { get; }
         double CompoundBillableUsage { get; }
         ReadingReason Reason { get; }
+        bool IsNoRead { get; }
+        bool IsAudit { get; }
+        ReadingReason ProblemCode { get; }
+        IWaterMeter WaterMeter { get; }
     }
 
     public class MeterReading : MeterReadingBase, IMeterReading
     {
+        public IWaterMeter WaterMeter
+        {
+            get { WaterMeter l_Meter = new WaterMeter { AssetKey = AssetKey }; l_Meter.LoadByKey(); return l_Meter; }
+        }
     }
 
-    public interface IMeterReadingCollection : System.Collections.IEnumerable
+    public interface IMeterReadingCollection : Welririx.Core.Business.IComponentCollection
     {
+        object this[int p_Index] { get; }
         Result GetCurrentMeterReadings(int p_AssetKey, bool p_IncludeEstimates);
+        Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, System.DateTime p_From, System.DateTime p_To, bool p_IncludeEstimates);
     }
 
     public class MeterReadingCollection : MeterReadingCollectionBase<MeterReading>, IMeterReadingCollection
@@ -182,6 +303,11 @@ namespace Welririx.AssetManagement.Water
         public Result GetCurrentMeterReadings(int p_AssetKey, bool p_IncludeEstimates)
         {
             return LoadForAsset(p_AssetKey);
+        }
+
+        public Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, System.DateTime p_From, System.DateTime p_To, bool p_IncludeEstimates)
+        {
+            return GetLatestMeterReading(p_AddressKey, p_Position, p_AssetKey, p_From, p_To);
         }
     }
 }
@@ -195,7 +321,8 @@ namespace Welririx.AssetManagement.Sewer
     public interface ISewerMeter
     {
         int AssetKey { get; set; }
-        string ID { get; }
+        string ID { get; set; }
+        Result LoadByID();
         System.DateTime InstalledDate { get; }
         double AverageMonthlyUsage { get; }
         CodeAndDescription UnitType { get; }
@@ -222,21 +349,39 @@ namespace Welririx.AssetManagement.Sewer
 
     public interface IMeterReading
     {
-        int ReadingKey { get; }
+        int ReadingKey { get; set; }
+        Result LoadByKey();
+        bool IsCycle { get; }
+        bool IsEstimate { get; }
+        bool IsInitial { get; }
+        bool IsFinal { get; }
+        bool IsReadyToBill { get; }
+        ReadingReason ReaderCode { get; }
+        Reader ReadBy { get; }
+        ReadingReason Source { get; }
+        string FieldNotes { get; }
+        string Inspection { get; }
         System.DateTime ReadingDateTime { get; }
         double Reading { get; }
         double Usage { get; }
         double BillableUsage { get; }
         ReadingReason Reason { get; }
+        ISewerMeter SewerMeter { get; }
     }
 
     public class MeterReading : MeterReadingBase, IMeterReading
     {
+        public ISewerMeter SewerMeter
+        {
+            get { SewerMeter l_Meter = new SewerMeter { AssetKey = AssetKey }; l_Meter.LoadByKey(); return l_Meter; }
+        }
     }
 
-    public interface IMeterReadingCollection : System.Collections.IEnumerable
+    public interface IMeterReadingCollection : Welririx.Core.Business.IComponentCollection
     {
+        object this[int p_Index] { get; }
         Result GetCurrentMeterReadings(int p_AssetKey);
+        Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, System.DateTime p_From, System.DateTime p_To);
     }
 
     public class MeterReadingCollection : MeterReadingCollectionBase<MeterReading>, IMeterReadingCollection
@@ -257,7 +402,8 @@ namespace Welririx.AssetManagement.Storm
     public interface IStormMeter
     {
         int AssetKey { get; set; }
-        string ID { get; }
+        string ID { get; set; }
+        Result LoadByID();
         System.DateTime InstalledDate { get; }
         double AverageMonthlyUsage { get; }
         CodeAndDescription UnitType { get; }
@@ -284,21 +430,39 @@ namespace Welririx.AssetManagement.Storm
 
     public interface IMeterReading
     {
-        int ReadingKey { get; }
+        int ReadingKey { get; set; }
+        Result LoadByKey();
+        bool IsCycle { get; }
+        bool IsEstimate { get; }
+        bool IsInitial { get; }
+        bool IsFinal { get; }
+        bool IsReadyToBill { get; }
+        ReadingReason ReaderCode { get; }
+        Reader ReadBy { get; }
+        ReadingReason Source { get; }
+        string FieldNotes { get; }
+        string Inspection { get; }
         System.DateTime ReadingDateTime { get; }
         double Reading { get; }
         double Usage { get; }
         double BillableUsage { get; }
         ReadingReason Reason { get; }
+        IStormMeter StormMeter { get; }
     }
 
     public class MeterReading : MeterReadingBase, IMeterReading
     {
+        public IStormMeter StormMeter
+        {
+            get { StormMeter l_Meter = new StormMeter { AssetKey = AssetKey }; l_Meter.LoadByKey(); return l_Meter; }
+        }
     }
 
-    public interface IMeterReadingCollection : System.Collections.IEnumerable
+    public interface IMeterReadingCollection : Welririx.Core.Business.IComponentCollection
     {
+        object this[int p_Index] { get; }
         Result GetCurrentMeterReadings(int p_AssetKey);
+        Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, System.DateTime p_From, System.DateTime p_To);
     }
 
     public class MeterReadingCollection : MeterReadingCollectionBase<MeterReading>, IMeterReadingCollection

@@ -10,6 +10,7 @@ namespace Welririx.Billing
         int AccountKey { get; set; }
         string Number { get; }
         IAddress Address { get; }
+        bool Occupant { get; }
         Result LoadByKey();
     }
 
@@ -24,6 +25,7 @@ namespace Welririx.Billing
         public int AccountKey { get; set; }
         public string Number { get; private set; }
         public IAddress Address { get; private set; }
+        public bool Occupant { get; private set; }
 
         public Result LoadByKey()
         {
@@ -31,6 +33,8 @@ namespace Welririx.Billing
             if (l_Row == null) return new Result(this, 1, ResultSeverity.Error, "Account " + AccountKey + " not found");
             Number = BillingData.Str(l_Row, "Number");
             Address.AddressKey = BillingData.Int(l_Row, "AddressKey");
+            Address.LoadByKey();
+            Occupant = BillingData.Bool(l_Row, "Occupant");
             return Result.Success;
         }
     }

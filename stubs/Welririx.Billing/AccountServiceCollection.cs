@@ -9,7 +9,9 @@ namespace Welririx.Billing
 
     public interface IAccountServiceCollection : IEnumerable
     {
+        int Count { get; }
         Result GetAccountServices(int p_AccountKey, bool p_AssetOrNonAsset);
+        Result GetActiveDuplicateServices(int p_AccountKey, int p_ServiceOptionsKey, int p_AddressServiceKey);
     }
 
     public class AccountServiceCollection : IAccountServiceCollection
@@ -31,6 +33,28 @@ namespace Welririx.Billing
                 if (((int)l_Service.ServiceOptions.AssetType > 1) == p_AssetOrNonAsset) m_Items.Add(l_Service);
             }
             return l_Result.IsSuccess && m_Items.Count == 0 ? l_Result + Result.NoDataFound : l_Result;
+        }
+
+        public int Count
+        {
+            get { return m_Items.Count; }
+        }
+
+        /// <summary>The account's services in force of the same options (and address service, when one is given).</summary>
+        public Result GetActiveDuplicateServices(int p_AccountKey, int p_ServiceOptionsKey, int p_AddressServiceKey)
+        {
+            m_Items.Clear();
+            foreach (DataRow l_Row in BillingData.Rows("AccountService", "AccountKey", p_AccountKey))
+            {
+                if (AccountService.IsActive(l_Row) && BillingData.Int(l_Row, "ServiceOptionsKey") == p_ServiceOptionsKey
+                    && (p_AddressServiceKey <= 1 || BillingData.Int(l_Row, "AddressServiceKey") == p_AddressServiceKey))
+                {
+                    AccountService l_Service = new AccountService { AccountServiceKey = BillingData.Int(l_Row, "AccountServiceKey") };
+                    l_Service.LoadByKey();
+                    m_Items.Add(l_Service);
+                }
+            }
+            return Result.Success;
         }
 
         public IEnumerator GetEnumerator()

@@ -6,11 +6,22 @@ namespace Welririx.Billing
     using System.Collections;
     using System.Collections.Generic;
     using System.Data;
+    using System.Linq;
     using Welririx.Core;
+    using Welririx.Core.Business;
     using Welririx.Core.Data;
 
-    public interface IAccountServicePosition
+    public interface IAccountServicePosition : IComponent
     {
+        IAccountService AccountService { get; }
+        ServiceDefinitionAssetType AssetType { get; set; }
+        double ConsumptionPercentage { get; set; }
+        int MoveInReading { get; set; }
+        int MoveOutReading { get; set; }
+        bool IsDirty();
+        Result SetClean();
+        Result Update();
+        Result GetAllMeterReadings(DateTime p_From, DateTime p_To, MeterCollectionType p_Type, ref IComponentCollection p_Readings);
         int AccountServicePositionKey { get; set; }
         int Position { get; set; }
         IAddress Address { get; }
@@ -32,16 +43,53 @@ namespace Welririx.Billing
     {
         int Count { get; }
         Result Add(IAccountServicePosition p_Position);
-        void Clear();
+        Result Clear();
         Result CopyFrom(IAccountServicePositionCollection p_Positions);
         Result RemoveByKey(int p_AccountServicePositionKey);
     }
 
-    public class AccountServicePosition : IAccountServicePosition
+    /// <summary>Which meter readings of a position to get.</summary>
+    public enum MeterCollectionType
+    {
+        All,
+        Billable,
+    }
+
+    public class AccountServicePosition : Component, IAccountServicePosition
     {
         public AccountServicePosition()
         {
             Address = new Address();
+        }
+
+        /// <summary>The service the position belongs to, when loaded with it.</summary>
+        public IAccountService AccountService { get; internal set; }
+        public ServiceDefinitionAssetType AssetType { get; set; }
+        public double ConsumptionPercentage { get; set; }
+        /// <summary>Key of the meter reading the position starts with.</summary>
+        public int MoveInReading { get; set; }
+
+        /// <summary>Key of the meter reading the position stops with.</summary>
+        public int MoveOutReading { get; set; }
+
+        /// <summary>Writes the position to its row.</summary>
+        public Result Update()
+        {
+            DataRow l_Row = BillingData.Row("AccountServicePosition", "AccountServicePositionKey", AccountServicePositionKey);
+            if (l_Row == null) return new Result(this, 1, ResultSeverity.Error, "Account service position " + AccountServicePositionKey + " not found");
+            Write(l_Row);
+            SetClean();
+            return Result.Success;
+        }
+
+        /// <summary>The readings, in the period, of the meters that stood at the position (those billed: all readings here).</summary>
+        public Result GetAllMeterReadings(DateTime p_From, DateTime p_To, MeterCollectionType p_Type, ref IComponentCollection p_Readings)
+        {
+            int l_AssetType = (int)(AssetType == 0 && AccountService != null ? AccountService.ServiceOptions.AssetType : AssetType);
+            List<int> l_Assets = BillingData.Rows("LocationHistory").Where(r => BillingData.Int(r, "AddressKey") == Address.AddressKey
+                && BillingData.Int(r, "Position") == Position && BillingData.Int(r, "AssetType") == l_AssetType).Select(r => BillingData.Int(r, "AssetKey")).ToList();
+            Welririx.AssetManagement.IMeterReadingLoader l_Loader = p_Readings as Welririx.AssetManagement.IMeterReadingLoader;
+            return l_Loader == null ? Result.NoDataFound : l_Loader.LoadForAssets(l_Assets, p_From, p_To);
         }
 
         public int AccountServicePositionKey { get; set; }
@@ -59,6 +107,9 @@ namespace Welririx.Billing
 
         public Result Clear()
         {
+            AssetType = 0;
+            ConsumptionPercentage = 0;
+            MoveInReading = MoveOutReading = 0;
             AccountServicePositionKey = 0;
             AccountServiceKey = 0;
             Position = 0;
@@ -89,7 +140,7 @@ namespace Welririx.Billing
         {
             foreach (DataRow l_Service in BillingData.Rows("AccountService", "AccountKey", p_AccountKey))
             {
-                if (!AccountService.IsActive(l_Service)) continue;
+                if (!Welririx.Billing.AccountService.IsActive(l_Service)) continue;
                 foreach (DataRow l_Row in BillingData.Rows("AccountServicePosition", "AccountServiceKey", BillingData.Int(l_Service, "AccountServiceKey")))
                 {
                     if (BillingData.Bool(l_Row, "UseForDaysBetweenReadings"))
@@ -123,6 +174,10 @@ namespace Welririx.Billing
             BillingData.Set(p_Row, "IncludeUsageHistoryInBillOutput", IncludeUsageHistoryInBillOutput);
             BillingData.Set(p_Row, "IsGraphable", IsGraphable);
             BillingData.Set(p_Row, "HideReadingsOnBill", HideReadingsOnBill);
+            BillingData.Set(p_Row, "ConsumptionPercentage", ConsumptionPercentage);
+            BillingData.Set(p_Row, "MoveInReading", MoveInReading);
+            BillingData.Set(p_Row, "MoveOutReading", MoveOutReading);
+            BillingData.Set(p_Row, "AssetType", AssetType);
         }
 
         public Result LoadByKey()
@@ -147,6 +202,11 @@ namespace Welririx.Billing
             IsGraphable = BillingData.Bool(p_Row, "IsGraphable");
             HideReadingsOnBill = BillingData.Bool(p_Row, "HideReadingsOnBill");
             WinterAverage = BillingData.Dbl(p_Row, "WinterAverage");
+            ConsumptionPercentage = BillingData.Dbl(p_Row, "ConsumptionPercentage");
+            MoveInReading = BillingData.Int(p_Row, "MoveInReading");
+            MoveOutReading = BillingData.Int(p_Row, "MoveOutReading");
+            AssetType = BillingData.Enum<ServiceDefinitionAssetType>(p_Row, "AssetType");
+            SetClean();
         }
     }
 
@@ -171,9 +231,10 @@ namespace Welririx.Billing
             return Result.Success;
         }
 
-        public void Clear()
+        public Result Clear()
         {
             m_Items.Clear();
+            return Result.Success;
         }
 
         public Result CopyFrom(IAccountServicePositionCollection p_Positions)
@@ -194,15 +255,77 @@ namespace Welririx.Billing
             return m_Items.GetEnumerator();
         }
 
-        internal void LoadForService(int p_AccountServiceKey)
+        internal void LoadForService(int p_AccountServiceKey, IAccountService p_Service)
         {
             Clear();
             foreach (DataRow l_Row in BillingData.Rows("AccountServicePosition", "AccountServiceKey", p_AccountServiceKey))
             {
-                AccountServicePosition l_Position = new AccountServicePosition();
+                AccountServicePosition l_Position = new AccountServicePosition { AccountService = p_Service };
                 l_Position.Read(l_Row);
                 Add(l_Position);
             }
         }
+    }
+}
+
+namespace Welririx.Billing
+{
+    using System.Data;
+    using Welririx.Core.Business;
+    using Welririx.Core.Data;
+
+    /// <summary>A position of a service defined at an address.</summary>
+    public interface IAddressServicePosition
+    {
+        IAddress Address { get; }
+        int Position { get; }
+        bool IsSubtractive { get; }
+        double ConsumptionPercentage { get; set; }
+        ServiceDefinitionAssetType AssetType { get; }
+    }
+
+    public class AddressServicePosition : Component, IAddressServicePosition
+    {
+        public AddressServicePosition()
+        {
+            Address = new Address();
+        }
+
+        public IAddress Address { get; private set; }
+        public int Position { get; private set; }
+        public bool IsSubtractive { get; private set; }
+        public double ConsumptionPercentage { get; set; }
+        public ServiceDefinitionAssetType AssetType { get; private set; }
+
+        internal void Read(DataRow p_Row)
+        {
+            Address.AddressKey = BillingData.Int(p_Row, "AddressKey");
+            Position = BillingData.Int(p_Row, "Position");
+            IsSubtractive = BillingData.Bool(p_Row, "IsSubtractive");
+            ConsumptionPercentage = BillingData.Dbl(p_Row, "ConsumptionPercentage");
+            AssetType = BillingData.Enum<ServiceDefinitionAssetType>(p_Row, "AssetType");
+        }
+    }
+
+    public class AddressServicePositionCollection : ComponentCollection<IAddressServicePosition>
+    {
+        internal void LoadForAddressService(int p_AddressServiceKey)
+        {
+            Items.Clear();
+            foreach (DataRow l_Row in BillingData.Rows("AddressServicePosition", "AddressServiceKey", p_AddressServiceKey))
+            {
+                AddressServicePosition l_Position = new AddressServicePosition();
+                l_Position.Read(l_Row);
+                Items.Add(l_Position);
+            }
+        }
+    }
+}
+
+namespace Welririx.FinancialManagement.Billing
+{
+    /// <summary>The account service position as the financial management tier names it.</summary>
+    public interface IAccountServicePosition : Welririx.Billing.IAccountServicePosition
+    {
     }
 }

@@ -8,13 +8,20 @@ namespace Welririx.Billing
     public interface IAddress
     {
         int AddressKey { get; set; }
+        bool AllowDuplicateServices { get; }
         Result LoadByKey();
         Result AsString(ref string p_Text);
     }
 
-    public class Address : IAddress
+    public class Address : Welririx.Core.Business.Component, IAddress
     {
         public int AddressKey { get; set; }
+
+        /// <summary>Whether services of one kind may be added more than once at the address.</summary>
+        public bool AllowDuplicateServices
+        {
+            get { return BillingData.Bool(BillingData.Row("Address", "AddressKey", AddressKey), "AllowDuplicateServices"); }
+        }
 
         public Result LoadByKey()
         {

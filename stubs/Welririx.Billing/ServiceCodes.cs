@@ -7,11 +7,11 @@ namespace Welririx.Billing
     using Welririx.Core;
     using Welririx.Core.Data;
 
-    public class ServiceCode
+    public class ServiceCode : Welririx.Core.Business.Component
     {
         private readonly string m_Table;
 
-        protected ServiceCode(string p_Table)
+        public ServiceCode(string p_Table)
         {
             m_Table = p_Table;
             Code = "";

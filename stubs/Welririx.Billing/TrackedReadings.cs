@@ -21,6 +21,24 @@ namespace Welririx.Billing
         }
 
         public Bill Bill { get; private set; }
+
+        /// <summary>Rows (ReadingKey, <kind>TRACKEDREADINGKEY, BILLKEY) of the readings' tracked entries, from the kind's table.</summary>
+        public Result LoadByMeterReadingKeys(List<int> p_ReadingKeys, ref DataTable p_Tracked)
+        {
+            string l_Table = GetType().Name;
+            string l_KeyColumn = l_Table.ToUpperInvariant() + "KEY";
+            if (p_Tracked == null) p_Tracked = new DataTable();
+            foreach (string l_Column in new[] { "ReadingKey", l_KeyColumn, "BILLKEY" })
+            {
+                if (!p_Tracked.Columns.Contains(l_Column)) p_Tracked.Columns.Add(l_Column);
+            }
+            foreach (DataRow l_Row in BillingData.Rows(l_Table))
+            {
+                int l_Reading = BillingData.Int(l_Row, "MeterReadingKey");
+                if (p_ReadingKeys.Contains(l_Reading)) p_Tracked.Rows.Add(l_Reading, BillingData.Int(l_Row, "TrackedReadingKey"), BillingData.Int(l_Row, "BillKey"));
+            }
+            return Result.Success;
+        }
     }
 
     public class TrackedReadingCollection
@@ -55,9 +73,14 @@ namespace Welririx.Billing
         }
     }
 
-    public interface IWaterTrackedReading { Bill Bill { get; } }
-    public interface ISewerTrackedReading { Bill Bill { get; } }
-    public interface IStormTrackedReading { Bill Bill { get; } }
+    public interface IWaterTrackedReading
+    {
+        Bill Bill { get; }
+        Result LoadByMeterReadingKeys(List<int> p_ReadingKeys, ref DataTable p_Tracked);
+    }
+
+    public interface ISewerTrackedReading : IWaterTrackedReading { }
+    public interface IStormTrackedReading : IWaterTrackedReading { }
 
     public interface IWaterTrackedReadingCollection
     {

@@ -38,6 +38,12 @@ namespace Welririx.Core
             return l_Value == "true" || l_Value == "yes" || l_Value == "on" || l_Value == "1";
         }
 
+        /// <summary>A bool as it is, or a string read as StringToBoolean reads it.</summary>
+        public static bool CastToBoolFromBoolOrStr(object p_Value)
+        {
+            return p_Value is bool ? (bool)p_Value : StringToBoolean(CastToString(p_Value));
+        }
+
         public static string CastToString(object p_Value)
         {
             return (p_Value == null || p_Value is DBNull) ? "" : Convert.ToString(p_Value, CultureInfo.InvariantCulture);

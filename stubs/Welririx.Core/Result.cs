@@ -8,6 +8,7 @@ namespace Welririx.Core
         Warning = 2,
         Error = 3,
         Critical = 4,
+        Severe = Critical,
         SEV_ERROR = Error,
     }
 
@@ -29,6 +30,11 @@ namespace Welririx.Core
             Code = p_Code;
             Severity = p_Severity;
             Message = p_Message ?? "";
+        }
+
+        public Result(object p_Source, long p_Code, ResultSeverity p_Severity, string p_Message, System.Exception p_Exception)
+            : this(p_Source, p_Code, p_Severity, p_Message + (p_Exception == null ? "" : ": " + p_Exception.Message))
+        {
         }
 
         public object Source { get; private set; }

@@ -19,11 +19,6 @@ namespace Welririx.Search
     {
         private const string m_STATE_ControlUrl = "SearchControlUrl";
 
-        public virtual Result InitView()
-        {
-            return Result.Success;
-        }
-
         /// <summary>Opens the search page with the search user control.</summary>
         public Result InitView(bool p_SearchOnOpen, bool p_MultipleSelect, string p_ControlUrl)
         {

@@ -5,7 +5,7 @@ namespace Welririx.UI.Web
     using System;
     using System.Collections.Generic;
 
-    public class ComponentList
+    public class ComponentList : System.Collections.IEnumerable
     {
         private readonly Dictionary<string, object> m_Components = new Dictionary<string, object>();
 
@@ -19,6 +19,24 @@ namespace Welririx.UI.Web
         {
             Type l_Type = AppletSession.FindType(p_Moniker);
             m_Components[p_ID] = l_Type == null ? null : Activator.CreateInstance(l_Type);
+        }
+
+        public int Count
+        {
+            get { return m_Components.Count; }
+        }
+
+        public void RemoveByID(string p_ID)
+        {
+            m_Components.Remove(p_ID);
+        }
+
+        /// <summary>The components as DictionaryEntry (ID, component), on a copy so that removing while walking is safe.</summary>
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            List<System.Collections.DictionaryEntry> l_Entries = new List<System.Collections.DictionaryEntry>();
+            foreach (KeyValuePair<string, object> l_Entry in m_Components) l_Entries.Add(new System.Collections.DictionaryEntry(l_Entry.Key, l_Entry.Value));
+            return l_Entries.GetEnumerator();
         }
 
         public object GetByID(string p_ID)

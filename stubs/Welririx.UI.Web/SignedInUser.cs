@@ -22,5 +22,19 @@ namespace Welririx.UI.Web
     {
         /// <summary>Decorated ID of the control that raised the rule.</summary>
         public string SourceID { get; set; }
+
+        /// <summary>The values posted with the request.</summary>
+        public object Data { get; set; }
+
+        /// <summary>The page being served.</summary>
+        public System.Web.UI.Page Page { get; set; }
+    }
+
+    /// <summary>An applet embedded in another's page (an address block): the control that is it, and its Bind.</summary>
+    public class VisualDelegate
+    {
+        public string AppletID { get; set; }
+        public string Moniker { get; set; }
+        public string Bind { get; set; }
     }
 }

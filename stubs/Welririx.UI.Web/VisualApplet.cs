@@ -90,6 +90,47 @@ namespace Welririx.UI.Web
             return Result.Success;
         }
 
+        public T NewComponent<T>() where T : class
+        {
+            return ServerApplication.NewComponent<T>();
+        }
+
+        /// <summary>The text of a key from this applet's strings; the key itself when there is none.</summary>
+        public string LoadLocalString(string p_Key)
+        {
+            return ServerApplication.Strings.LoadLocalString(p_Key, this);
+        }
+
+        /// <summary>As CmdSetControlAttribute, on a control of the page.</summary>
+        public Result SetControlAttribute(string p_ID, string p_Attribute, object p_Value)
+        {
+            return Page.AddCommand(new CmdSetControlAttribute(p_ID, p_Attribute, p_Value));
+        }
+
+        /// <summary>A message of this applet's strings as the validation message of a control.</summary>
+        public Result DisplayMessage(string p_MessageID, string p_ControlID)
+        {
+            return SetValidationMessage(p_ControlID, LoadLocalString(p_MessageID));
+        }
+
+        /// <summary>As SwapView; the command is handed back for ToWindowObjects.</summary>
+        public Result SwapView(string p_Container, string p_Ascx, out CmdSwapView p_Command)
+        {
+            p_Command = new CmdSwapView(p_Container, p_Ascx);
+            return SwapView(p_Container, p_Ascx);
+        }
+
+        /// <summary>Sends commands to the window; a swap has taken effect already.</summary>
+        public Result ToWindowObjects(Command p_Command)
+        {
+            return Result.Success;
+        }
+
+        public object NewComponent(string p_Moniker)
+        {
+            return NewComponent(p_Moniker, CurrentUser);
+        }
+
         public object NewComponent(string p_Moniker, SignedInUser p_User)
         {
             Type l_Type = AppletSession.FindType(p_Moniker);
@@ -134,12 +175,91 @@ namespace Welririx.UI.Web
             return l_Result;
         }
 
-        /// <summary>The window's close box: the applet ends and the caller's page shows, with no values.</summary>
-        internal void CloseWindow()
+        /// <summary>Closes the window: the applet ends and the caller's page shows, with no values.</summary>
+        public Result CloseWindow()
         {
             AppletSession l_Session = AppletSession.Current;
             l_Session.Remove(this);
             l_Session.NavigateUrl = l_Session.PageOf(ParentApplet);
+            return Result.Success;
+        }
+
+        /// <summary>Opens the page for this applet as a window of its own (here as any other window).</summary>
+        public Result OpenWindow(string p_Url, int p_Width, int p_Height)
+        {
+            return OpenModalWindow(p_Url, p_Width, p_Height, null);
+        }
+
+        /// <summary>Whether the next command goes to the window (kept for the applets that set it).</summary>
+        public bool PerformToWindow { get; set; }
+
+        public virtual Result InitView()
+        {
+            return Result.Success;
+        }
+
+        /// <summary>The rule of a list's OK button or double click.</summary>
+        public virtual Result DefaultSelectRule()
+        {
+            return Result.Success;
+        }
+
+        /// <summary>The records an info viewer walks with Next and Previous, as handed by its opener, and the one shown.</summary>
+        public List<int> InfoViewerKeys { get; set; }
+        internal int InfoViewerKey { get; set; }
+
+        /// <summary>Makes this applet an info viewer of the record with that key.</summary>
+        public Result InitInfoViewer(int p_Key, string p_ComponentID)
+        {
+            InfoViewerKey = p_Key;
+            return Result.Success;
+        }
+
+        public virtual Result InfoNextButtonClicked(object p_Key, bool p_WindowClosed)
+        {
+            InfoViewerKey = Converter.CastToInt(p_Key);
+            return Result.Success;
+        }
+
+        public virtual Result InfoPreviousButtonClicked(object p_Key, bool p_WindowClosed)
+        {
+            InfoViewerKey = Converter.CastToInt(p_Key);
+            return Result.Success;
+        }
+
+        /// <summary>The framework's Next / Previous of an info viewer: the neighbouring key of the list, if any.</summary>
+        internal Result MoveInfoViewer(int p_Step)
+        {
+            int l_Index = InfoViewerKeys == null ? -1 : InfoViewerKeys.IndexOf(InfoViewerKey);
+            if (l_Index < 0 || l_Index + p_Step < 0 || l_Index + p_Step >= InfoViewerKeys.Count) return Result.Success;
+            int l_Key = InfoViewerKeys[l_Index + p_Step];
+            return p_Step > 0 ? InfoNextButtonClicked(l_Key, false) : InfoPreviousButtonClicked(l_Key, false);
+        }
+
+        /// <summary>The applets embedded in this applet's page (address blocks).</summary>
+        public List<VisualDelegate> ChildDelegates
+        {
+            get { return m_ChildDelegates; }
+        }
+
+        private readonly List<VisualDelegate> m_ChildDelegates = new List<VisualDelegate>();
+
+        /// <summary>A property of an embedded applet.</summary>
+        public object GetDelegateProperty(VisualDelegate p_Delegate, string p_Property)
+        {
+            Control l_Control = Page == null ? null : Page.FindByKey(p_Delegate.AppletID);
+            PropertyInfo l_Info = l_Control == null ? null : l_Control.GetType().GetProperty(p_Property);
+            return l_Info == null ? null : l_Info.GetValue(l_Control, null);
+        }
+
+        /// <summary>Runs an event procedure of an embedded applet on the page.</summary>
+        public static Result CallEventProc(string p_AppletID, string p_Moniker, string p_Procedure, object p_Data, object p_Arguments, System.Web.UI.Page p_Page, object p_Context)
+        {
+            Welririx.UI.Web.Controls.Page l_Page = p_Page as Welririx.UI.Web.Controls.Page;
+            Control l_Control = l_Page == null ? null : l_Page.FindByKey(p_AppletID);
+            MethodInfo l_Method = l_Control == null ? null : l_Control.GetType().GetMethod(p_Procedure, Type.EmptyTypes);
+            if (l_Method == null) return new Result(null, 1, ResultSeverity.Error, "No " + p_Procedure + " in " + p_Moniker);
+            return l_Method.Invoke(l_Control, null) as Result ?? Result.Success;
         }
 
         public Result CloseModalView(bool p_Refresh, params object[] p_Values)
@@ -166,7 +286,10 @@ namespace Welririx.UI.Web
             {
                 return new Result(this, 1, ResultSeverity.Error, "Rule " + p_Method + " not found");
             }
-            object l_Return = l_Method.GetParameters().Length == 0 ? l_Method.Invoke(this, null) : l_Method.Invoke(this, new object[] { p_Values ?? new object[0] });
+            ParameterInfo[] l_Parameters = l_Method.GetParameters();
+            object[] l_Values = p_Values ?? new object[0];
+            object l_Return = l_Parameters.Length == 0 ? l_Method.Invoke(this, null)
+                : l_Method.Invoke(this, new object[] { l_Parameters[0].ParameterType == typeof(object[]) ? l_Values : l_Values.FirstOrDefault() });
             return l_Return as Result ?? Result.Success;
         }
 

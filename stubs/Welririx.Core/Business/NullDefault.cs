@@ -8,6 +8,7 @@ namespace Welririx.Core.Business
         public const string StringDefault = "";
         public const int IntDefault = 0;
         public const double DoubleDefault = 0;
+        public const decimal DecimalDefault = 0;
         public const bool BoolDefault = false;
         public static readonly DateTime DateTimeDefault = DateTime.MinValue;
     }

@@ -48,6 +48,20 @@ namespace Welririx.Core.Data
 
     public class DBOperativeCollection : List<IDOperativeByCommonID>
     {
+        private readonly List<System.Delegate> m_Predicates = new List<System.Delegate>();
+
+        /// <summary>A condition on the components a collection loads.</summary>
+        public void Add<T>(System.Linq.Expressions.Expression<System.Func<T, bool>> p_Condition)
+        {
+            m_Predicates.Add(p_Condition.Compile());
+        }
+
+        /// <summary>Whether a component meets the conditions added as expressions.</summary>
+        public bool Meets<T>(T p_Component)
+        {
+            return m_Predicates.OfType<System.Func<T, bool>>().All(p => p(p_Component));
+        }
+
         /// <summary>The rows of the table the conditions name that meet them all.</summary>
         public IEnumerable<DataRow> Select()
         {

@@ -146,3 +146,23 @@ namespace Welririx.UI.Web.Controls
         }
     }
 }
+
+namespace Welririx.UI.Web.Controls
+{
+    /// <summary>A user control swapped into a container (done at once by SwapView).</summary>
+    public class CmdSwapView : Command
+    {
+        public CmdSwapView(string p_Container, string p_Ascx)
+        {
+            Container = p_Container;
+            Ascx = p_Ascx;
+        }
+
+        public string Container { get; private set; }
+        public string Ascx { get; private set; }
+
+        internal override void Apply(Page p_Page)
+        {
+        }
+    }
+}

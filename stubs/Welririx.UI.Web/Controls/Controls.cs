@@ -46,6 +46,33 @@ namespace Welririx.UI.Web.Controls
 
     public class Button : WControl
     {
+        public enum PredefinedButtons
+        {
+            None,
+            Delete,
+            Save,
+            Close,
+        }
+
+        public PredefinedButtons PredefinedType
+        {
+            get { return Get("PredefinedType", PredefinedButtons.None); }
+            set { Set("PredefinedType", value); }
+        }
+
+        /// <summary>The right the user needs to see the button.</summary>
+        public int ViewAccessId
+        {
+            get { return Get("ViewAccessId", 0); }
+            set { Set("ViewAccessId", value); }
+        }
+
+        public override bool Visible
+        {
+            get { return base.Visible && (ViewAccessId == 0 || SignedInUser.Current.HasAccess(ViewAccessId)); }
+            set { base.Visible = value; }
+        }
+
         public string Text
         {
             get { return Get("Text", ""); }
@@ -67,6 +94,34 @@ namespace Welririx.UI.Web.Controls
     /// <summary>A row of buttons.</summary>
     public class NavigationBar : WControl
     {
+        public ButtonList Items
+        {
+            get { return new ButtonList(this); }
+        }
+
+        public class ButtonList
+        {
+            private readonly NavigationBar m_Owner;
+
+            internal ButtonList(NavigationBar p_Owner)
+            {
+                m_Owner = p_Owner;
+            }
+
+            /// <summary>Adds a button at a place among the bar's buttons.</summary>
+            public void AddButtonAt(int p_Index, Button p_Button)
+            {
+                if (m_Owner.FindControl(p_Button.ID) != null) return;
+                int l_Seen = 0, l_At = m_Owner.Controls.Count;
+                for (int i = 0; i < m_Owner.Controls.Count; i++)
+                {
+                    if (!(m_Owner.Controls[i] is Button)) continue;
+                    if (l_Seen++ == p_Index) { l_At = i; break; }
+                }
+                m_Owner.Controls.AddAt(l_At, p_Button);
+            }
+        }
+
         protected override void Render(HtmlTextWriter p_Writer)
         {
             if (!Visible) return;
@@ -113,6 +168,30 @@ namespace Welririx.UI.Web.Controls
             set { Set("IconUrl", value); }
         }
 
+        public enum AutoLayoutStyle
+        {
+            Tabular,
+            TableLess,
+        }
+
+        public bool IndentAutoLayout
+        {
+            get { return Get("IndentAutoLayout", false); }
+            set { Set("IndentAutoLayout", value); }
+        }
+
+        public AutoLayoutStyle LayoutStyle
+        {
+            get { return Get("LayoutStyle", AutoLayoutStyle.Tabular); }
+            set { Set("LayoutStyle", value); }
+        }
+
+        public bool FollowsBottomEdge
+        {
+            get { return Get("FollowsBottomEdge", false); }
+            set { Set("FollowsBottomEdge", value); }
+        }
+
         protected override void Render(HtmlTextWriter p_Writer)
         {
             if (!Visible) return;
@@ -142,6 +221,24 @@ namespace Welririx.UI.Web.Controls
     /// <summary>A place whose content is a user control swapped in at run time.</summary>
     public class UserControlContainer : WControl
     {
+        public bool FollowsBottomEdge
+        {
+            get { return Get("FollowsBottomEdge", false); }
+            set { Set("FollowsBottomEdge", value); }
+        }
+
+        public bool FollowsRightEdge
+        {
+            get { return Get("FollowsRightEdge", false); }
+            set { Set("FollowsRightEdge", value); }
+        }
+
+        public bool ResizesToContent
+        {
+            get { return Get("ResizesToContent", false); }
+            set { Set("ResizesToContent", value); }
+        }
+
         internal void LoadContent(string p_Ascx)
         {
             Page l_Page = (Page)Page;
@@ -194,21 +291,12 @@ namespace Welririx.UI.Web.Controls
         }
     }
 
-    /// <summary>Text made of a template and labels: {0}, {1}... are the labels' texts, {img:x} a bullet.</summary>
+    /// <summary>Text made of a template and labels: {0}, {1}... are the labels (its children), {img:x} a bullet.</summary>
     public class TextTemplate : WControl
     {
-        public System.Collections.Generic.List<Label> Labels
+        public LabelList Labels
         {
-            get
-            {
-                System.Collections.Generic.List<Label> l_Labels = Get<System.Collections.Generic.List<Label>>("Labels", null);
-                if (l_Labels == null)
-                {
-                    l_Labels = new System.Collections.Generic.List<Label>();
-                    Set("Labels", l_Labels);
-                }
-                return l_Labels;
-            }
+            get { return new LabelList(this); }
         }
 
         public string Template
@@ -217,13 +305,31 @@ namespace Welririx.UI.Web.Controls
             set { Set("Template", value); }
         }
 
+        public class LabelList
+        {
+            private readonly TextTemplate m_Owner;
+
+            internal LabelList(TextTemplate p_Owner)
+            {
+                m_Owner = p_Owner;
+            }
+
+            public void Add(Label p_Label)
+            {
+                m_Owner.Controls.Add(p_Label);
+            }
+        }
+
         protected override void Render(HtmlTextWriter p_Writer)
         {
             if (!Visible) return;
             string l_Html = System.Text.RegularExpressions.Regex.Replace(Encode(Template), "\\{img:[^}]*\\}", "&bull; ");
-            for (int i = 0; i < Labels.Count; i++)
+            System.Collections.Generic.List<Label> l_Labels = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OfType<Label>(Controls));
+            for (int i = 0; i < l_Labels.Count; i++)
             {
-                l_Html = l_Html.Replace("{" + i + "}", Labels[i].SetInnerHtml ? Labels[i].Text : Encode(Labels[i].Text));
+                System.IO.StringWriter l_Text = new System.IO.StringWriter();
+                l_Labels[i].RenderControl(new HtmlTextWriter(l_Text));
+                l_Html = l_Html.Replace("{" + i + "}", l_Text.ToString());
             }
             p_Writer.Write("<span class=\"wTextTemplate\" id=\"" + ClientID + "\">" + l_Html + "</span>");
         }
@@ -303,6 +409,26 @@ namespace Welririx.UI.Web.Controls
             p_Writer.Write("<div id=\"" + ClientID + "\">");
             RenderChildren(p_Writer);
             p_Writer.Write("</div>");
+        }
+    }
+}
+
+namespace Welririx.UI.Web.Controls
+{
+    using System.Web.UI;
+
+    /// <summary>Comments shown as text.</summary>
+    public class HTMLComments : WControl
+    {
+        public string Text
+        {
+            get { return Get("Text", ""); }
+            set { Set("Text", value); }
+        }
+
+        protected override void Render(HtmlTextWriter p_Writer)
+        {
+            if (Visible) p_Writer.Write("<div class=\"wComments\" id=\"" + ClientID + "\">" + Encode(Text) + "</div>");
         }
     }
 }

@@ -40,6 +40,13 @@ namespace Welririx.UI.Web.Controls
             set { Set("SelectedIndex", value); }
         }
 
+        /// <summary>Path of an enum value whose names fill the box; the selected one is bound to it.</summary>
+        public string ListBindEnum
+        {
+            get { return Get("ListBindEnum", ""); }
+            set { Set("ListBindEnum", value); }
+        }
+
         public string LabelText
         {
             get { return Get("LabelText", ""); }

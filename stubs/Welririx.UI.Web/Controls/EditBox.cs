@@ -15,6 +15,8 @@ namespace Welririx.UI.Web.Controls
         public enum TextFormats
         {
             NONE,
+            None = NONE,
+            Decimal = 100,
             Default,
             Text,
             String,
@@ -91,6 +93,12 @@ namespace Welririx.UI.Web.Controls
         {
             get { return Get("RangeMinValid", ""); }
             set { Set("RangeMinValid", value); }
+        }
+
+        public string RangeMaxValid
+        {
+            get { return Get("RangeMaxValid", ""); }
+            set { Set("RangeMaxValid", value); }
         }
 
         public int DecimalPlaces

@@ -135,6 +135,61 @@ namespace Welririx.UI.Web.Controls
             set { Set("FollowsRightEdge", value); }
         }
 
+        public string AddRuleId
+        {
+            get { return Get("AddRuleId", ""); }
+            set { Set("AddRuleId", value); }
+        }
+
+        public string EditRuleId
+        {
+            get { return Get("EditRuleId", ""); }
+            set { Set("EditRuleId", value); }
+        }
+
+        public string DeleteRuleId
+        {
+            get { return Get("DeleteRuleId", ""); }
+            set { Set("DeleteRuleId", value); }
+        }
+
+        /// <summary>The rule of a double click on a row (here a row's "Select" link).</summary>
+        public string DblClickRuleId
+        {
+            get { return Get("DblClickRuleId", ""); }
+            set { Set("DblClickRuleId", value); }
+        }
+
+        internal List<object> DeletedKeys
+        {
+            get { return Get("DeletedKeys", new List<object>()); }
+            set { Set("DeletedKeys", value); }
+        }
+
+        /// <summary>
+        /// "add" raises the add rule; "edit|row", "delete|row" and "dblclick|row" select the row
+        /// first (delete also records its key) and raise the rule with the row's key.
+        /// </summary>
+        internal override string GetRule(string p_Argument)
+        {
+            string[] l_Parts = (p_Argument ?? "").Split('|');
+            if (l_Parts[0] == "add") return AddRuleId;
+            if (l_Parts.Length < 2 || Data == null) return ClickRuleId;
+            int l_Row = Converter.CastToInt(l_Parts[1]);
+            SelectedIndexes = new List<int> { l_Row };
+            object l_Key = KeyColumn != "" && Data.Columns.Contains(KeyColumn) && l_Row < Data.Rows.Count ? Data.Rows[l_Row][KeyColumn] : l_Row;
+            RuleArgument = l_Key;
+            if (l_Parts[0] == "delete")
+            {
+                DeletedKeys = new List<object> { l_Key };
+                return DeleteRuleId;
+            }
+            return l_Parts[0] == "edit" ? EditRuleId : DblClickRuleId;
+        }
+
+        /// <summary>The value a row rule is called with: the row's key.</summary>
+        internal object RuleArgument { get; private set; }
+
         public bool CanAdd
         {
             get { return Get("CanAdd", false); }
@@ -260,17 +315,24 @@ namespace Welririx.UI.Web.Controls
                     string l_Text = Encode(CellText(l_Value));
                     p_Writer.Write("<td>" + (l_Column.Zoom != "" && l_Text != "" ? EventButton("zoom|" + l_Column.ID + "|" + l_Row.Key, l_Text, "wLink") : l_Text) + "</td>");
                 }
+                if (CanEdit && EditRuleId != "") p_Writer.Write("<td>" + EventButton("edit|" + l_Row.Key, "Edit", "wLink") + "</td>");
+                if (CanDelete && DeleteRuleId != "") p_Writer.Write("<td>" + EventButton("delete|" + l_Row.Key, "Remove", "wLink") + "</td>");
+                if (DblClickRuleId != "") p_Writer.Write("<td>" + EventButton("dblclick|" + l_Row.Key, "Select", "wLink") + "</td>");
                 p_Writer.Write("</tr>");
             }
             p_Writer.Write("</table>");
+            if (CanAdd && AddRuleId != "") p_Writer.Write(EventButton("add", "Add", "wLink"));
         }
     }
 
-    /// <summary>What a rule reads of a grid: its selected rows with their cells.</summary>
+    /// <summary>What a rule reads of a grid: its rows, the selected ones with their cells, the keys deleted; changes go to the grid.</summary>
     public class GridState
     {
+        private readonly Grid m_Grid;
+
         public GridState(Grid p_Grid)
         {
+            m_Grid = p_Grid;
             SelectedRows = new List<GridRow>();
             DataTable l_Data = p_Grid.Data;
             if (l_Data == null) return;
@@ -281,6 +343,42 @@ namespace Welririx.UI.Web.Controls
         }
 
         public List<GridRow> SelectedRows { get; private set; }
+
+        /// <summary>The grid's rows.</summary>
+        public DataView Data
+        {
+            get { return new DataView(m_Grid.Data ?? new DataTable()); }
+        }
+
+        /// <summary>Keys of the rows the user removed with the grid's delete.</summary>
+        public List<object> DeletedKeys
+        {
+            get { return m_Grid.DeletedKeys; }
+        }
+
+        /// <summary>Makes a row of the grid's data the selected one.</summary>
+        public void SelectRow(DataRow p_Row, bool p_Selected)
+        {
+            int l_Index = m_Grid.Data == null ? -1 : m_Grid.Data.Rows.IndexOf(p_Row);
+            m_Grid.SelectedIndexes = p_Selected && l_Index >= 0 ? new List<int> { l_Index } : new List<int>();
+            SelectedRows = new GridState(m_Grid).SelectedRows;
+        }
+
+        public Result ClearData()
+        {
+            if (m_Grid.Data != null) m_Grid.Data.Rows.Clear();
+            return Result.Success;
+        }
+
+        public Result AddData(DataTable p_Data, bool p_Append)
+        {
+            return m_Grid.AddData(p_Data, p_Append);
+        }
+
+        public Result Refresh(bool p_KeepSelection)
+        {
+            return Result.Success;
+        }
 
         public class GridRow
         {

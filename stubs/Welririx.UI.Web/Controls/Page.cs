@@ -82,6 +82,8 @@ namespace Welririx.UI.Web.Controls
                 l_Result += Applet.InvokeRule(l_Call.Key, l_Call.Value);
             }
             string l_Event = Request.HttpMethod == "POST" ? (Request.Form["__wevent"] ?? Request.Form["__weventtarget"]) : null;
+            Applet.VContext.Page = this;
+            Applet.VContext.Data = Request.Form;
             if (l_Event != null && l_Event.StartsWith("__msg|"))
             {
                 l_Result += Applet.PressMessageBox(l_Event.Substring(6));
@@ -96,14 +98,19 @@ namespace Welririx.UI.Web.Controls
                 string l_Argument = l_Bar < 0 ? null : l_Event.Substring(l_Bar + 1);
                 WControl l_Control = FindByKey(l_Bar < 0 ? l_Event : l_Event.Substring(0, l_Bar)) as WControl;
                 string l_Rule = l_Control == null ? null : l_Control.GetRule(l_Argument);
-                if (l_Control is Grid && l_Argument != null && l_Argument.StartsWith("zoom|"))
+                if (l_Rule == "InfoViewerNext" || l_Rule == "InfoViewerPrevious")
+                {
+                    l_Result += Applet.MoveInfoViewer(l_Rule == "InfoViewerNext" ? 1 : -1);
+                }
+                else if (l_Control is Grid && l_Argument != null && l_Argument.StartsWith("zoom|"))
                 {
                     l_Result += ((Grid)l_Control).Zoom(Applet, l_Argument);
                 }
                 else if (!string.IsNullOrEmpty(l_Rule))
                 {
                     Applet.VContext.SourceID = Applet.GetDecoratedName(l_Control.ID);
-                    l_Result += Applet.InvokeRule(l_Rule, l_Argument == null ? new object[0] : new object[] { l_Argument });
+                    object l_Value = l_Control is Grid ? ((Grid)l_Control).RuleArgument : l_Argument;
+                    l_Result += Applet.InvokeRule(l_Rule, l_Value == null ? new object[0] : new object[] { l_Value });
                 }
             }
             if (!l_Result.IsSuccess) m_Messages.Add(l_Result.Message);
@@ -153,7 +160,7 @@ namespace Welririx.UI.Web.Controls
             return null;
         }
 
-        internal Control FindByKey(string p_Key)
+        public Control FindByKey(string p_Key)
         {
             foreach (Control l_Control in AllControls(this))
             {
@@ -170,6 +177,7 @@ namespace Welririx.UI.Web.Controls
                 Dictionary<string, object> l_Bag;
                 if (m_Store.Bags.TryGetValue(l_Control.UniqueID, out l_Bag)) l_Control.Bag = l_Bag;
                 else m_Store.Bags[l_Control.UniqueID] = l_Control.Bag;
+                l_Control.Attached(Applet);
             }
         }
 

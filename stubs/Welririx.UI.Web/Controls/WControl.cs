@@ -61,6 +61,11 @@ namespace Welririx.UI.Web.Controls
             return ClickRuleId;
         }
 
+        /// <summary>Called when the control joins the page of an applet, on every request.</summary>
+        internal virtual void Attached(VisualApplet p_Applet)
+        {
+        }
+
         /// <summary>Takes the value the browser posted for this control.</summary>
         internal virtual void LoadPosted(NameValueCollection p_Form)
         {
