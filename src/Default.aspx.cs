@@ -2,6 +2,7 @@ namespace Welririx.Billing
 {
     using System;
     using System.Data;
+    using System.Linq;
     using System.Text;
     using System.Web;
     using Welririx.Core;
@@ -55,8 +56,17 @@ namespace Welririx.Billing
             l_Html.Append("<button name=\"open\" value=\"create\">Add service</button></p><p>For the service: ");
             l_Html.Append("<button name=\"open\" value=\"viewer\">Service info viewer</button> ");
             l_Html.Append("<button name=\"open\" value=\"modify\">Modify service</button> ");
-            l_Html.Append("<button name=\"open\" value=\"remove\">Stop or delete service</button></p>");
+            l_Html.Append("<button name=\"open\" value=\"remove\">Stop or delete service</button> ");
+            l_Html.Append("<button name=\"open\" value=\"manage\">Manage service</button> ");
+            l_Html.Append("<button name=\"open\" value=\"manageviewer\">Manage service (info viewer)</button></p><p>");
+            l_Html.Append("<button name=\"open\" value=\"managenew\">Manage: new service for the account</button> ");
+            l_Html.Append("<button name=\"open\" value=\"managenoaccount\">Manage: new service</button></p>");
             litStart.Text = l_Html.ToString();
+        }
+
+        private static int AccountOf(int p_ServiceKey)
+        {
+            return BillingData.Int(BillingData.Row("AccountService", "AccountServiceKey", p_ServiceKey), "AccountKey");
         }
 
         /// <summary>Opens an entry applet of the module for the chosen account or service.</summary>
@@ -75,6 +85,16 @@ namespace Welririx.Billing
                     return p_Session.Open("Welririx.Billing.ModifyServiceApplet", null, l_StartPage, new object[] { p_ServiceKey });
                 case "remove":
                     return p_Session.Open("Welririx.Billing.RemoveServiceApplet", null, l_StartPage, new object[] { p_ServiceKey });
+                case "manage":
+                    return p_Session.Open("Welririx.Billing.ManageAccountServicesApplet", null, l_StartPage, new object[] { AccountOf(p_ServiceKey), p_ServiceKey });
+                case "managenew":
+                    return p_Session.Open("Welririx.Billing.ManageAccountServicesApplet", null, l_StartPage, new object[] { p_AccountKey, 0 });
+                case "managenoaccount":
+                    return p_Session.Open("Welririx.Billing.ManageAccountServicesApplet", null, l_StartPage, null);
+                case "manageviewer":
+                    Result l_Result = p_Session.Open("Welririx.Billing.ManageAccountServicesApplet", null, l_StartPage, new object[] { p_ServiceKey });
+                    p_Session.LastOpened.InfoViewerKeys = BillingData.Rows("AccountService", "AccountKey", AccountOf(p_ServiceKey)).Select(r => BillingData.Int(r, "AccountServiceKey")).ToList();
+                    return l_Result;
                 case "viewer":
                     return p_Session.Open("Welririx.Billing.AccountServiceInfoViewerApplet", null, l_StartPage, new object[] { p_ServiceKey });
                 default:

@@ -27,7 +27,7 @@ namespace Welririx.Billing
         protected Welririx.UI.Web.Controls.EditBox ebClass2;
         protected Welririx.UI.Web.Controls.EditBox ebConsumptionBillable;
         protected Welririx.UI.Web.Controls.EditBox ebImperviousArea;
-        protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
+        protected Welririx.UI.Web.Controls.NavigationBar nbAccountService;
         protected Welririx.UI.Web.Controls.Button btnSave;
         protected Welririx.UI.Web.Controls.Button btnSpacer;
         protected Welririx.UI.Web.Controls.Button btnClose;

@@ -39,7 +39,7 @@ namespace Welririx.Billing.Tests
         public void AccountWithoutServicesShowsAnEmptyGridAndSelectDoesNothing()
         {
             Site l_Site = new Site();
-            l_Site.Open("listing", 4);
+            l_Site.Open("listing", 5);
             Assert.Empty(l_Site.GridRows("gdAccountServices"));
 
             l_Site.Click("btnSelect");

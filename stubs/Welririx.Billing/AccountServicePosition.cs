@@ -156,6 +156,11 @@ namespace Welririx.Billing
         /// <summary>Adds the position as a new row of its service.</summary>
         internal void Insert()
         {
+            if (AssetType == 0)
+            {
+                DataRow l_Service = BillingData.Row("AccountService", "AccountServiceKey", AccountServiceKey);
+                AssetType = BillingData.Enum<ServiceDefinitionAssetType>(BillingData.Row("ServiceOptions", "ServiceOptionsKey", BillingData.Int(l_Service, "ServiceOptionsKey")), "AssetType");
+            }
             DataRow l_Row = BillingData.NewRow("AccountServicePosition", "AccountServicePositionKey");
             AccountServicePositionKey = BillingData.Int(l_Row, "AccountServicePositionKey");
             Write(l_Row);

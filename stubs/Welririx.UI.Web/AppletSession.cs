@@ -34,6 +34,9 @@ namespace Welririx.UI.Web
         /// <summary>The page the browser goes to when this request ends, or null to stay.</summary>
         public string NavigateUrl { get; set; }
 
+        /// <summary>The applet opened last.</summary>
+        public VisualApplet LastOpened { get; private set; }
+
         /// <summary>The values the last applet opened from the start page closed with.</summary>
         public object[] StartPageValues { get; set; }
 
@@ -67,6 +70,7 @@ namespace Welririx.UI.Web
             l_Applet.ParentApplet = p_Parent;
             l_Applet.ParentDelegate = p_DelegateMethod == null ? null : new ParentDelegateInfo(p_DelegateMethod);
             m_Applets[l_Applet.AppletId] = l_Applet;
+            LastOpened = l_Applet;
             Result l_Result = l_Applet.RunSetDefaultValues();
             if (l_Result.IsSuccess)
             {

@@ -233,7 +233,9 @@ namespace Welririx.UI.Web
             int l_Index = InfoViewerKeys == null ? -1 : InfoViewerKeys.IndexOf(InfoViewerKey);
             if (l_Index < 0 || l_Index + p_Step < 0 || l_Index + p_Step >= InfoViewerKeys.Count) return Result.Success;
             int l_Key = InfoViewerKeys[l_Index + p_Step];
-            return p_Step > 0 ? InfoNextButtonClicked(l_Key, false) : InfoPreviousButtonClicked(l_Key, false);
+            Result l_Result = p_Step > 0 ? InfoNextButtonClicked(l_Key, false) : InfoPreviousButtonClicked(l_Key, false);
+            SetViewPage(WindowUrl);
+            return l_Result;
         }
 
         /// <summary>The applets embedded in this applet's page (address blocks).</summary>

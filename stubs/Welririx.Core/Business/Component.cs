@@ -45,15 +45,25 @@ namespace Welririx.Core.Business
             {
                 return new Result(this, 1, ResultSeverity.Error, "Cannot copy " + (p_Source == null ? "null" : p_Source.GetType().Name) + " into " + GetType().Name);
             }
+            CopyFrom(p_Source, new HashSet<object>());
+            return Result.Success;
+        }
+
+        /// <summary>Copies field by field; a component reached again (a reference back to an owner) keeps its own.</summary>
+        private void CopyFrom(object p_Source, HashSet<object> p_Visited)
+        {
+            if (!p_Visited.Add(this)) return;
             foreach (FieldInfo l_Field in Fields(p_Source.GetType().IsInstanceOfType(this) ? p_Source.GetType() : GetType()))
             {
                 object l_Value = l_Field.GetValue(p_Source);
                 Component l_Mine = l_Field.GetValue(this) as Component;
-                if (l_Value is Component && l_Mine != null && l_Mine != l_Value) l_Mine.CopyFrom(l_Value);
+                if (l_Value is Component && l_Mine != null && l_Mine != l_Value)
+                {
+                    if (l_Mine.GetType().IsInstanceOfType(l_Value) || l_Value.GetType().IsInstanceOfType(l_Mine)) l_Mine.CopyFrom(l_Value, p_Visited);
+                }
                 else if (l_Value is IList && l_Value.GetType().IsGenericType) l_Field.SetValue(this, Activator.CreateInstance(l_Value.GetType(), l_Value));
-                else if (!(l_Value is Component)) l_Field.SetValue(this, l_Value);
+                else if (!(l_Value is Component) || l_Mine == null) l_Field.SetValue(this, l_Value);
             }
-            return Result.Success;
         }
 
         /// <summary>Marks the current values as the saved ones.</summary>

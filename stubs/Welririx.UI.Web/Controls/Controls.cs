@@ -1,6 +1,7 @@
 // Stand-in for the framework's simple controls (Welririx.UI.Web.Controls); each renders plain HTML.
 namespace Welririx.UI.Web.Controls
 {
+    using System.Linq;
     using System.Web.UI;
     using Welririx.Core;
 
@@ -87,7 +88,7 @@ namespace Welririx.UI.Web.Controls
 
         protected override void Render(HtmlTextWriter p_Writer)
         {
-            if (Visible) p_Writer.Write(EventButton(null, Encode(Text), "wButton"));
+            if (Visible) p_Writer.Write(EventButton(null, Encode(Text == "" && PredefinedType != PredefinedButtons.None ? PredefinedType.ToString() : Text), "wButton"));
         }
     }
 
@@ -194,7 +195,7 @@ namespace Welririx.UI.Web.Controls
 
         protected override void Render(HtmlTextWriter p_Writer)
         {
-            if (!Visible) return;
+            if (!Visible || Controls.Cast<Control>().All(c => c is LiteralControl)) return;
             p_Writer.Write("<fieldset id=\"" + ClientID + "\">" + (Title == "" ? "" : "<legend>" + Encode(Title) + "</legend>"));
             System.Collections.Generic.Dictionary<string, int[]> l_Positions = Positions;
             System.Collections.Generic.List<Control> l_Placed = new System.Collections.Generic.List<Control>();

@@ -247,7 +247,7 @@ namespace Welririx.UI.Web.Controls
         /// <summary>Title shown on the window; the applet's title unless the page sets one.</summary>
         protected virtual string WindowTitle
         {
-            get { return Applet.WindowTitle; }
+            get { return Applet.WindowTitle ?? Title; }
         }
 
         protected override void OnPreRender(EventArgs e)

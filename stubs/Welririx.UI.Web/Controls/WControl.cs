@@ -6,6 +6,7 @@ namespace Welririx.UI.Web.Controls
     using System;
     using System.Collections.Generic;
     using System.Collections.Specialized;
+    using System.Linq;
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
@@ -148,7 +149,7 @@ namespace Welririx.UI.Web.Controls
             for (int i = 1; i < l_Path.Length && l_Current != null; i++)
             {
                 p_Owner = l_Current;
-                p_Property = l_Current.GetType().GetProperty(l_Path[i]);
+                p_Property = l_Current.GetType().GetProperty(l_Path[i]) ?? l_Current.GetType().GetInterfaces().Select(t => t.GetProperty(l_Path[i])).FirstOrDefault(p => p != null);
                 if (p_Property == null) return false;
                 l_Current = p_Property.GetValue(l_Current, null);
             }
@@ -187,14 +188,14 @@ namespace Welririx.UI.Web.Controls
             public string Text;
         }
 
-        /// <summary>Forgets what was under a container whose content is replaced.</summary>
+        /// <summary>Forgets what was under a container whose content is replaced (its children and its swapped-in user control's).</summary>
         public void ForgetBelow(string p_Key)
         {
-            string l_Prefix = p_Key + "$";
-            Operations.RemoveAll(o => o.Key.StartsWith(l_Prefix) || o.ParentKey == p_Key || o.ParentKey.StartsWith(l_Prefix));
+            Func<string, bool> l_Below = k => k.StartsWith(p_Key + "$") || k.StartsWith(p_Key + "_uc");
+            Operations.RemoveAll(o => l_Below(o.Key) || o.ParentKey == p_Key || l_Below(o.ParentKey));
             foreach (string l_Key in new List<string>(Bags.Keys))
             {
-                if (l_Key.StartsWith(l_Prefix)) Bags.Remove(l_Key);
+                if (l_Below(l_Key)) Bags.Remove(l_Key);
             }
         }
     }

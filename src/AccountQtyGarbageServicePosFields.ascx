@@ -1,0 +1,2 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="Welririx.Billing.AccountQtyGarbageServicePosFields" %>
+<w:GroupArea runat="server" ID="gaQtyGarbageServicePosField" />
