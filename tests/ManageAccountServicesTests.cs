@@ -25,7 +25,8 @@ namespace Welririx.Billing.Tests
             Assert.Contains("Suspended from 01/01/2026 to 01/31/2026", l_Site.Text);
             l_Site.OpenService("manage", 7);
             Assert.Contains("QUANTITY FIELDS", l_Site.Legends);
-            Assert.Equal("2", l_Site.Value("ebQtyItemAtAddress2"));
+            Assert.NotNull(l_Site.Value("ebQtyItemAtAddress2"));
+            Assert.Contains("(0-4)", l_Site.Text);
             l_Site.OpenService("manage", 8);
             Assert.Contains("GARBAGE FIELDS", l_Site.Legends);
             Assert.Contains("Contents - General waste", l_Site.Text);

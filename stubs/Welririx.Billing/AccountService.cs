@@ -206,20 +206,19 @@ namespace Welririx.Billing
                     }
                     else if (l_Stored != null || !l_DoNotUse)
                     {
-                        AccountServicePosition l_Position = new AccountServicePosition
-                        {
-                            AccountServicePositionKey = l_Key,
-                            AccountServiceKey = AccountServiceKey,
-                            Position = Converter.CastToInt(l_Entry["gcPosition"]),
-                            StartDateTime = Convert.ToDateTime(l_Entry["gcStartDate"]),
-                            StopDateTime = Convert.ToDateTime(l_Entry["gcStopDate"]),
-                            WinterAverage = Converter.CastToDouble(l_Entry["gcWinterAverage"]),
-                            IsSubtractive = (bool)l_Entry["gcSubtractive"],
-                            HideReadingsOnBill = (bool)l_Entry["gcHideReading"],
-                            IncludeUsageHistoryInBillOutput = (bool)l_Entry["gcIncludeReading"],
-                            UseForDaysBetweenReadings = (bool)l_Entry["gcUseForDays"],
-                            IsGraphable = (bool)l_Entry["gcGraphable"],
-                        };
+                        AccountServicePosition l_Position = new AccountServicePosition();
+                        if (l_Stored != null) l_Position.Read(l_Stored);
+                        l_Position.AccountServicePositionKey = l_Key;
+                        l_Position.AccountServiceKey = AccountServiceKey;
+                        l_Position.Position = Converter.CastToInt(l_Entry["gcPosition"]);
+                        l_Position.StartDateTime = Convert.ToDateTime(l_Entry["gcStartDate"]);
+                        l_Position.StopDateTime = Convert.ToDateTime(l_Entry["gcStopDate"]);
+                        l_Position.WinterAverage = Converter.CastToDouble(l_Entry["gcWinterAverage"]);
+                        l_Position.IsSubtractive = (bool)l_Entry["gcSubtractive"];
+                        l_Position.HideReadingsOnBill = (bool)l_Entry["gcHideReading"];
+                        l_Position.IncludeUsageHistoryInBillOutput = (bool)l_Entry["gcIncludeReading"];
+                        l_Position.UseForDaysBetweenReadings = (bool)l_Entry["gcUseForDays"];
+                        l_Position.IsGraphable = (bool)l_Entry["gcGraphable"];
                         l_Position.Address.AddressKey = Converter.CastToInt(l_Entry["gcAddressKey"]);
                         if (l_Stored != null) l_Position.Write(l_Stored);
                         else l_Position.Insert();

@@ -219,6 +219,13 @@ namespace Welririx.UI.Web.Controls
             return p_Applet.CallChildApplet(l_Column.Zoom, null, l_Value);
         }
 
+        /// <summary>Rows are chosen with check boxes, several at a time.</summary>
+        public bool MultiSelect
+        {
+            get { return Get("MultiSelect", false); }
+            set { Set("MultiSelect", value); }
+        }
+
         public string KeyColumn
         {
             get { return Get("KeyColumn", ""); }
@@ -308,7 +315,7 @@ namespace Welririx.UI.Web.Controls
             List<int> l_Selected = SelectedIndexes;
             foreach (KeyValuePair<int, DataRow> l_Row in ShownRows())
             {
-                p_Writer.Write("<tr><td><input type=\"radio\" name=\"" + UniqueID + "$sel\" value=\"" + l_Row.Key + "\"" + (l_Selected.Contains(l_Row.Key) ? " checked" : "") + "/></td>");
+                p_Writer.Write("<tr><td><input type=\"" + (MultiSelect ? "checkbox" : "radio") + "\" name=\"" + UniqueID + "$sel\" value=\"" + l_Row.Key + "\"" + (l_Selected.Contains(l_Row.Key) ? " checked" : "") + "/></td>");
                 foreach (GridColumn l_Column in l_Columns)
                 {
                     object l_Value = l_Row.Value.Table.Columns.Contains(l_Column.Bind) ? l_Row.Value[l_Column.Bind] : null;

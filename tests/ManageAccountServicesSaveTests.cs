@@ -1,0 +1,95 @@
+namespace Welririx.Billing.Tests
+{
+    using System.Linq;
+    using Xunit;
+
+    public class ManageAccountServicesSaveTests
+    {
+        private static void Answer(Site p_Site, string p_Button)
+        {
+            while (p_Site.MessageBox != null) p_Site.Click("__msg|" + p_Button);
+        }
+
+        [Fact]
+        public void SavesEditedQuantitiesAndServiceFields()
+        {
+            Site l_Site = new Site();
+            l_Site.OpenService("manage", 7);
+            l_Site.Click("btnSave", "ebQtyItemAtAddress2", "4");
+            Assert.Equal("The values differ from those of the address service. Update the address service too?", l_Site.MessageBox);
+            Answer(l_Site, "Yes");
+            Assert.Contains("Returned: Refresh", l_Site.Html);
+            l_Site.OpenService("manage", 7);
+            Assert.Equal("4", l_Site.Value("ebQtyItemAtAddress2"));
+
+            l_Site.OpenService("manage", 6);
+            l_Site.Click("btnSave", "ebServiceField1", "40");
+            Answer(l_Site, "Yes");
+            l_Site.OpenService("manage", 6);
+            Assert.Equal("40", l_Site.Value("ebServiceField1"));
+        }
+
+        [Fact]
+        public void RefusesAnUnloadedDefinitionADuplicateAnInvalidFieldValueAndBadDates()
+        {
+            Site l_Site = new Site();
+            l_Site.Open("managenew", 3);
+            l_Site.Click("btnSave", "ebStartDate", "12/01/2026");
+            Assert.Equal("Load a service definition first.", l_Site.MessageBox);
+            l_Site.Click("__msg|Ok");
+            l_Site.Click(l_Site.EventOf("lblLoadOrEditService"));
+            l_Site.Click("btnOk", "gdServices$sel", "0");
+            l_Site.Click("btnSave", "ebStartDate", "12/01/2026");
+            Assert.Equal("An active account service of this kind already exists.", l_Site.MessageBox);
+
+            l_Site.OpenService("manage", 2);
+            l_Site.Click("btnSave", "ebServiceField1", "33");
+            Assert.Contains("The value is not allowed. Allowed values: 20, 25, 32, 40", l_Site.Text);
+            l_Site.Click("btnSave", "ebServiceField1", "25", "ebStopDate", "01/01/2020");
+            Assert.Contains("The stop date must be later than the start date.", l_Site.Text);
+            Assert.Contains("ManageAccountServices.aspx", l_Site.Address.ToString());
+        }
+
+        [Fact]
+        public void SuspendsForARangeThatShowsOnReopening()
+        {
+            Site l_Site = new Site();
+            l_Site.OpenService("manage", 4);
+            l_Site.Click(l_Site.EventOf("lblSuspendService"));
+            Assert.Equal("Suspend Service", l_Site.Title);
+            l_Site.Click("btnOk", "ebSuspendFromDate", "02/10/2026", "ebStopDate", "02/01/2026");
+            Assert.Contains("The to date must be later than the from date.", l_Site.Text);
+            l_Site.Click("btnOk", "ebSuspendFromDate", "02/01/2026", "ebStopDate", "02/10/2026");
+            Assert.Contains("Suspended from 02/01/2026 to 02/10/2026", l_Site.Text);
+
+            l_Site.Click("btnSave");
+            Answer(l_Site, "Yes");
+            Assert.Contains("Returned: Refresh", l_Site.Html);
+            l_Site.OpenService("manage", 4);
+            Assert.Contains("Suspended from 02/01/2026 to 02/10/2026", l_Site.Text);
+        }
+
+        [Fact]
+        public void AddsAndExpiresTradeWasteTypes()
+        {
+            Site l_Site = new Site();
+            l_Site.OpenService("manage", 5);
+            l_Site.Click(l_Site.EventOf("lblAddNewWasteType"));
+            Assert.Equal(new[] { "FOGH", "TSS" }, l_Site.GridRows("gdTradeWasteTypes").Select(r => r[1]).ToArray());
+            l_Site.Click("btnOk", "gdTradeWasteTypes$sel", "1");
+            Assert.Contains("TSS - Total suspended solids", l_Site.Text);
+
+            l_Site.Click(l_Site.EventOf("lblExpire4"));
+            Assert.Equal("Expire this trade waste type?", l_Site.MessageBox);
+            l_Site.Click("__msg|Yes");
+            Assert.DoesNotContain("BOD - Biochemical oxygen demand", l_Site.Text);
+            l_Site.Click("btnSave");
+            Answer(l_Site, "Yes");
+
+            l_Site.OpenService("manage", 5);
+            Assert.Contains("TSS - Total suspended solids", l_Site.Text);
+            Assert.Contains("FOG - Fats, oils and grease", l_Site.Text);
+            Assert.DoesNotContain("BOD - Biochemical oxygen demand", l_Site.Text);
+        }
+    }
+}
