@@ -383,7 +383,7 @@ namespace Welririx.Billing
         }
 
         /// <summary>
-        /// Callback for the no-reading prompts. It only acts when the first prompt option is "Ok".
+        /// Callback for the no-reading prompts. It only acts when the first prompt option is "Yes".
         /// With no m_NEXT state it saves and stays on the position. Otherwise it saves, moves to
         /// the next or previous row given by the m_NEXT Boolean, and renders the popup again.
         /// </summary>
@@ -396,7 +396,7 @@ namespace Welririx.Billing
                 IAccountService objAccountService = base.CompList.GetByID(_ACCOUNTSERVICE) as IAccountService;
                 if (objAccountService != null)
                 {
-                    if (Welririx.Core.Converter.CastToString(p_objPromptOptions[0]).Equals("Ok"))
+                    if (Welririx.Core.Converter.CastToString(p_objPromptOptions[0]).Equals("Yes"))
                     {
 
                         // This assumes that when m_NEXT is set, it holds a Boolean. The cast

@@ -21,7 +21,7 @@ namespace Welririx.Billing.Tests
             Assert.Contains("Service Position used for Days Between Readings Evaluation", l_Site.Html);
             Assert.Equal(2, l_Site.Legends.Count(l => l == "WATER METER"));
             var l_Readings = l_Site.GridRows("gdMeterReading").Select(r => string.Join(" ", r.Skip(1))).ToArray();
-            Assert.Equal(new[] { "3 2026-10-31 1237 13 13 REG", "2 2026-09-30 1224 14 14 REG", " 2026-08-31 1210 15 15 REG" }, l_Readings);
+            Assert.Equal(new[] { "3 2026-10-31 1237 13 13 REG", "2 2026-09-30 1224 14 14 REG", " 2026-08-31 1210 15 15 REG", " 2024-01-02 1020 0 0 INI" }, l_Readings);
             Assert.Contains("<th>High Reading</th>", l_Site.Html.Substring(l_Site.Html.IndexOf("W-1002")));
 
             l_Site.Click(l_Site.EventOf("ebMeterID"));

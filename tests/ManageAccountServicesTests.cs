@@ -44,7 +44,7 @@ namespace Welririx.Billing.Tests
             Assert.DoesNotContain("value=\"btnNext\"", l_Site.Html);
             l_Site.Click(l_Site.EventOf("lblLoadOrEditService"));
             Assert.Equal("Services Defined at the Address", l_Site.Title);
-            Assert.Equal(new[] { "WTR - Metered water", "QTY - Fire line units", "GRB - Garbage collection" }, l_Site.GridRows("gdServices").Select(r => r[2]).ToArray());
+            Assert.Equal(new[] { "WTR - Metered water", "QTY - Fire line units", "GRB - Garbage collection", "WTT - Water (per position template)" }, l_Site.GridRows("gdServices").Select(r => r[2]).ToArray());
 
             l_Site.Click("btnOk", "gdServices$sel", "0");
             Assert.Equal("WTR", l_Site.Value("ebService"));

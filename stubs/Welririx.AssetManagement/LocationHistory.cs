@@ -154,7 +154,7 @@ namespace Welririx.AssetManagement
                 Set(l_Entry, "gcSource", BillingData.Str(l_Row, "SourceCode"));
                 Set(l_Entry, "gcReason", BillingData.Str(l_Row, "ReasonCode"));
                 Set(l_Entry, "gcFieldNotes", BillingData.Str(l_Row, "FieldNotes"));
-                Set(l_Entry, "gcInspection", BillingData.Str(l_Row, "Inspection"));
+                Set(l_Entry, "gcInspection", BillingData.Int(l_Row, "Inspection"));
                 p_Readings.Rows.Add(l_Entry);
             }
             return p_Readings.Rows.Count == 0 ? Result.NoDataFound : Result.Success;

@@ -12,6 +12,7 @@ namespace Welririx.AssetManagement
 
     public class CodeAndDescription
     {
+        public CodeAndDescription() { Code = Description = ""; }
         public string Code { get; set; }
         public string Description { get; set; }
     }
@@ -22,6 +23,7 @@ namespace Welririx.AssetManagement
         public MeterBase()
         {
             ServiceStatus = new CodeAndDescription();
+            ID = "";
         }
 
         public int AssetKey { get; set; }
@@ -86,7 +88,7 @@ namespace Welririx.AssetManagement
             ProblemCode = new ReadingReason();
             ReadBy = new Reader();
             ReaderCode = new ReadingReason();
-            FieldNotes = Inspection = "";
+            FieldNotes = "";
         }
 
         public int ReadingKey { get; set; }
@@ -103,7 +105,7 @@ namespace Welririx.AssetManagement
         public ReadingReason Source { get; private set; }
         public ReadingReason ProblemCode { get; private set; }
         public string FieldNotes { get; set; }
-        public string Inspection { get; set; }
+        public int Inspection { get; set; }
 
         public Result LoadByKey()
         {
@@ -145,7 +147,7 @@ namespace Welririx.AssetManagement
             Source.Code = BillingData.Str(p_Row, "SourceCode");
             ProblemCode.Code = BillingData.Str(p_Row, "ProblemCode");
             FieldNotes = BillingData.Str(p_Row, "FieldNotes");
-            Inspection = BillingData.Str(p_Row, "Inspection");
+            Inspection = BillingData.Int(p_Row, "Inspection");
         }
     }
 
@@ -164,10 +166,11 @@ namespace Welririx.AssetManagement
             get { return m_Items[p_Index]; }
         }
 
-        /// <summary>The readings of the meters in the period, the oldest first.</summary>
+        /// <summary>The readings of the meters in the period (open-ended where a date is not set), the oldest first.</summary>
         public Result LoadForAssets(List<int> p_AssetKeys, DateTime p_From, DateTime p_To)
         {
             m_Items.Clear();
+            if (p_To == DateTime.MinValue) p_To = DateTime.MaxValue;
             foreach (DataRow l_Row in BillingData.Rows("MeterReading").Where(r => p_AssetKeys.Contains(BillingData.Int(r, "AssetKey"))
                 && BillingData.Date(r, "ReadingDateTime") >= p_From && BillingData.Date(r, "ReadingDateTime") <= p_To).OrderBy(r => BillingData.Date(r, "ReadingDateTime")))
             {
@@ -220,6 +223,8 @@ namespace Welririx.AssetManagement.Water
 
     public class WaterUnitType : CodeAndDescription
     {
+        public WaterUnitType() { UnitOfMeasure = ""; }
+
         public MeterRegisterConfig Configuration { get; set; }
         public string UnitOfMeasure { get; set; }
     }
@@ -268,7 +273,7 @@ namespace Welririx.AssetManagement.Water
         Reader ReadBy { get; }
         ReadingReason Source { get; }
         string FieldNotes { get; }
-        string Inspection { get; }
+        int Inspection { get; }
         System.DateTime ReadingDateTime { get; }
         double Reading { get; }
         double HighReading { get; }
@@ -360,7 +365,7 @@ namespace Welririx.AssetManagement.Sewer
         Reader ReadBy { get; }
         ReadingReason Source { get; }
         string FieldNotes { get; }
-        string Inspection { get; }
+        int Inspection { get; }
         System.DateTime ReadingDateTime { get; }
         double Reading { get; }
         double Usage { get; }
@@ -441,7 +446,7 @@ namespace Welririx.AssetManagement.Storm
         Reader ReadBy { get; }
         ReadingReason Source { get; }
         string FieldNotes { get; }
-        string Inspection { get; }
+        int Inspection { get; }
         System.DateTime ReadingDateTime { get; }
         double Reading { get; }
         double Usage { get; }

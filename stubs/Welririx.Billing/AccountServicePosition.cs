@@ -62,8 +62,14 @@ namespace Welririx.Billing
             Address = new Address();
         }
 
-        /// <summary>The service the position belongs to, when loaded with it.</summary>
-        public IAccountService AccountService { get; internal set; }
+        private IAccountService m_AccountService;
+
+        /// <summary>The service the position belongs to (an empty one until it is loaded with it).</summary>
+        public IAccountService AccountService
+        {
+            get { return m_AccountService ?? (m_AccountService = new AccountService()); }
+            internal set { m_AccountService = value; }
+        }
         public ServiceDefinitionAssetType AssetType { get; set; }
         public double ConsumptionPercentage { get; set; }
         /// <summary>Key of the meter reading the position starts with.</summary>
@@ -85,7 +91,7 @@ namespace Welririx.Billing
         /// <summary>The readings, in the period, of the meters that stood at the position (those billed: all readings here).</summary>
         public Result GetAllMeterReadings(DateTime p_From, DateTime p_To, MeterCollectionType p_Type, ref IComponentCollection p_Readings)
         {
-            int l_AssetType = (int)(AssetType == 0 && AccountService != null ? AccountService.ServiceOptions.AssetType : AssetType);
+            int l_AssetType = (int)(AssetType == 0 ? AccountService.ServiceOptions.AssetType : AssetType);
             List<int> l_Assets = BillingData.Rows("LocationHistory").Where(r => BillingData.Int(r, "AddressKey") == Address.AddressKey
                 && BillingData.Int(r, "Position") == Position && BillingData.Int(r, "AssetType") == l_AssetType).Select(r => BillingData.Int(r, "AssetKey")).ToList();
             Welririx.AssetManagement.IMeterReadingLoader l_Loader = p_Readings as Welririx.AssetManagement.IMeterReadingLoader;
@@ -331,6 +337,10 @@ namespace Welririx.FinancialManagement.Billing
 {
     /// <summary>The account service position as the financial management tier names it.</summary>
     public interface IAccountServicePosition : Welririx.Billing.IAccountServicePosition
+    {
+    }
+
+    public class AccountServicePosition : Welririx.Billing.AccountServicePosition, IAccountServicePosition
     {
     }
 }

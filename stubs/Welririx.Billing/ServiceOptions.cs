@@ -34,16 +34,19 @@ namespace Welririx.Billing
         Parcel = Storm,
     }
 
-    /// <summary>The kinds of service definition; one kind has one value.</summary>
+    /// <summary>
+    /// The kinds of service definition; one kind has one value: a template whose positions the
+    /// user sets (rendered as a template, saved as non-billing), an account-based service, a service.
+    /// </summary>
     public enum ServiceDefinitionCategory
     {
         Service = 0,
         Fixed = 1,
         UserDefinedServiceTemplate = Fixed,
+        NonBilling = Fixed,
         Account = 2,
         Accounts = Account,
         AccountBased = Account,
-        NonBilling = 3,
     }
 
     public enum ServiceDefinitionType

@@ -9,6 +9,7 @@ namespace Welririx.MeterManagement.Water
 
     public class Route
     {
+        public Route() { RouteId = ""; }
         public string RouteId { get; set; }
     }
 

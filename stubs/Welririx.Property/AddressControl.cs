@@ -74,10 +74,13 @@ namespace Welririx.Property
 
         internal override void Attached(VisualApplet p_Applet)
         {
-            if (!p_Applet.ChildDelegates.Any(d => d.AppletID == UniqueID))
+            VisualDelegate l_Delegate = p_Applet.ChildDelegates.FirstOrDefault(d => d.AppletID == UniqueID);
+            if (l_Delegate == null)
             {
-                p_Applet.ChildDelegates.Add(new VisualDelegate { AppletID = UniqueID, Moniker = GetType().FullName, Bind = Bind });
+                l_Delegate = new VisualDelegate { AppletID = UniqueID, Moniker = GetType().FullName };
+                p_Applet.ChildDelegates.Add(l_Delegate);
             }
+            l_Delegate.BindSource = () => Bind;
         }
 
         internal override void LoadPosted(NameValueCollection p_Form)

@@ -33,8 +33,18 @@ namespace Welririx.UI.Web
     /// <summary>An applet embedded in another's page (an address block): the control that is it, and its Bind.</summary>
     public class VisualDelegate
     {
+        private string m_Bind;
+
         public string AppletID { get; set; }
         public string Moniker { get; set; }
-        public string Bind { get; set; }
+
+        /// <summary>The Bind of the embedded control as it is now.</summary>
+        public string Bind
+        {
+            get { return BindSource != null ? BindSource() : m_Bind; }
+            set { m_Bind = value; }
+        }
+
+        internal System.Func<string> BindSource { get; set; }
     }
 }

@@ -153,9 +153,19 @@ namespace Welririx.UI.Web
             m_State.Remove(p_Key);
         }
 
-        /// <summary>Shows the page for this applet: the browser goes there when the request ends.</summary>
+        /// <summary>The windows under the one shown, when the applet opened a popup of its own.</summary>
+        private readonly Stack<KeyValuePair<string, string>> m_Windows = new Stack<KeyValuePair<string, string>>();
+
+        /// <summary>
+        /// Shows the page for this applet: the browser goes there when the request ends. A page
+        /// opened while the applet shows another is a popup over it.
+        /// </summary>
         public Result OpenModalWindow(string p_Url, int p_Width, int p_Height, string p_Title)
         {
+            if (WindowUrl != null && !string.Equals(System.IO.Path.GetFileName(WindowUrl), System.IO.Path.GetFileName(p_Url), StringComparison.OrdinalIgnoreCase))
+            {
+                m_Windows.Push(new KeyValuePair<string, string>(WindowUrl, WindowTitle));
+            }
             Views.Remove(System.IO.Path.GetFileName(p_Url));
             WindowUrl = p_Url;
             WindowTitle = p_Title;
@@ -164,9 +174,35 @@ namespace Welririx.UI.Web
             return Result.Success;
         }
 
-        /// <summary>Ends the applet: the caller's page shows again and its delegate gets the values.</summary>
+        /// <summary>Closes a popup of the applet's own: the window under it shows again as it was.</summary>
+        private bool ClosePopup()
+        {
+            if (m_Windows.Count == 0) return false;
+            Views.Remove(System.IO.Path.GetFileName(WindowUrl));
+            KeyValuePair<string, string> l_Window = m_Windows.Pop();
+            WindowUrl = l_Window.Key;
+            WindowTitle = l_Window.Value;
+            NeedsInitialLoad = false;
+            AppletSession.Current.NavigateUrl = WindowAddress;
+            return true;
+        }
+
+        /// <summary>
+        /// Ends the applet: the caller's page shows again and its delegate gets the values. From a
+        /// popup of the applet's own, the popup closes, and a first value naming a method of the
+        /// applet calls it (with the other values) when the window under it shows.
+        /// </summary>
         public Result CloseModalView(params object[] p_Values)
         {
+            if (ClosePopup())
+            {
+                string l_Method = p_Values != null && p_Values.Length > 0 ? p_Values[0] as string : null;
+                if (l_Method != null && GetType().GetMethod(l_Method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) != null)
+                {
+                    PendingCalls.Add(new KeyValuePair<string, object[]>(l_Method, p_Values.Skip(1).ToArray()));
+                }
+                return Result.Success;
+            }
             AppletSession l_Session = AppletSession.Current;
             CleanUpStateSettings();
             l_Session.Remove(this);
@@ -178,6 +214,7 @@ namespace Welririx.UI.Web
         /// <summary>Closes the window: the applet ends and the caller's page shows, with no values.</summary>
         public Result CloseWindow()
         {
+            if (ClosePopup()) return Result.Success;
             AppletSession l_Session = AppletSession.Current;
             l_Session.Remove(this);
             l_Session.NavigateUrl = l_Session.PageOf(ParentApplet);

@@ -343,13 +343,26 @@ namespace Welririx.UI.Web.Controls
     using System.Web.UI;
     using Welririx.Core;
 
-    /// <summary>A check box; a click raises its rule where it names one.</summary>
+    /// <summary>A check box, bound two ways where it has a Bind; a click raises its rule where it names one.</summary>
     public class CheckBox : WControl
     {
         public bool Checked
         {
-            get { return Get("Checked", false); }
-            set { Set("Checked", value); }
+            get
+            {
+                object l_Value;
+                System.Reflection.PropertyInfo l_Property;
+                object l_Owner;
+                return TryGetBound(out l_Value, out l_Property, out l_Owner) && l_Value is bool ? (bool)l_Value : Get("Checked", false);
+            }
+            set
+            {
+                Set("Checked", value);
+                object l_Value;
+                System.Reflection.PropertyInfo l_Property;
+                object l_Owner;
+                if (TryGetBound(out l_Value, out l_Property, out l_Owner) && l_Property.PropertyType == typeof(bool) && l_Property.CanWrite) l_Property.SetValue(l_Owner, value, null);
+            }
         }
 
         public string Text

@@ -4,6 +4,7 @@ namespace Welririx.UI.Web.Controls
 {
     using System.Collections.Generic;
     using System.Collections.Specialized;
+    using System.Linq;
     using System.Web.UI;
     using Welririx.Core;
 
@@ -15,10 +16,28 @@ namespace Welririx.UI.Web.Controls
 
     public class DropDownBox : WControl
     {
+        /// <summary>The enum value ListBindEnum (or Bind) names, when the path resolves.</summary>
+        private System.Enum BoundEnum(out System.Reflection.PropertyInfo p_Property, out object p_Owner)
+        {
+            object l_Value;
+            string l_Bind = Bind;
+            if (Bind == "") Bind = ListBindEnum;
+            bool l_Found = TryGetBound(out l_Value, out p_Property, out p_Owner);
+            Bind = l_Bind;
+            return l_Found ? l_Value as System.Enum : null;
+        }
+
         public List<DropDownItem> Items
         {
             get
             {
+                System.Reflection.PropertyInfo l_Property;
+                object l_Owner;
+                System.Enum l_Enum = ListBindEnum == "" ? null : BoundEnum(out l_Property, out l_Owner);
+                if (l_Enum != null)
+                {
+                    return System.Enum.GetNames(l_Enum.GetType()).Select(n => new DropDownItem { Text = n, Value = n }).ToList();
+                }
                 List<DropDownItem> l_Items = Get<List<DropDownItem>>("Items", null);
                 if (l_Items == null)
                 {
@@ -36,8 +55,21 @@ namespace Welririx.UI.Web.Controls
 
         public int SelectedIndex
         {
-            get { return Get("SelectedIndex", Items.Count > 0 ? 0 : -1); }
-            set { Set("SelectedIndex", value); }
+            get
+            {
+                System.Reflection.PropertyInfo l_Property;
+                object l_Owner;
+                System.Enum l_Enum = ListBindEnum == "" ? null : BoundEnum(out l_Property, out l_Owner);
+                return l_Enum != null ? Items.FindIndex(i => i.Value == l_Enum.ToString()) : Get("SelectedIndex", Items.Count > 0 ? 0 : -1);
+            }
+            set
+            {
+                Set("SelectedIndex", value);
+                System.Reflection.PropertyInfo l_Property = null;
+                object l_Owner = null;
+                System.Enum l_Enum = ListBindEnum == "" ? null : BoundEnum(out l_Property, out l_Owner);
+                if (l_Enum != null && value >= 0 && l_Property.CanWrite) l_Property.SetValue(l_Owner, System.Enum.Parse(l_Enum.GetType(), Items[value].Value), null);
+            }
         }
 
         /// <summary>Path of an enum value whose names fill the box; the selected one is bound to it.</summary>

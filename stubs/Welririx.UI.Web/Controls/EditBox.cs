@@ -195,14 +195,18 @@ namespace Welririx.UI.Web.Controls
             Text = p_Value is DateTime ? Format(p_Value) : Converter.CastToString(p_Value);
         }
 
-        /// <summary>The text; a whole number as an int in unformatted and integer boxes; null for an empty date or such box.</summary>
+        /// <summary>
+        /// The text; a whole number as an int in unformatted and integer boxes (null when empty);
+        /// DateTime.MinValue for an empty date box.
+        /// </summary>
         internal override object GetValue()
         {
             string l_Text = DisplayText;
             bool l_Integer = FormatType == TextFormats.NONE || FormatType == TextFormats.Integer || FormatType == TextFormats.IntegerValue;
             int l_Number;
             if (l_Integer && int.TryParse(l_Text.Trim(), out l_Number)) return l_Number;
-            return (FormatType == TextFormats.Date || l_Integer) && l_Text.Trim() == "" ? null : l_Text;
+            if (FormatType == TextFormats.Date && l_Text.Trim() == "") return DateTime.MinValue;
+            return l_Integer && l_Text.Trim() == "" ? null : l_Text;
         }
 
         protected override void Render(HtmlTextWriter p_Writer)

@@ -15,6 +15,7 @@ namespace Welririx.UI.Web.Controls
     public class Page : System.Web.UI.Page
     {
         private ViewStore m_Store;
+        private string m_Address;
         private bool m_Recording;
         private readonly List<string> m_Messages = new List<string>();
 
@@ -42,6 +43,7 @@ namespace Welririx.UI.Web.Controls
                 Response.Redirect(AppletSession.StartPage, true);
             }
             Applet.Page = this;
+            m_Address = Applet.WindowAddress;
             string l_Key = Path.GetFileName(Request.Path);
             if (!Applet.Views.TryGetValue(l_Key, out m_Store))
             {
@@ -116,7 +118,7 @@ namespace Welririx.UI.Web.Controls
             if (!l_Result.IsSuccess) m_Messages.Add(l_Result.Message);
             string l_Target = l_Session.NavigateUrl;
             l_Session.NavigateUrl = null;
-            if (l_Target != null && (l_Target != Applet.WindowAddress || Applet.NeedsInitialLoad))
+            if (l_Target != null && (l_Target != m_Address || Applet.NeedsInitialLoad))
             {
                 Response.Redirect(l_Target, true);
             }
@@ -156,6 +158,10 @@ namespace Welririx.UI.Web.Controls
             foreach (Control l_Control in AllControls(this))
             {
                 if (l_Control.ID == p_ID) return l_Control;
+            }
+            foreach (Control l_Control in AllControls(this))
+            {
+                if (l_Control.ID != null && l_Control.ClientID == p_ID) return l_Control;
             }
             return null;
         }
