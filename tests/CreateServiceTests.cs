@@ -44,7 +44,7 @@ namespace Welririx.Billing.Tests
             Assert.Contains("Returned: Refresh", l_Site.Html);
 
             l_Site.Open("sample", 4);
-            string[] l_Row = l_Site.GridRows("gdAccountServices").Single();
+            string[] l_Row = l_Site.GridRows("gdAccountServices").Single(r => r[2] == "WTR");
             Assert.Equal("WTR", l_Row[2]);
             l_Site.OpenService("viewer", int.Parse(l_Row[1]));
             Assert.Equal("32", l_Site.Value("ebCustomField1"));

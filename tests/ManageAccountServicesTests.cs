@@ -53,6 +53,20 @@ namespace Welririx.Billing.Tests
         }
 
         [Fact]
+        public void ATemplateAtAnAddressAllowingDuplicatesAsksForOneServicePerPosition()
+        {
+            Site l_Site = new Site();
+            l_Site.Open("managenew", 4);
+            l_Site.Click(l_Site.EventOf("lblLoadOrEditService"));
+            int l_Row = l_Site.GridRows("gdServices").FindIndex(r => r[2].StartsWith("WTT"));
+            l_Site.Click("btnOk", "gdServices$sel", l_Row.ToString());
+            Assert.Equal("The address allows duplicate services. Create an account service for each service position?", l_Site.MessageBox);
+            l_Site.Click("__msg|Yes");
+            Assert.Contains("SERVICE POSITIONS– Create duplicate account service for each service position", l_Site.Legends);
+            Assert.Equal(2, l_Site.GridRows("gdAccountServicePosition").Count);
+        }
+
+        [Fact]
         public void NextAndPreviousWalkTheAccountsServices()
         {
             Site l_Site = new Site();
