@@ -60,6 +60,24 @@ namespace Welririx.AssetManagement
         }
     }
 
+    /// <summary>A meter whose unit type is a code and description (sewer and storm meters).</summary>
+    public class MeterWithUnitType : MeterBase
+    {
+        public MeterWithUnitType()
+        {
+            UnitType = new CodeAndDescription();
+        }
+
+        public CodeAndDescription UnitType { get; private set; }
+
+        protected override void Read(DataRow p_Row)
+        {
+            base.Read(p_Row);
+            UnitType.Code = BillingData.Str(p_Row, "UnitTypeCode");
+            UnitType.Description = BillingData.Str(p_Row, "UnitTypeDescription");
+        }
+    }
+
     public class ReadingReason
     {
         public ReadingReason() { Code = ""; }
@@ -187,6 +205,12 @@ namespace Welririx.AssetManagement
             Result l_Result = LoadForAssets(new List<int> { p_AssetKey }, p_From, p_To);
             if (m_Items.Count > 1) m_Items.RemoveRange(0, m_Items.Count - 1);
             return l_Result;
+        }
+
+        /// <summary>The readings of the meter.</summary>
+        public Result GetCurrentMeterReadings(int p_AssetKey)
+        {
+            return LoadForAsset(p_AssetKey);
         }
 
         protected Result LoadForAsset(int p_AssetKey)
@@ -335,21 +359,8 @@ namespace Welririx.AssetManagement.Sewer
         Result LoadByKey();
     }
 
-    public class SewerMeter : MeterBase, ISewerMeter
+    public class SewerMeter : MeterWithUnitType, ISewerMeter
     {
-        public SewerMeter()
-        {
-            UnitType = new CodeAndDescription();
-        }
-
-        public CodeAndDescription UnitType { get; private set; }
-
-        protected override void Read(DataRow p_Row)
-        {
-            base.Read(p_Row);
-            UnitType.Code = BillingData.Str(p_Row, "UnitTypeCode");
-            UnitType.Description = BillingData.Str(p_Row, "UnitTypeDescription");
-        }
     }
 
     public interface IMeterReading
@@ -391,10 +402,6 @@ namespace Welririx.AssetManagement.Sewer
 
     public class MeterReadingCollection : MeterReadingCollectionBase<MeterReading>, IMeterReadingCollection
     {
-        public Result GetCurrentMeterReadings(int p_AssetKey)
-        {
-            return LoadForAsset(p_AssetKey);
-        }
     }
 }
 
@@ -416,21 +423,8 @@ namespace Welririx.AssetManagement.Storm
         Result LoadByKey();
     }
 
-    public class StormMeter : MeterBase, IStormMeter
+    public class StormMeter : MeterWithUnitType, IStormMeter
     {
-        public StormMeter()
-        {
-            UnitType = new CodeAndDescription();
-        }
-
-        public CodeAndDescription UnitType { get; private set; }
-
-        protected override void Read(DataRow p_Row)
-        {
-            base.Read(p_Row);
-            UnitType.Code = BillingData.Str(p_Row, "UnitTypeCode");
-            UnitType.Description = BillingData.Str(p_Row, "UnitTypeDescription");
-        }
     }
 
     public interface IMeterReading
@@ -472,9 +466,5 @@ namespace Welririx.AssetManagement.Storm
 
     public class MeterReadingCollection : MeterReadingCollectionBase<MeterReading>, IMeterReadingCollection
     {
-        public Result GetCurrentMeterReadings(int p_AssetKey)
-        {
-            return LoadForAsset(p_AssetKey);
-        }
     }
 }

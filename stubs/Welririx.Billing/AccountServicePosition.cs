@@ -44,7 +44,7 @@ namespace Welririx.Billing
         int Count { get; }
         Result Add(IAccountServicePosition p_Position);
         Result Clear();
-        Result CopyFrom(IAccountServicePositionCollection p_Positions);
+        Result CopyFrom(object p_Positions);
         Result RemoveByKey(int p_AccountServicePositionKey);
     }
 
@@ -222,48 +222,12 @@ namespace Welririx.Billing
     }
 
     /// <summary>The positions of an account service.</summary>
-    public class AccountServicePositionCollection : IAccountServicePositionCollection
+    public class AccountServicePositionCollection : ComponentCollection<IAccountServicePosition>, IAccountServicePositionCollection
     {
-        private readonly List<IAccountServicePosition> m_Items = new List<IAccountServicePosition>();
-
-        public int Count
-        {
-            get { return m_Items.Count; }
-        }
-
-        public IAccountServicePosition this[int p_Index]
-        {
-            get { return m_Items[p_Index]; }
-        }
-
-        public Result Add(IAccountServicePosition p_Position)
-        {
-            m_Items.Add(p_Position);
-            return Result.Success;
-        }
-
-        public Result Clear()
-        {
-            m_Items.Clear();
-            return Result.Success;
-        }
-
-        public Result CopyFrom(IAccountServicePositionCollection p_Positions)
-        {
-            m_Items.Clear();
-            foreach (IAccountServicePosition l_Position in p_Positions) m_Items.Add(l_Position);
-            return Result.Success;
-        }
-
         public Result RemoveByKey(int p_AccountServicePositionKey)
         {
-            m_Items.RemoveAll(p => p.AccountServicePositionKey == p_AccountServicePositionKey);
+            Items.RemoveAll(p => p.AccountServicePositionKey == p_AccountServicePositionKey);
             return Result.Success;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_Items.GetEnumerator();
         }
 
         internal void LoadForService(int p_AccountServiceKey, IAccountService p_Service)
