@@ -17,6 +17,24 @@ namespace Welririx.AssetManagement
         public string Description { get; set; }
     }
 
+    /// <summary>What a caller reads of a meter of any kind.</summary>
+    public interface IMeter
+    {
+        int AssetKey { get; set; }
+        string ID { get; set; }
+        Result LoadByID();
+        DateTime InstalledDate { get; }
+        double AverageMonthlyUsage { get; }
+        CodeAndDescription ServiceStatus { get; }
+        Result LoadByKey();
+    }
+
+    /// <summary>What a caller reads of a sewer or storm meter.</summary>
+    public interface IMeterWithUnitType : IMeter
+    {
+        CodeAndDescription UnitType { get; }
+    }
+
     /// <summary>A meter of any kind, read from table Meter by its asset key.</summary>
     public class MeterBase
     {
@@ -94,6 +112,36 @@ namespace Welririx.AssetManagement
     public interface IMeterReadingLoader
     {
         Result LoadForAssets(List<int> p_AssetKeys, DateTime p_From, DateTime p_To);
+    }
+
+    /// <summary>What a caller reads of a reading of any kind of meter.</summary>
+    public interface IMeterReadingBase
+    {
+        int ReadingKey { get; set; }
+        Result LoadByKey();
+        bool IsCycle { get; }
+        bool IsEstimate { get; }
+        bool IsInitial { get; }
+        bool IsFinal { get; }
+        bool IsReadyToBill { get; }
+        ReadingReason ReaderCode { get; }
+        Reader ReadBy { get; }
+        ReadingReason Source { get; }
+        string FieldNotes { get; }
+        int Inspection { get; }
+        DateTime ReadingDateTime { get; }
+        double Reading { get; }
+        double Usage { get; }
+        double BillableUsage { get; }
+        ReadingReason Reason { get; }
+    }
+
+    /// <summary>What a caller asks of the readings of a sewer or storm meter.</summary>
+    public interface IMeterReadingCollectionBase : Welririx.Core.Business.IComponentCollection
+    {
+        object this[int p_Index] { get; }
+        Result GetCurrentMeterReadings(int p_AssetKey);
+        Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, DateTime p_From, DateTime p_To);
     }
 
     /// <summary>A reading of a meter, read from table MeterReading.</summary>
@@ -187,16 +235,9 @@ namespace Welririx.AssetManagement
         /// <summary>The readings of the meters in the period (open-ended where a date is not set), the oldest first.</summary>
         public Result LoadForAssets(List<int> p_AssetKeys, DateTime p_From, DateTime p_To)
         {
-            m_Items.Clear();
             if (p_To == DateTime.MinValue) p_To = DateTime.MaxValue;
-            foreach (DataRow l_Row in BillingData.Rows("MeterReading").Where(r => p_AssetKeys.Contains(BillingData.Int(r, "AssetKey"))
-                && BillingData.Date(r, "ReadingDateTime") >= p_From && BillingData.Date(r, "ReadingDateTime") <= p_To).OrderBy(r => BillingData.Date(r, "ReadingDateTime")))
-            {
-                TReading l_Reading = new TReading();
-                l_Reading.Read(l_Row);
-                m_Items.Add(l_Reading);
-            }
-            return m_Items.Count == 0 ? Result.NoDataFound : Result.Success;
+            return Fill(BillingData.Rows("MeterReading").Where(r => p_AssetKeys.Contains(BillingData.Int(r, "AssetKey"))
+                && BillingData.Date(r, "ReadingDateTime") >= p_From && BillingData.Date(r, "ReadingDateTime") <= p_To).OrderBy(r => BillingData.Date(r, "ReadingDateTime")));
         }
 
         /// <summary>The latest reading of the meter in the period.</summary>
@@ -210,13 +251,14 @@ namespace Welririx.AssetManagement
         /// <summary>The readings of the meter.</summary>
         public Result GetCurrentMeterReadings(int p_AssetKey)
         {
-            return LoadForAsset(p_AssetKey);
+            return Fill(BillingData.Rows("MeterReading", "AssetKey", p_AssetKey));
         }
 
-        protected Result LoadForAsset(int p_AssetKey)
+        /// <summary>Holds a reading of each row, in their order.</summary>
+        private Result Fill(IEnumerable<DataRow> p_Rows)
         {
             m_Items.Clear();
-            foreach (DataRow l_Row in BillingData.Rows("MeterReading", "AssetKey", p_AssetKey))
+            foreach (DataRow l_Row in p_Rows)
             {
                 TReading l_Reading = new TReading();
                 l_Reading.Read(l_Row);
@@ -253,16 +295,9 @@ namespace Welririx.AssetManagement.Water
         public string UnitOfMeasure { get; set; }
     }
 
-    public interface IWaterMeter
+    public interface IWaterMeter : IMeter
     {
-        int AssetKey { get; set; }
-        string ID { get; set; }
-        Result LoadByID();
-        System.DateTime InstalledDate { get; }
-        double AverageMonthlyUsage { get; }
         WaterUnitType UnitType { get; }
-        CodeAndDescription ServiceStatus { get; }
-        Result LoadByKey();
     }
 
     public class WaterMeter : MeterBase, IWaterMeter
@@ -284,28 +319,11 @@ namespace Welririx.AssetManagement.Water
         }
     }
 
-    public interface IMeterReading
+    public interface IMeterReading : IMeterReadingBase
     {
-        int ReadingKey { get; set; }
-        Result LoadByKey();
-        bool IsCycle { get; }
-        bool IsEstimate { get; }
-        bool IsInitial { get; }
-        bool IsFinal { get; }
-        bool IsReadyToBill { get; }
-        ReadingReason ReaderCode { get; }
-        Reader ReadBy { get; }
-        ReadingReason Source { get; }
-        string FieldNotes { get; }
-        int Inspection { get; }
-        System.DateTime ReadingDateTime { get; }
-        double Reading { get; }
         double HighReading { get; }
-        double Usage { get; }
-        double BillableUsage { get; }
         double CompoundUsage { get; }
         double CompoundBillableUsage { get; }
-        ReadingReason Reason { get; }
         bool IsNoRead { get; }
         bool IsAudit { get; }
         ReadingReason ProblemCode { get; }
@@ -331,7 +349,7 @@ namespace Welririx.AssetManagement.Water
     {
         public Result GetCurrentMeterReadings(int p_AssetKey, bool p_IncludeEstimates)
         {
-            return LoadForAsset(p_AssetKey);
+            return GetCurrentMeterReadings(p_AssetKey);
         }
 
         public Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, System.DateTime p_From, System.DateTime p_To, bool p_IncludeEstimates)
@@ -347,41 +365,16 @@ namespace Welririx.AssetManagement.Sewer
     using Welririx.Core;
     using Welririx.Core.Data;
 
-    public interface ISewerMeter
+    public interface ISewerMeter : IMeterWithUnitType
     {
-        int AssetKey { get; set; }
-        string ID { get; set; }
-        Result LoadByID();
-        System.DateTime InstalledDate { get; }
-        double AverageMonthlyUsage { get; }
-        CodeAndDescription UnitType { get; }
-        CodeAndDescription ServiceStatus { get; }
-        Result LoadByKey();
     }
 
     public class SewerMeter : MeterWithUnitType, ISewerMeter
     {
     }
 
-    public interface IMeterReading
+    public interface IMeterReading : IMeterReadingBase
     {
-        int ReadingKey { get; set; }
-        Result LoadByKey();
-        bool IsCycle { get; }
-        bool IsEstimate { get; }
-        bool IsInitial { get; }
-        bool IsFinal { get; }
-        bool IsReadyToBill { get; }
-        ReadingReason ReaderCode { get; }
-        Reader ReadBy { get; }
-        ReadingReason Source { get; }
-        string FieldNotes { get; }
-        int Inspection { get; }
-        System.DateTime ReadingDateTime { get; }
-        double Reading { get; }
-        double Usage { get; }
-        double BillableUsage { get; }
-        ReadingReason Reason { get; }
         ISewerMeter SewerMeter { get; }
     }
 
@@ -393,11 +386,8 @@ namespace Welririx.AssetManagement.Sewer
         }
     }
 
-    public interface IMeterReadingCollection : Welririx.Core.Business.IComponentCollection
+    public interface IMeterReadingCollection : IMeterReadingCollectionBase
     {
-        object this[int p_Index] { get; }
-        Result GetCurrentMeterReadings(int p_AssetKey);
-        Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, System.DateTime p_From, System.DateTime p_To);
     }
 
     public class MeterReadingCollection : MeterReadingCollectionBase<MeterReading>, IMeterReadingCollection
@@ -411,41 +401,16 @@ namespace Welririx.AssetManagement.Storm
     using Welririx.Core;
     using Welririx.Core.Data;
 
-    public interface IStormMeter
+    public interface IStormMeter : IMeterWithUnitType
     {
-        int AssetKey { get; set; }
-        string ID { get; set; }
-        Result LoadByID();
-        System.DateTime InstalledDate { get; }
-        double AverageMonthlyUsage { get; }
-        CodeAndDescription UnitType { get; }
-        CodeAndDescription ServiceStatus { get; }
-        Result LoadByKey();
     }
 
     public class StormMeter : MeterWithUnitType, IStormMeter
     {
     }
 
-    public interface IMeterReading
+    public interface IMeterReading : IMeterReadingBase
     {
-        int ReadingKey { get; set; }
-        Result LoadByKey();
-        bool IsCycle { get; }
-        bool IsEstimate { get; }
-        bool IsInitial { get; }
-        bool IsFinal { get; }
-        bool IsReadyToBill { get; }
-        ReadingReason ReaderCode { get; }
-        Reader ReadBy { get; }
-        ReadingReason Source { get; }
-        string FieldNotes { get; }
-        int Inspection { get; }
-        System.DateTime ReadingDateTime { get; }
-        double Reading { get; }
-        double Usage { get; }
-        double BillableUsage { get; }
-        ReadingReason Reason { get; }
         IStormMeter StormMeter { get; }
     }
 
@@ -457,11 +422,8 @@ namespace Welririx.AssetManagement.Storm
         }
     }
 
-    public interface IMeterReadingCollection : Welririx.Core.Business.IComponentCollection
+    public interface IMeterReadingCollection : IMeterReadingCollectionBase
     {
-        object this[int p_Index] { get; }
-        Result GetCurrentMeterReadings(int p_AssetKey);
-        Result GetLatestMeterReading(int p_AddressKey, int p_Position, int p_AssetKey, System.DateTime p_From, System.DateTime p_To);
     }
 
     public class MeterReadingCollection : MeterReadingCollectionBase<MeterReading>, IMeterReadingCollection
