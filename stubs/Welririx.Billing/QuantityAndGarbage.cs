@@ -4,11 +4,48 @@
 namespace Welririx.Billing
 {
     using System.Collections;
+    using System.Collections.Generic;
     using System.Data;
     using System.Linq;
     using Welririx.Core;
     using Welririx.Core.Business;
     using Welririx.Core.Data;
+
+    /// <summary>The rows of the quantity or garbage fields and items (the kind) an account or an address service holds.</summary>
+    internal static class HeldAmounts
+    {
+        /// <summary>The items of the field the owner holds: each held row with the row of its item.</summary>
+        internal static IEnumerable<KeyValuePair<DataRow, DataRow>> ItemsOfField(string p_Kind, string p_Owner, int p_OwnerKey, int p_FieldKey)
+        {
+            foreach (DataRow l_Item in BillingData.Rows(p_Owner + p_Kind + "Item", p_Owner + "ServiceKey", p_OwnerKey))
+            {
+                DataRow l_Definition = BillingData.Row(p_Kind + "Item", p_Kind + "ItemKey", BillingData.Int(l_Item, p_Kind + "ItemKey"));
+                if (BillingData.Int(l_Definition, p_Kind + "FieldKey") == p_FieldKey) yield return new KeyValuePair<DataRow, DataRow>(l_Item, l_Definition);
+            }
+        }
+
+        /// <summary>Replaces the account service's rows of the kind by the fields given, each its key and quantity with its items' keys and quantities.</summary>
+        internal static void Save(string p_Kind, int p_AccountServiceKey, IEnumerable<(int Key, int Quantity, IEnumerable<(int Key, int Quantity)> Items)> p_Fields)
+        {
+            foreach (string l_Table in new[] { "Account" + p_Kind + "Field", "Account" + p_Kind + "Item" })
+            {
+                foreach (DataRow l_Row in BillingData.Rows(l_Table, "AccountServiceKey", p_AccountServiceKey)) BillingData.Delete(l_Row);
+            }
+            foreach ((int Key, int Quantity, IEnumerable<(int Key, int Quantity)> Items) l_Field in p_Fields)
+            {
+                Add(p_Kind + "Field", p_AccountServiceKey, l_Field.Key, l_Field.Quantity);
+                foreach ((int Key, int Quantity) l_Item in l_Field.Items) Add(p_Kind + "Item", p_AccountServiceKey, l_Item.Key, l_Item.Quantity);
+            }
+        }
+
+        private static void Add(string p_Held, int p_AccountServiceKey, int p_Key, int p_Quantity)
+        {
+            DataRow l_Row = BillingData.NewRow("Account" + p_Held, "Account" + p_Held + "Key");
+            BillingData.Set(l_Row, "AccountServiceKey", p_AccountServiceKey);
+            BillingData.Set(l_Row, p_Held + "Key", p_Key);
+            BillingData.Set(l_Row, "QuantityAtAddress", p_Quantity);
+        }
+    }
 
     public interface IQuantityField : IComponent
     {
@@ -157,12 +194,10 @@ namespace Welririx.Billing
         {
             AccountQuantityField l_Field = new AccountQuantityField { QuantityAtAddress = BillingData.Int(p_Field, "QuantityAtAddress") };
             l_Field.QuantityField.Read(BillingData.Row("QuantityField", "QuantityFieldKey", BillingData.Int(p_Field, "QuantityFieldKey")) ?? p_Field);
-            foreach (DataRow l_Item in BillingData.Rows(p_Owner + "QuantityItem", p_Owner + "ServiceKey", p_OwnerKey))
+            foreach (KeyValuePair<DataRow, DataRow> l_Item in HeldAmounts.ItemsOfField("Quantity", p_Owner, p_OwnerKey, l_Field.QuantityField.QuantityFieldKey))
             {
-                DataRow l_Definition = BillingData.Row("QuantityItem", "QuantityItemKey", BillingData.Int(l_Item, "QuantityItemKey"));
-                if (BillingData.Int(l_Definition, "QuantityFieldKey") != l_Field.QuantityField.QuantityFieldKey) continue;
-                AccountQuantityItem l_Held = new AccountQuantityItem { QuantityAtAddress = BillingData.Int(l_Item, "QuantityAtAddress") };
-                l_Held.QuantityItem.Read(l_Definition);
+                AccountQuantityItem l_Held = new AccountQuantityItem { QuantityAtAddress = BillingData.Int(l_Item.Key, "QuantityAtAddress") };
+                l_Held.QuantityItem.Read(l_Item.Value);
                 l_Field.AccountQuantityItems.Add(l_Held);
                 l_Field.AddressQuantityItems.Add(l_Held);
             }
@@ -181,24 +216,8 @@ namespace Welririx.Billing
         /// <summary>Writes the quantities of the service: its rows are replaced by the fields and items held.</summary>
         internal void Save(int p_AccountServiceKey)
         {
-            foreach (string l_Table in new[] { "AccountQuantityField", "AccountQuantityItem" })
-            {
-                foreach (DataRow l_Row in BillingData.Rows(l_Table, "AccountServiceKey", p_AccountServiceKey)) BillingData.Delete(l_Row);
-            }
-            foreach (IAccountQuantityField l_Field in Items)
-            {
-                DataRow l_Row = BillingData.NewRow("AccountQuantityField", "AccountQuantityFieldKey");
-                BillingData.Set(l_Row, "AccountServiceKey", p_AccountServiceKey);
-                BillingData.Set(l_Row, "QuantityFieldKey", l_Field.QuantityField.QuantityFieldKey);
-                BillingData.Set(l_Row, "QuantityAtAddress", l_Field.QuantityAtAddress);
-                foreach (IAccountQuantityItem l_Item in l_Field.AccountQuantityItems)
-                {
-                    DataRow l_ItemRow = BillingData.NewRow("AccountQuantityItem", "AccountQuantityItemKey");
-                    BillingData.Set(l_ItemRow, "AccountServiceKey", p_AccountServiceKey);
-                    BillingData.Set(l_ItemRow, "QuantityItemKey", l_Item.QuantityItem.QuantityItemKey);
-                    BillingData.Set(l_ItemRow, "QuantityAtAddress", l_Item.QuantityAtAddress);
-                }
-            }
+            HeldAmounts.Save("Quantity", p_AccountServiceKey, Items.Select(f => (f.QuantityField.QuantityFieldKey, f.QuantityAtAddress,
+                f.AccountQuantityItems.Cast<IAccountQuantityItem>().Select(i => (i.QuantityItem.QuantityItemKey, i.QuantityAtAddress)))));
         }
     }
 
@@ -357,12 +376,10 @@ namespace Welririx.Billing
         {
             AccountGarbageField l_Field = new AccountGarbageField { QuantityAtAddress = BillingData.Int(p_Field, "QuantityAtAddress") };
             l_Field.GarbageField.Read(BillingData.Row("GarbageField", "GarbageFieldKey", BillingData.Int(p_Field, "GarbageFieldKey")) ?? p_Field);
-            foreach (DataRow l_Item in BillingData.Rows(p_Owner + "GarbageItem", p_Owner + "ServiceKey", p_OwnerKey))
+            foreach (KeyValuePair<DataRow, DataRow> l_Item in HeldAmounts.ItemsOfField("Garbage", p_Owner, p_OwnerKey, l_Field.GarbageField.GarbageFieldKey))
             {
-                DataRow l_Definition = BillingData.Row("GarbageItem", "GarbageItemKey", BillingData.Int(l_Item, "GarbageItemKey"));
-                if (BillingData.Int(l_Definition, "GarbageFieldKey") != l_Field.GarbageField.GarbageFieldKey) continue;
-                AccountGarbageItem l_Held = new AccountGarbageItem { QuantityAtAddress = BillingData.Int(l_Item, "QuantityAtAddress") };
-                l_Held.GarbageItem.Read(l_Definition);
+                AccountGarbageItem l_Held = new AccountGarbageItem { QuantityAtAddress = BillingData.Int(l_Item.Key, "QuantityAtAddress") };
+                l_Held.GarbageItem.Read(l_Item.Value);
                 l_Field.AccountGarbageItems.Add(l_Held);
                 l_Field.AddressGarbageItems.Add(l_Held);
             }
@@ -381,24 +398,8 @@ namespace Welririx.Billing
         /// <summary>Writes the garbage amounts of the service: its rows are replaced by the fields and items held.</summary>
         internal void Save(int p_AccountServiceKey)
         {
-            foreach (string l_Table in new[] { "AccountGarbageField", "AccountGarbageItem" })
-            {
-                foreach (DataRow l_Row in BillingData.Rows(l_Table, "AccountServiceKey", p_AccountServiceKey)) BillingData.Delete(l_Row);
-            }
-            foreach (IAccountGarbageField l_Field in Items)
-            {
-                DataRow l_Row = BillingData.NewRow("AccountGarbageField", "AccountGarbageFieldKey");
-                BillingData.Set(l_Row, "AccountServiceKey", p_AccountServiceKey);
-                BillingData.Set(l_Row, "GarbageFieldKey", l_Field.GarbageField.GarbageFieldKey);
-                BillingData.Set(l_Row, "QuantityAtAddress", l_Field.QuantityAtAddress);
-                foreach (IAccountGarbageItem l_Item in l_Field.AccountGarbageItems)
-                {
-                    DataRow l_ItemRow = BillingData.NewRow("AccountGarbageItem", "AccountGarbageItemKey");
-                    BillingData.Set(l_ItemRow, "AccountServiceKey", p_AccountServiceKey);
-                    BillingData.Set(l_ItemRow, "GarbageItemKey", l_Item.GarbageItem.GarbageItemKey);
-                    BillingData.Set(l_ItemRow, "QuantityAtAddress", l_Item.QuantityAtAddress);
-                }
-            }
+            HeldAmounts.Save("Garbage", p_AccountServiceKey, Items.Select(f => (f.GarbageField.GarbageFieldKey, f.QuantityAtAddress,
+                f.AccountGarbageItems.Cast<IAccountGarbageItem>().Select(i => (i.GarbageItem.GarbageItemKey, i.QuantityAtAddress)))));
         }
     }
 
