@@ -80,8 +80,7 @@ namespace Welririx.UI.Web
                 {
                     return new Result(this, 1, ResultSeverity.Error, "No InitView of " + p_AppletName + " takes these values");
                 }
-                bool l_IsParams = l_InitView.GetParameters().Length == 1 && l_InitView.GetParameters()[0].IsDefined(typeof(ParamArrayAttribute), false);
-                l_Result += (Result)l_InitView.Invoke(l_Applet, l_IsParams ? new object[] { l_Args } : l_Args);
+                l_Result += (Result)l_InitView.Invoke(l_Applet, TakesParams(l_InitView) ? new object[] { l_Args } : l_Args);
             }
             return l_Result;
         }
@@ -89,8 +88,14 @@ namespace Welririx.UI.Web
         private static MethodInfo FindInitView(Type p_Type, object[] p_Args)
         {
             MethodInfo[] l_Methods = p_Type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == "InitView").ToArray();
-            MethodInfo l_Exact = l_Methods.FirstOrDefault(m => Fits(m.GetParameters(), p_Args) && !(m.GetParameters().Length == 1 && m.GetParameters()[0].IsDefined(typeof(ParamArrayAttribute), false)));
-            return l_Exact ?? l_Methods.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].IsDefined(typeof(ParamArrayAttribute), false));
+            return l_Methods.FirstOrDefault(m => Fits(m.GetParameters(), p_Args) && !TakesParams(m)) ?? l_Methods.FirstOrDefault(TakesParams);
+        }
+
+        /// <summary>Whether the method's one parameter is a params array.</summary>
+        private static bool TakesParams(MethodInfo p_Method)
+        {
+            ParameterInfo[] l_Parameters = p_Method.GetParameters();
+            return l_Parameters.Length == 1 && l_Parameters[0].IsDefined(typeof(ParamArrayAttribute), false);
         }
 
         private static bool Fits(ParameterInfo[] p_Parameters, object[] p_Args)

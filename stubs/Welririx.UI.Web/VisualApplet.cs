@@ -166,12 +166,8 @@ namespace Welririx.UI.Web
             {
                 m_Windows.Push(new KeyValuePair<string, string>(WindowUrl, WindowTitle));
             }
-            Views.Remove(System.IO.Path.GetFileName(p_Url));
-            WindowUrl = p_Url;
             WindowTitle = p_Title;
-            NeedsInitialLoad = true;
-            AppletSession.Current.NavigateUrl = WindowAddress;
-            return Result.Success;
+            return SetViewPage(p_Url);
         }
 
         /// <summary>Closes a popup of the applet's own: the window under it shows again as it was.</summary>
