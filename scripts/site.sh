@@ -28,7 +28,7 @@ serve() {
 unserve() {
   local run="$1" pid
   for pid in "$run/nginx.pid" "$run/mono.pid"; do
-    [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null
+    [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null || true
     rm -f "$pid"
   done
   return 0

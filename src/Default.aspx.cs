@@ -32,6 +32,7 @@ namespace Welririx.Billing
                 if (l_Session.NavigateUrl != null) Response.Redirect(l_Session.NavigateUrl, true);
                 if (!l_Result.IsSuccess) l_Html.Append("<p class=\"wError\">").Append(HttpUtility.HtmlEncode(l_Result.Message)).Append("</p>");
             }
+            l_Html.Append(l_Session.StartPageMessageBox(Request["__wevent"]));
             if (l_Session.StartPageValues != null)
             {
                 l_Html.Append("<p id=\"returned\">Returned: ").Append(HttpUtility.HtmlEncode(string.Join(", ", Array.ConvertAll(l_Session.StartPageValues, Converter.CastToString)))).Append("</p>");

@@ -19,7 +19,7 @@
     <w:EditBox runat="server" ID="ebConsumptionBillable" LabelText="Consumption Billable %" Bind="ConsumptionPercentage" FormatType="Double" />
     <w:EditBox runat="server" ID="ebImperviousArea" LabelText="Impervious Area %" Bind="ImperviousPercentage" FormatType="Double" />
     <w:EditBox runat="server" ID="ebWasteMax" LabelText="Trade Waste Maximum" Enabled="false" Visible="false" />
-    <w:EditBox runat="server" ID="ebRateType" LabelText="Rate Type" Bind="AccountService.ServiceOptions.AssetType" Enabled="false" Visible="false" />
+    <w:EditBox runat="server" ID="ebRateType" LabelText="Rate Type" Bind="ServiceOptions.AssetType" Enabled="false" Visible="false" />
   </w:GroupArea>
   <w:UserControlContainer runat="server" ID="uccSuspended" />
   <w:UserControlContainer runat="server" ID="UCCServiceField" />

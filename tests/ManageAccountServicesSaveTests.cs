@@ -17,7 +17,8 @@ namespace Welririx.Billing.Tests
             l_Site.OpenService("manage", 7);
             l_Site.Click("btnSave", "ebQtyItemAtAddress2", "4");
             Assert.Equal("The values differ from those of the address service. Update the address service too?", l_Site.MessageBox);
-            Answer(l_Site, "Yes");
+            l_Site.Click("__msg|Yes");
+            Assert.Equal("The account service was saved.", l_Site.MessageBox);
             Assert.Contains("Returned: Refresh", l_Site.Html);
             l_Site.OpenService("manage", 7);
             Assert.Equal("4", l_Site.Value("ebQtyItemAtAddress2"));
@@ -59,14 +60,25 @@ namespace Welririx.Billing.Tests
             Assert.Equal("Suspend Service", l_Site.Title);
             l_Site.Click("btnOk", "ebSuspendFromDate", "02/10/2026", "ebStopDate", "02/01/2026");
             Assert.Contains("The to date must be later than the from date.", l_Site.Text);
+            l_Site.Click("btnOk", "ebSuspendFromDate", "02/30/2026");
+            Assert.Contains("Suspend From: not a date", l_Site.Text);
+            Assert.Equal("02/30/2026", l_Site.Value("ebSuspendFromDate"));
             l_Site.Click("btnOk", "ebSuspendFromDate", "02/01/2026", "ebStopDate", "02/10/2026");
             Assert.Contains("Suspended from 02/01/2026 to 02/10/2026", l_Site.Text);
 
             l_Site.Click("btnSave");
-            Answer(l_Site, "Yes");
-            Assert.Contains("Returned: Refresh", l_Site.Html);
+            l_Site.Click("__msg|Yes");
+            Assert.Equal("The service will be suspended from 02/01/2026 to 02/10/2026. Continue?", l_Site.MessageBox);
+            l_Site.Click("__msg|Yes");
+            Assert.StartsWith("Service STM suspended from 02/01/2026 to 02/10/2026. An adjustment of (", l_Site.MessageBox);
+            Assert.EndsWith("3.00) was made.", l_Site.MessageBox);
+            l_Site.Click("__msg|Ok");
+            Assert.Equal("The account service was saved.", l_Site.MessageBox);
             l_Site.OpenService("manage", 4);
             Assert.Contains("Suspended from 02/01/2026 to 02/10/2026", l_Site.Text);
+            l_Site.Click(l_Site.EventOf("lblModify"));
+            l_Site.Click("btnOk", "cbReverseCharges", "on");
+            Assert.Equal("The suspension from 02/01/2026 to 02/10/2026 is unchanged: there is no credit to reverse.", l_Site.MessageBox);
         }
 
         [Fact]

@@ -95,6 +95,7 @@ namespace Welririx.Billing.Tests
             l_Site.Click("btnDelete");
             Assert.Equal("Delete this account service?", l_Site.MessageBox);
             l_Site.Click("__msg|Yes");
+            Assert.Equal("The account service was deleted.", l_Site.MessageBox);
             Assert.Contains("Returned: Refresh", l_Site.Html);
             l_Site.Open("listing", 4);
             Assert.Empty(l_Site.GridRows("gdAccountServices"));

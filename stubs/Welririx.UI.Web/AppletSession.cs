@@ -132,11 +132,34 @@ namespace Welririx.UI.Web
         /// <summary>The page of the nearest applet up the chain that shows one, else the start page.</summary>
         internal string PageOf(VisualApplet p_Applet)
         {
+            VisualApplet l_Applet = ShownFrom(p_Applet);
+            return l_Applet == null ? StartPage : l_Applet.WindowAddress;
+        }
+
+        private VisualApplet ShownFrom(VisualApplet p_Applet)
+        {
             for (VisualApplet l_Applet = p_Applet; l_Applet != null; l_Applet = l_Applet.ParentApplet)
             {
-                if (l_Applet.WindowUrl != null && m_Applets.ContainsKey(l_Applet.AppletId)) return l_Applet.WindowAddress;
+                if (l_Applet.WindowUrl != null && m_Applets.ContainsKey(l_Applet.AppletId)) return l_Applet;
             }
-            return StartPage;
+            return null;
+        }
+
+        /// <summary>The message boxes that closed applets handed to the start page.</summary>
+        private readonly List<VisualApplet.MessageBox> m_StartPageBoxes = new List<VisualApplet.MessageBox>();
+
+        /// <summary>A closing applet's boxes that wait for no answer show on the page that shows next.</summary>
+        internal void HandOnMessageBoxes(VisualApplet p_Applet)
+        {
+            VisualApplet l_Applet = ShownFrom(p_Applet.ParentApplet);
+            (l_Applet == null ? m_StartPageBoxes : l_Applet.MessageBoxes).AddRange(p_Applet.MessageBoxes.Where(b => b.Method == null));
+        }
+
+        /// <summary>The start page's message box: a press on its button closes the one shown; the markup of the next, if any.</summary>
+        public string StartPageMessageBox(string p_Event)
+        {
+            if (p_Event != null && p_Event.StartsWith("__msg|") && m_StartPageBoxes.Count > 0) m_StartPageBoxes.RemoveAt(0);
+            return VisualApplet.MessageBox.Html(m_StartPageBoxes);
         }
     }
 }

@@ -6,6 +6,7 @@ namespace Welririx.UI.Web
     using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
+    using System.Text;
     using System.Web;
     using System.Web.UI;
     using Welririx.Core;
@@ -202,6 +203,7 @@ namespace Welririx.UI.Web
             AppletSession l_Session = AppletSession.Current;
             CleanUpStateSettings();
             l_Session.Remove(this);
+            l_Session.HandOnMessageBoxes(this);
             Result l_Result = l_Session.Deliver(ParentApplet, ParentDelegate == null ? null : ParentDelegate.Method, p_Values);
             l_Session.NavigateUrl = l_Session.PageOf(ParentApplet);
             return l_Result;
@@ -213,6 +215,7 @@ namespace Welririx.UI.Web
             if (ClosePopup()) return Result.Success;
             AppletSession l_Session = AppletSession.Current;
             l_Session.Remove(this);
+            l_Session.HandOnMessageBoxes(this);
             l_Session.NavigateUrl = l_Session.PageOf(ParentApplet);
             return Result.Success;
         }
@@ -340,8 +343,8 @@ namespace Welririx.UI.Web
             return InitialLoad(StripDecoration(p_Container));
         }
 
-        /// <summary>The message box the page shows, if any.</summary>
-        internal MessageBox PendingMessageBox { get; set; }
+        /// <summary>The message boxes shown and not yet answered, in order; the page shows the first.</summary>
+        internal readonly List<MessageBox> MessageBoxes = new List<MessageBox>();
 
         public Result OpenMessageBox(string p_Text)
         {
@@ -379,15 +382,15 @@ namespace Welririx.UI.Web
 
         internal Result ShowMessageBox(string p_Text, string p_Title, EventDelegate p_Delegate, params string[] p_Buttons)
         {
-            PendingMessageBox = new MessageBox { Text = p_Text, Title = p_Title, Method = p_Delegate == null ? null : p_Delegate.Method.Name, Buttons = p_Buttons };
+            MessageBoxes.Add(new MessageBox { Text = p_Text, Title = p_Title, Method = p_Delegate == null ? null : p_Delegate.Method.Name, Buttons = p_Buttons });
             return Result.Success;
         }
 
-        /// <summary>A press on a message box button: the delegate's method gets the button as its first value.</summary>
+        /// <summary>A press on the button of the box shown: the delegate's method gets the button as its first value.</summary>
         internal Result PressMessageBox(string p_Button)
         {
-            MessageBox l_Box = PendingMessageBox;
-            PendingMessageBox = null;
+            MessageBox l_Box = MessageBoxes.FirstOrDefault();
+            if (l_Box != null) MessageBoxes.RemoveAt(0);
             return l_Box == null || l_Box.Method == null ? Result.Success : InvokeRule(l_Box.Method, new object[] { p_Button });
         }
 
@@ -397,6 +400,21 @@ namespace Welririx.UI.Web
             public string Title;
             public string Method;
             public string[] Buttons;
+
+            /// <summary>The markup of the first box of the list (the one answered next), or "".</summary>
+            public static string Html(List<MessageBox> p_Boxes)
+            {
+                MessageBox l_Box = p_Boxes.FirstOrDefault();
+                if (l_Box == null) return "";
+                StringBuilder l_Html = new StringBuilder("<div class=\"wMsg\" id=\"wMessageBox\">");
+                l_Html.Append(l_Box.Title == null ? "" : "<b>" + HttpUtility.HtmlEncode(l_Box.Title) + "</b><br/>")
+                      .Append("<span id=\"wMessageText\">").Append(HttpUtility.HtmlEncode(l_Box.Text)).Append("</span><br/>");
+                foreach (string l_Button in l_Box.Buttons)
+                {
+                    l_Html.Append("<button type=\"submit\" name=\"__wevent\" value=\"__msg|").Append(l_Button).Append("\">").Append(l_Button).Append("</button> ");
+                }
+                return l_Html.Append("</div>").ToString();
+            }
         }
 
         /// <summary>Shows another page of this applet: a new showing, with InitialLoad.</summary>

@@ -97,8 +97,8 @@ namespace Welririx.UI.Web.Controls
             return Add(new Label { ID = p_ID, Text = p_Text, ClickRuleId = p_ClickRuleId, ToolTip = p_ToolTip, Visible = p_Visible }, -1, 0);
         }
 
-        /// <summary>A label placed at a column and row; its text is HTML when asked.</summary>
-        public Result AddLabel(string p_ID, string p_Text, bool p_SetInnerHtml, string p_ClickRuleId, string p_ToolTip, bool p_Visible, int p_Width, int p_Column, int p_Row)
+        /// <summary>A label placed at a column and row; its text is HTML when asked, its tip the exact figure a rounded text shows.</summary>
+        public Result AddLabel(string p_ID, string p_Text, bool p_SetInnerHtml, string p_ToolTip, string p_ClickRuleId, bool p_Visible, int p_Width, int p_Column, int p_Row)
         {
             return Add(new Label { ID = p_ID, Text = p_Text, SetInnerHtml = p_SetInnerHtml, ClickRuleId = p_ClickRuleId, ToolTip = p_ToolTip, Visible = p_Visible, Width = p_Width }, p_Column, p_Row);
         }

@@ -9,6 +9,7 @@ namespace Welririx.UI.Web.Controls
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using Welririx.Core;
+    using Welririx.Core.Business;
 
     public class EditBox : WControl
     {
@@ -35,10 +36,15 @@ namespace Welririx.UI.Web.Controls
             MonthlyDefaultAvgF,
         }
 
+        /// <summary>The text; once the code sets it (or the user types what the bound value cannot take), it is what the box shows.</summary>
         public string Text
         {
             get { return Get("Text", ""); }
-            set { Set("Text", value ?? ""); }
+            set
+            {
+                Set("Text", value ?? "");
+                Set("TextSet", true);
+            }
         }
 
         public string LabelText
@@ -107,7 +113,7 @@ namespace Welririx.UI.Web.Controls
             set { Set("DecimalPlaces", value); }
         }
 
-        /// <summary>The text shown: the bound value where the Bind path resolves, else Text.</summary>
+        /// <summary>The text shown: Text once set, else the bound value where the Bind path resolves, else Text.</summary>
         public string DisplayText
         {
             get
@@ -115,12 +121,14 @@ namespace Welririx.UI.Web.Controls
                 object l_Value;
                 PropertyInfo l_Property;
                 object l_Owner;
-                return TryGetBound(out l_Value, out l_Property, out l_Owner) ? Format(l_Value) : Text;
+                return !Get("TextSet", false) && TryGetBound(out l_Value, out l_Property, out l_Owner) ? Format(l_Value) : Text;
             }
         }
 
+        /// <summary>A bound value as text; a double or date holding its NullDefault (not set) shows empty.</summary>
         private string Format(object p_Value)
         {
+            if (p_Value is double && (double)p_Value == NullDefault.DoubleDefault) return "";
             if (p_Value is DateTime)
             {
                 DateTime l_Date = (DateTime)p_Value;
@@ -139,7 +147,7 @@ namespace Welririx.UI.Web.Controls
         {
             string l_Posted = p_Form[UniqueID];
             if (l_Posted == null || !Enabled || !Visible) return;
-            Text = l_Posted;
+            Set("Text", l_Posted);
             object l_Value;
             PropertyInfo l_Property;
             object l_Owner;
@@ -147,6 +155,11 @@ namespace Welririx.UI.Web.Controls
             {
                 object l_Converted;
                 if (TryConvert(l_Posted, l_Property.PropertyType, out l_Converted)) l_Property.SetValue(l_Owner, l_Converted, null);
+                else
+                {
+                    Text = l_Posted;
+                    ValidationMessage = Caption + ((Nullable.GetUnderlyingType(l_Property.PropertyType) ?? l_Property.PropertyType) == typeof(DateTime) ? ": not a date" : ": not a number");
+                }
             }
         }
 
@@ -222,6 +235,7 @@ namespace Welririx.UI.Web.Controls
             else
             {
                 p_Writer.Write("<input type=\"text\" id=\"" + ClientID + "\" name=\"" + UniqueID + "\" value=\"" + Encode(l_Text) + "\"" + (Enabled ? "" : " disabled")
+                    + (Width.IsEmpty ? "" : " style=\"width:" + Width + "\"")
                     + (MaxLength > 0 ? " maxlength=\"" + MaxLength + "\"" : "")
                     + (OnTextChangedRule != "" && Enabled ? " onchange=\"document.getElementById('__weventtarget').value='" + UniqueID + "';this.form.submit()\"" : "") + "/>");
             }

@@ -1,12 +1,14 @@
 // Stand-in for the framework's page bases: a page finds its applet instance, brings back the
 // controls and values of the last request, takes the posted values, runs InitialLoad on the first
-// showing, hands on the values of closed children, calls the rule of the clicked control, and
-// renders the window around the markup (title, close box, messages).
+// showing, hands on the values of closed children, calls the rule of the clicked control (unless a
+// typed value could not be taken), and renders the window around the markup (title, close box,
+// messages).
 namespace Welririx.UI.Web.Controls
 {
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using System.Text;
     using System.Web;
     using System.Web.UI;
@@ -94,8 +96,9 @@ namespace Welririx.UI.Web.Controls
             {
                 Applet.CloseWindow();
             }
-            else if (!string.IsNullOrEmpty(l_Event))
+            else if (!string.IsNullOrEmpty(l_Event) && WControls(this).All(c => c.ValidationMessage == ""))
             {
+                Applet.MessageBoxes.RemoveAll(b => b.Method == null); // a box passed by without its button is gone
                 int l_Bar = l_Event.IndexOf('|');
                 string l_Argument = l_Bar < 0 ? null : l_Event.Substring(l_Bar + 1);
                 WControl l_Control = FindByKey(l_Bar < 0 ? l_Event : l_Event.Substring(0, l_Bar)) as WControl;
@@ -275,17 +278,7 @@ namespace Welririx.UI.Web.Controls
             {
                 l_Html.Append("<div class=\"wError\">").Append(HttpUtility.HtmlEncode(l_Message)).Append("</div>");
             }
-            VisualApplet.MessageBox l_Box = Applet.PendingMessageBox;
-            if (l_Box != null)
-            {
-                l_Html.Append("<div class=\"wMsg\" id=\"wMessageBox\">").Append(l_Box.Title == null ? "" : "<b>" + HttpUtility.HtmlEncode(l_Box.Title) + "</b><br/>")
-                      .Append("<span id=\"wMessageText\">").Append(HttpUtility.HtmlEncode(l_Box.Text)).Append("</span><br/>");
-                foreach (string l_Button in l_Box.Buttons)
-                {
-                    l_Html.Append("<button type=\"submit\" name=\"__wevent\" value=\"__msg|").Append(l_Button).Append("\">").Append(l_Button).Append("</button> ");
-                }
-                l_Html.Append("</div>");
-            }
+            l_Html.Append(VisualApplet.MessageBox.Html(Applet.MessageBoxes));
             if (Form != null) Form.Controls.AddAt(0, new LiteralControl(l_Html.ToString()));
         }
     }
