@@ -1454,14 +1454,17 @@ namespace Welririx.Billing
                     if (objService != null)
                     {
                         res += AddServicePositionInformationRow(objService.StartDateTime.Date, p_iAddressKey, p_iPosition, p_strAddress, p_bIsNewAddressPosition);
-                        DataRow drAdded = dtServicePosition.Rows[dtServicePosition.Rows.Count - 1];
-                        object[] arrAddedValues = drAdded.ItemArray;
-                        arrAddedValues[0] = iCurrentPosition;
-                        dtServicePosition.Rows.Remove(drAdded);
-                        DataRow drReplacement = dtServicePosition.NewRow();
-                        drReplacement.ItemArray = arrAddedValues;
-                        dtServicePosition.Rows.InsertAt(drReplacement, iCurrentPosition);
-                        dtServicePosition.AcceptChanges();
+                        if (res.IsSuccess)
+                        {
+                            DataRow drAdded = dtServicePosition.Rows[dtServicePosition.Rows.Count - 1];
+                            object[] arrAddedValues = drAdded.ItemArray;
+                            arrAddedValues[0] = iCurrentPosition;
+                            dtServicePosition.Rows.Remove(drAdded);
+                            DataRow drReplacement = dtServicePosition.NewRow();
+                            drReplacement.ItemArray = arrAddedValues;
+                            dtServicePosition.Rows.InsertAt(drReplacement, iCurrentPosition);
+                            dtServicePosition.AcceptChanges();
+                        }
                     }
                     else
                     {

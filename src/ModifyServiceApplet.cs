@@ -1298,14 +1298,17 @@ namespace Welririx.Billing
                     {
                         // The replacement row takes the place and the index of the deleted row.
                         result += AddUnAssociatedServicePositionInformationRow(objService.StartDateTime.Date, p_iAddressKey, p_iPosition, p_strAddress, false, true);
-                        DataRow drAdded = dtServicePosition.Rows[dtServicePosition.Rows.Count - 1];
-                        object[] arrAddedValues = drAdded.ItemArray;
-                        arrAddedValues[0] = iCurrentPositionIndex;
-                        dtServicePosition.Rows.Remove(drAdded);
-                        DataRow drReplacement = dtServicePosition.NewRow();
-                        drReplacement.ItemArray = arrAddedValues;
-                        dtServicePosition.Rows.InsertAt(drReplacement, iCurrentPositionIndex);
-                        dtServicePosition.AcceptChanges();
+                        if (result.IsSuccess)
+                        {
+                            DataRow drAdded = dtServicePosition.Rows[dtServicePosition.Rows.Count - 1];
+                            object[] arrAddedValues = drAdded.ItemArray;
+                            arrAddedValues[0] = iCurrentPositionIndex;
+                            dtServicePosition.Rows.Remove(drAdded);
+                            DataRow drReplacement = dtServicePosition.NewRow();
+                            drReplacement.ItemArray = arrAddedValues;
+                            dtServicePosition.Rows.InsertAt(drReplacement, iCurrentPositionIndex);
+                            dtServicePosition.AcceptChanges();
+                        }
                     }
                     else
                     {

@@ -1,6 +1,7 @@
 namespace Welririx.Billing.Tests
 {
     using System.Linq;
+    using System.Text.RegularExpressions;
     using Xunit;
 
     public class CreateServiceTests
@@ -45,11 +46,44 @@ namespace Welririx.Billing.Tests
 
             l_Site.Open("sample", 4);
             string[] l_Row = l_Site.GridRows("gdAccountServices").Single(r => r[2] == "WTR");
-            Assert.Equal("WTR", l_Row[2]);
             l_Site.OpenService("viewer", int.Parse(l_Row[1]));
             Assert.Equal("32", l_Site.Value("ebCustomField1"));
             Assert.Equal(3, l_Site.Legends.Count(l => l == "SERVICE POSITION"));
             Assert.Contains("14 Harbour Road, Eastport E1 4AB", l_Site.Text);
+        }
+
+        /// <summary>The addresses and positions of the summary's service positions, in order.</summary>
+        private static string[] SummaryPositions(Site p_Site)
+        {
+            return Regex.Matches(p_Site.Text, @"Address \[([^\]]*)\] Remove Service Position Position \[(\d+)\]").Cast<Match>().Select(m => m.Groups[1].Value + " " + m.Groups[2].Value).ToArray();
+        }
+
+        [Fact]
+        public void AnAddressChosenForTheFirstOfTwoPositionsKeepsItsPlaceInCreateAndModify()
+        {
+            Site l_Site = new Site();
+            l_Site.Open("create", 5);
+            l_Site.Click("ebServiceName", "ebServiceName", "WTR");
+            l_Site.Click("button1", "ebServiceFromDate", "12/01/2026", "ebCustomField1", "32");
+            l_Site.Click("btnMapDrawer");
+            l_Site.Click("btnSearch", "ebSearchAddress", "Quarry");
+            l_Site.Click("btnSelect", "gdSearch$sel", "0");
+            l_Site.Click("btnNext");
+            l_Site.Click("btnNext");
+            l_Site.Click("btnNo");
+            Assert.Equal(new[] { "40 Quarry Street, Westfield W3 1EF 1", "14 Harbour Road, Eastport E1 4AB 2" }, SummaryPositions(l_Site));
+
+            l_Site.OpenService("modify", 2);
+            l_Site.Click("btnNext");
+            l_Site.Click("btnMapDrawer");
+            l_Site.Click("btnSearch", "ebSearchAddress", "Harbour");
+            l_Site.Click("btnSelect", "gdSearch$sel", "1");
+            l_Site.Click("btnNext");
+            l_Site.Click("__msg|Yes");
+            l_Site.Click("btnNext");
+            l_Site.Click("btnNext");
+            l_Site.Click("btnNo");
+            Assert.Equal(new[] { "14 Harbour Road, Eastport E1 4AB 1", "12 Harbour Road, Eastport E1 4AB 2" }, SummaryPositions(l_Site));
         }
 
         [Fact]

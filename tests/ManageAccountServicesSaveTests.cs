@@ -22,12 +22,23 @@ namespace Welririx.Billing.Tests
             Assert.Contains("Returned: Refresh", l_Site.Html);
             l_Site.OpenService("manage", 7);
             Assert.Equal("4", l_Site.Value("ebQtyItemAtAddress2"));
+            Assert.Equal("4", AddressServiceValue(l_Site, "QTY", "ebQtyItemAtAddress2"));
 
             l_Site.OpenService("manage", 6);
             l_Site.Click("btnSave", "ebServiceField1", "40");
-            Answer(l_Site, "Yes");
+            Answer(l_Site, "No");
             l_Site.OpenService("manage", 6);
             Assert.Equal("40", l_Site.Value("ebServiceField1"));
+            Assert.Equal("25", AddressServiceValue(l_Site, "WTR", "ebServiceField1"));
+        }
+
+        /// <summary>A value a new service of account 3 takes from the address service it is loaded from.</summary>
+        private static string AddressServiceValue(Site p_Site, string p_Service, string p_Box)
+        {
+            p_Site.Open("managenew", 3);
+            p_Site.Click(p_Site.EventOf("lblLoadOrEditService"));
+            p_Site.Click("btnOk", "gdServices$sel", p_Site.GridRows("gdServices").FindIndex(r => r[2].StartsWith(p_Service)).ToString());
+            return p_Site.Value(p_Box);
         }
 
         [Fact]

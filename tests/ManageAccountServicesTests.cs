@@ -64,6 +64,17 @@ namespace Welririx.Billing.Tests
             l_Site.Click("__msg|Yes");
             Assert.Contains("SERVICE POSITIONS– Create duplicate account service for each service position", l_Site.Legends);
             Assert.Equal(2, l_Site.GridRows("gdAccountServicePosition").Count);
+
+            l_Site.Click("btnSave", "ebStartDate", "12/01/2026");
+            while (l_Site.MessageBox != null) l_Site.Click("__msg|Yes");
+            l_Site.Open("sample", 4);
+            var l_Services = l_Site.GridRows("gdAccountServices").Where(r => r[2] == "WTT").ToList();
+            Assert.Equal(2, l_Services.Count);
+            foreach (string[] l_Service in l_Services)
+            {
+                l_Site.OpenService("manage", int.Parse(l_Service[1]));
+                Assert.Single(l_Site.GridRows("gdAccountServicePosition"));
+            }
         }
 
         [Fact]

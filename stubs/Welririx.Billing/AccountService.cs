@@ -231,7 +231,7 @@ namespace Welririx.Billing
 
         /// <summary>
         /// Saves the service with its positions, quantities, garbage amounts and trade waste types;
-        /// a new service (key 1 or less) is added. A suspension changed on the page gives an
+        /// a new service (key 1 or less) is added; asked to, its address service is saved too. A suspension changed on the page gives an
         /// adjustment: the daily charge of the options for each day suspended (a credit), and, when
         /// the credit of the old range is reversed, for each day of the old range.
         /// </summary>
@@ -261,6 +261,7 @@ namespace Welririx.Billing
                         l_Field.Update();
                     }
                 }
+                if (p_UpdateAddressService && AddressService.AddressServiceKey > 1) ((AddressService)AddressService).Save();
                 if (p_Suspend && (p_ChangedSuspendFrom || p_ChangedSuspendTo))
                 {
                     decimal l_Daily = (decimal)BillingData.Dbl(BillingData.Row("ServiceOptions", "ServiceOptionsKey", ServiceOptions.ServiceOptionsKey), "DailyCharge");
@@ -456,6 +457,25 @@ namespace Welririx.Billing
             AddressGarbageFields.LoadForAddressService(AddressServiceKey);
             ServiceOptions.ServiceOptionsKey = BillingData.Int(l_Row, "ServiceOptionsKey");
             return ServiceOptions.LoadByKey();
+        }
+
+        /// <summary>Writes the values an account service's page may have copied onto the address service.</summary>
+        internal void Save()
+        {
+            DataRow l_Row = BillingData.Row("AddressService", "AddressServiceKey", AddressServiceKey);
+            BillingData.Set(l_Row, "ServiceClass1Code", ServiceClass1.Code);
+            BillingData.Set(l_Row, "ServiceClass2Code", ServiceClass2.Code);
+            BillingData.Set(l_Row, "ConsumptionPercentage", ConsumptionPercentage);
+            BillingData.Set(l_Row, "ImperviousPercentage", ImperviousPercentage);
+            BillingData.Set(l_Row, "ServiceField1Value", ServiceField1Value);
+            BillingData.Set(l_Row, "ServiceField2Value", ServiceField2Value);
+            BillingData.Set(l_Row, "ServiceField3Value", ServiceField3Value);
+            foreach (AddressServicePosition l_Position in AddressServicePositions)
+            {
+                BillingData.Set(BillingData.Row("AddressServicePosition", "AddressServicePositionKey", l_Position.AddressServicePositionKey), "ConsumptionPercentage", l_Position.ConsumptionPercentage);
+            }
+            AddressQuantityFields.Save(AddressServiceKey);
+            AddressGarbageFields.Save(AddressServiceKey);
         }
     }
 }

@@ -272,8 +272,11 @@ namespace Welririx.Billing
         public double ConsumptionPercentage { get; set; }
         public ServiceDefinitionAssetType AssetType { get; private set; }
 
+        internal int AddressServicePositionKey { get; private set; }
+
         internal void Read(DataRow p_Row)
         {
+            AddressServicePositionKey = BillingData.Int(p_Row, "AddressServicePositionKey");
             Address.AddressKey = BillingData.Int(p_Row, "AddressKey");
             Position = BillingData.Int(p_Row, "Position");
             IsSubtractive = BillingData.Bool(p_Row, "IsSubtractive");

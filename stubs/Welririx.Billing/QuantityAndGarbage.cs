@@ -24,24 +24,24 @@ namespace Welririx.Billing
             }
         }
 
-        /// <summary>Replaces the account service's rows of the kind by the fields given, each its key and quantity with its items' keys and quantities.</summary>
-        internal static void Save(string p_Kind, int p_AccountServiceKey, IEnumerable<(int Key, int Quantity, IEnumerable<(int Key, int Quantity)> Items)> p_Fields)
+        /// <summary>Replaces the owner's (account or address service's) rows of the kind by the fields given, each its key and quantity with its items' keys and quantities.</summary>
+        internal static void Save(string p_Kind, string p_Owner, int p_OwnerKey, IEnumerable<(int Key, int Quantity, IEnumerable<(int Key, int Quantity)> Items)> p_Fields)
         {
-            foreach (string l_Table in new[] { "Account" + p_Kind + "Field", "Account" + p_Kind + "Item" })
+            foreach (string l_Table in new[] { p_Owner + p_Kind + "Field", p_Owner + p_Kind + "Item" })
             {
-                foreach (DataRow l_Row in BillingData.Rows(l_Table, "AccountServiceKey", p_AccountServiceKey)) BillingData.Delete(l_Row);
+                foreach (DataRow l_Row in BillingData.Rows(l_Table, p_Owner + "ServiceKey", p_OwnerKey)) BillingData.Delete(l_Row);
             }
             foreach ((int Key, int Quantity, IEnumerable<(int Key, int Quantity)> Items) l_Field in p_Fields)
             {
-                Add(p_Kind + "Field", p_AccountServiceKey, l_Field.Key, l_Field.Quantity);
-                foreach ((int Key, int Quantity) l_Item in l_Field.Items) Add(p_Kind + "Item", p_AccountServiceKey, l_Item.Key, l_Item.Quantity);
+                Add(p_Owner, p_Kind + "Field", p_OwnerKey, l_Field.Key, l_Field.Quantity);
+                foreach ((int Key, int Quantity) l_Item in l_Field.Items) Add(p_Owner, p_Kind + "Item", p_OwnerKey, l_Item.Key, l_Item.Quantity);
             }
         }
 
-        private static void Add(string p_Held, int p_AccountServiceKey, int p_Key, int p_Quantity)
+        private static void Add(string p_Owner, string p_Held, int p_OwnerKey, int p_Key, int p_Quantity)
         {
-            DataRow l_Row = BillingData.NewRow("Account" + p_Held, "Account" + p_Held + "Key");
-            BillingData.Set(l_Row, "AccountServiceKey", p_AccountServiceKey);
+            DataRow l_Row = BillingData.NewRow(p_Owner + p_Held, p_Owner + p_Held + "Key");
+            BillingData.Set(l_Row, p_Owner + "ServiceKey", p_OwnerKey);
             BillingData.Set(l_Row, p_Held + "Key", p_Key);
             BillingData.Set(l_Row, "QuantityAtAddress", p_Quantity);
         }
@@ -216,7 +216,7 @@ namespace Welririx.Billing
         /// <summary>Writes the quantities of the service: its rows are replaced by the fields and items held.</summary>
         internal void Save(int p_AccountServiceKey)
         {
-            HeldAmounts.Save("Quantity", p_AccountServiceKey, Items.Select(f => (f.QuantityField.QuantityFieldKey, f.QuantityAtAddress,
+            HeldAmounts.Save("Quantity", "Account", p_AccountServiceKey, Items.Select(f => (f.QuantityField.QuantityFieldKey, f.QuantityAtAddress,
                 f.AccountQuantityItems.Cast<IAccountQuantityItem>().Select(i => (i.QuantityItem.QuantityItemKey, i.QuantityAtAddress)))));
         }
     }
@@ -227,6 +227,13 @@ namespace Welririx.Billing
         {
             Items.Clear();
             Items.AddRange(BillingData.Rows("AddressQuantityField", "AddressServiceKey", p_AddressServiceKey).Select(r => (IAddressQuantityField)AccountQuantityField.Read(r, "Address", p_AddressServiceKey)));
+        }
+
+        /// <summary>Writes the quantities of the address service: its rows are replaced by the fields and items held.</summary>
+        internal void Save(int p_AddressServiceKey)
+        {
+            HeldAmounts.Save("Quantity", "Address", p_AddressServiceKey, Items.Select(f => (f.QuantityField.QuantityFieldKey, f.QuantityAtAddress,
+                f.AddressQuantityItems.Cast<IAddressQuantityItem>().Select(i => (i.QuantityItem.QuantityItemKey, i.QuantityAtAddress)))));
         }
     }
 
@@ -398,7 +405,7 @@ namespace Welririx.Billing
         /// <summary>Writes the garbage amounts of the service: its rows are replaced by the fields and items held.</summary>
         internal void Save(int p_AccountServiceKey)
         {
-            HeldAmounts.Save("Garbage", p_AccountServiceKey, Items.Select(f => (f.GarbageField.GarbageFieldKey, f.QuantityAtAddress,
+            HeldAmounts.Save("Garbage", "Account", p_AccountServiceKey, Items.Select(f => (f.GarbageField.GarbageFieldKey, f.QuantityAtAddress,
                 f.AccountGarbageItems.Cast<IAccountGarbageItem>().Select(i => (i.GarbageItem.GarbageItemKey, i.QuantityAtAddress)))));
         }
     }
@@ -409,6 +416,13 @@ namespace Welririx.Billing
         {
             Items.Clear();
             Items.AddRange(BillingData.Rows("AddressGarbageField", "AddressServiceKey", p_AddressServiceKey).Select(r => (IAddressGarbageField)AccountGarbageField.Read(r, "Address", p_AddressServiceKey)));
+        }
+
+        /// <summary>Writes the garbage amounts of the address service: its rows are replaced by the fields and items held.</summary>
+        internal void Save(int p_AddressServiceKey)
+        {
+            HeldAmounts.Save("Garbage", "Address", p_AddressServiceKey, Items.Select(f => (f.GarbageField.GarbageFieldKey, f.QuantityAtAddress,
+                f.AddressGarbageItems.Cast<IAddressGarbageItem>().Select(i => (i.GarbageItem.GarbageItemKey, i.QuantityAtAddress)))));
         }
     }
 }

@@ -130,7 +130,7 @@ namespace Welririx.Core
                 if (!m_Files.TryGetValue(p_Name, out l_File))
                 {
                     l_File = new Dictionary<string, string>();
-                    string l_Root = HttpRuntime.AppDomainAppPath ?? Environment.GetEnvironmentVariable("WELRIRIX_WEBROOT") ?? "src";
+                    string l_Root = HttpRuntime.AppDomainAppPath;
                     string l_Path = Path.Combine(Path.Combine(l_Root, "Strings"), p_Name + ".txt");
                     if (System.IO.File.Exists(l_Path))
                     {

@@ -38,7 +38,7 @@ namespace Welririx.Core.Business
             }
         }
 
-        /// <summary>Takes the values of a component of the same kind; components it holds are copied in turn, lists are copied.</summary>
+        /// <summary>Takes the values of a component of the same kind; components it holds are copied in turn, lists and collections are copied.</summary>
         public Result CopyFrom(object p_Source)
         {
             if (p_Source == null || !GetType().IsInstanceOfType(p_Source) && !p_Source.GetType().IsInstanceOfType(this))
@@ -57,11 +57,13 @@ namespace Welririx.Core.Business
             {
                 object l_Value = l_Field.GetValue(p_Source);
                 Component l_Mine = l_Field.GetValue(this) as Component;
+                IComponent l_MyCollection = l_Field.GetValue(this) as IComponent;
                 if (l_Value is Component && l_Mine != null && l_Mine != l_Value)
                 {
                     if (l_Mine.GetType().IsInstanceOfType(l_Value) || l_Value.GetType().IsInstanceOfType(l_Mine)) l_Mine.CopyFrom(l_Value, p_Visited);
                 }
                 else if (l_Value is IList && l_Value.GetType().IsGenericType) l_Field.SetValue(this, Activator.CreateInstance(l_Value.GetType(), l_Value));
+                else if (l_Value is IComponentCollection && l_MyCollection is IComponentCollection && l_MyCollection != l_Value) l_MyCollection.CopyFrom(l_Value);
                 else if (!(l_Value is Component) || l_Mine == null) l_Field.SetValue(this, l_Value);
             }
         }

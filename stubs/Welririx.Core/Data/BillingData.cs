@@ -34,7 +34,7 @@ namespace Welririx.Core.Data
 
         private static string DataFile()
         {
-            string l_Root = HttpRuntime.AppDomainAppPath ?? Environment.GetEnvironmentVariable("WELRIRIX_WEBROOT") ?? "src";
+            string l_Root = HttpRuntime.AppDomainAppPath;
             return Path.Combine(Path.Combine(l_Root, "App_Data"), "BillingData.xml");
         }
 
