@@ -231,9 +231,10 @@ namespace Welririx.Billing
 
         /// <summary>
         /// Saves the service with its positions, quantities, garbage amounts and trade waste types;
-        /// a new service (key 1 or less) is added; asked to, its address service is saved too. A suspension changed on the page gives an
-        /// adjustment: the daily charge of the options for each day suspended (a credit), and, when
-        /// the credit of the old range is reversed, for each day of the old range.
+        /// a new service (key 1 or less) is added; asked to, its address service is saved too. A
+        /// suspension changed on the page gives an adjustment: the daily charge of the options for
+        /// each day suspended (a credit), and, when the credit of the old range is reversed, for each
+        /// day of the old range.
         /// </summary>
         public Result ManageAccountService(bool p_Suspend, bool p_UpdateAddressService, string p_Scenario, bool p_ChangedSuspendFrom, bool p_ChangedSuspendTo,
             DateTime p_OldSuspendFrom, DateTime p_OldSuspendTo, string p_Comments, ref decimal p_AdjustmentAmount, IAccountTWFieldCollection p_TradeWasteFields, bool p_ReversedCredit)

@@ -157,7 +157,7 @@ namespace Welririx.UI.Web.Controls
                 if (TryConvert(l_Posted, l_Property.PropertyType, out l_Converted)) l_Property.SetValue(l_Owner, l_Converted, null);
                 else
                 {
-                    Text = l_Posted;
+                    Set("TextSet", true);
                     ValidationMessage = Caption + ((Nullable.GetUnderlyingType(l_Property.PropertyType) ?? l_Property.PropertyType) == typeof(DateTime) ? ": not a date" : ": not a number");
                 }
             }
