@@ -413,8 +413,8 @@ namespace Welririx.Billing
                     //Service Area Description
                     EditBox oServiceAreaDescription = CreateEditBox("ebServiceAreaDescription"
                         , "", ""
-                        , "Welririx.Billing.Service"
-                        , "Service.Area.Description", EditBox.TextFormats.Text, false, false, 274, 0);
+                        , "Welririx.Billing.AccountService"
+                        , "AccountService.Area.Description", EditBox.TextFormats.Text, false, false, 274, 0);
                     oServiceAreaDescription.MaxLength = 30;
                     oServiceAreaDescription.Text = objService.Area.Description;
                     objSummaryGridSection.PositionedControls.AddAtPosition(oServiceAreaDescription, 2, position++);

@@ -1069,7 +1069,7 @@ namespace Welririx.Billing
                     }
                     if (objAccountService.ServiceOptions.ServiceField2.Title != NullDefault.StringDefault)
                     {
-                        txtServiceField2 = CreateEditBox("ebCustomField2", objAccountService.ServiceOptions.ServiceField2.Title, "Service Custom Field", "Welririx.Billing.AccountService", "AccountService.ServiceOptions.ServiceField2Value", EditBox.TextFormats.Number, false, false, 200, LABEL_OFFSET);
+                        txtServiceField2 = CreateEditBox("ebCustomField2", objAccountService.ServiceOptions.ServiceField2.Title, "Service Custom Field", "Welririx.Billing.AccountService", "AccountService.ServiceField2Value", EditBox.TextFormats.Number, false, false, 200, LABEL_OFFSET);
                         if (objAccountService.ServiceField2Value > NullDefault.DoubleDefault)
                         {
                             txtServiceField2.Text = objAccountService.ServiceField2Value.ToString();

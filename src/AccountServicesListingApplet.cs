@@ -204,9 +204,9 @@ namespace Welririx.Billing
             IAccountServiceCollection l_AccountServiceCollection = CompList.GetByID(m_ACCOUNTSERVICES) as IAccountServiceCollection;
             int l_AccountKey = Converter.CastToInt(GetStateValue(m_SVACCOUNTKEY));
 
-            // When the state holds no valid key, the query is skipped, so the table stays empty
-            // and has no columns.
-            if (l_AccountKey != NullDefault.IntDefault)
+            // When the state holds no valid key (1 or less), the query is skipped, so the table
+            // stays empty and has no columns.
+            if (l_AccountKey > 1)
             {
                 // The caller link decides whether asset or non-asset services are returned, so a
                 // different caller changes the list.

@@ -1445,7 +1445,7 @@ namespace Welririx.Billing
                     {
                         // The existing row at the current index is removed; the replacement row
                         // takes its place and its index below.
-                        dtServicePosition.Rows[iCurrentPosition].Delete();
+                        arrServicePosition[0].Delete();
                         dtServicePosition.AcceptChanges();
                     }
 
@@ -2043,15 +2043,14 @@ namespace Welririx.Billing
                 string strSearch = NullDefault.StringDefault;
                 if (p_strCurrentPage.Equals(m_PAGE_CREATESERVICEPOSITION))
                 {
-                    int iSelectedPositionIndex = NullDefault.IntDefault;
-                    res += GetFormControlValue(m_ID_eb_ddb_Position, ref iSelectedPositionIndex);
+                    int iCurrentPositionIndex = NullDefault.IntDefault;
+                    res += GetIntStateValue(m_SV_CurrentPositionIndex, ref iCurrentPositionIndex);
                     if (res.IsSuccess)
                     {
-                        // On the position page, rows at the currently selected position are
-                        // ignored, so re-saving the row that already carries the flag does not
-                        // count as a second flagged position. Rows marked do-not-use are ignored
-                        // as well.
-                        strSearch = "gcUseForDays = " + true + " AND gcPosition <> " + iSelectedPositionIndex + " AND gcDoNotUse <> " + true;
+                        // On the position page, the row being edited is ignored, so re-saving the
+                        // row that already carries the flag does not count as a second flagged
+                        // position. Rows marked do-not-use are ignored as well.
+                        strSearch = "gcUseForDays = " + true + " AND gcCurrentIndex <> " + iCurrentPositionIndex + " AND gcDoNotUse <> " + true;
                     }
                 }
                 else

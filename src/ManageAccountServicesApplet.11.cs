@@ -362,15 +362,18 @@ namespace Welririx.Billing
 
             IAvgAnnualConsumptionSetup objAvgAnnualConsumptionSetup = null;
             result += GetAverageAnnualConsumptionSetup(out objAvgAnnualConsumptionSetup);
-            // The discount percentage scales the product of all position percentages; e.g.
-            // positions 50% and 80%, service 100%, discount 90% gives 0.5 * 0.8 * 1.0 * 0.9 =
-            // 0.36.
-            dAdjustedBase = objAvgAnnualConsumptionSetup.DiscountPercentage / dHundred * dAdjustedBase;
-            dAdjustedBase = Math.Round(dAdjustedBase, 2);
-            // The rounded factor is applied to the monthly average, so with factor 0.36 and a
-            // monthly average of 1000 the adjusted base is 360.
-            dbAdjustedAverageUsage = dAdjustedBase * p_objAccService.AACMonthlyAverage;
-            p_dAdjustedBase = dbAdjustedAverageUsage;
+            if (result.IsSuccess)
+            {
+                // The discount percentage scales the product of all position percentages; e.g.
+                // positions 50% and 80%, service 100%, discount 90% gives 0.5 * 0.8 * 1.0 * 0.9 =
+                // 0.36.
+                dAdjustedBase = objAvgAnnualConsumptionSetup.DiscountPercentage / dHundred * dAdjustedBase;
+                dAdjustedBase = Math.Round(dAdjustedBase, 2);
+                // The rounded factor is applied to the monthly average, so with factor 0.36 and a
+                // monthly average of 1000 the adjusted base is 360.
+                dbAdjustedAverageUsage = dAdjustedBase * p_objAccService.AACMonthlyAverage;
+                p_dAdjustedBase = dbAdjustedAverageUsage;
+            }
                   
             return result;
         }
@@ -472,7 +475,7 @@ namespace Welririx.Billing
 
                     if (objDummyAccountServicePosition.AccountServicePositionKey > 1)
                     {
-                        objDummyAccountServicePosition.LoadByKey();
+                        result += objDummyAccountServicePosition.LoadByKey();
                     }
 
                     // Marking the copy clean after loading means later dirtiness reflects only the
@@ -635,9 +638,7 @@ namespace Welririx.Billing
             if (closeWindow)
             {
                 ChildDelegates.Clear();
-                // This assignment replaces the result gathered so far with the result of Clear, so
-                // earlier outcomes are no longer returned.
-                result = objDummyAccountServicePosition.Clear();
+                result += objDummyAccountServicePosition.Clear();
                 objDummyAccountServicePosition.SetClean(); 
                 this.SaveStateValue(m_ACCOUNTSERVICEPOSITIONKEY, 0);
                 this.SaveStateValue(m_NEXT, NullDefault.StringDefault);

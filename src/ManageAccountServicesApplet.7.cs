@@ -677,45 +677,43 @@ namespace Welririx.Billing
                         if (iPosition > 1)
                         {
                             IAccountServicePosition objAccountServicePosition = base.CompList.GetByID("AccountServicePosition_" + Welririx.Core.Converter.CastToString(iPosition)) as IAccountServicePosition;
-                            // AssetType is read before the null check further down. A missing
-                            // entry therefore throws here instead of reaching the error branch.
-                            serviceDefAssetType = objAccountServicePosition.AssetType;
-
-                            alFinalReading.Clear();
-                            alInitialReading.Clear();
-
-                            // A reading key above 1 refers to a stored reading, so its date and
-                            // serial are loaded. Otherwise the empty pair of default date and -1
-                            // is used.
-                            if (objAccountServicePosition.MoveInReading > 1)
-                            {
-                                //if not one-off meter reading....get actual reading date and corresponding serial number..
-                                //or else set null date and -1 (only one one-off reading per meter reading request allowed).
-                                //Units first get details
-                                objResult += GetMeterReadingDetails(objAccountServicePosition.MoveInReading, serviceDefAssetType, out alInitialReading);
-                            }
-                            else
-                            {
-                                //one off...no actual date...
-                                alInitialReading.Add(Welririx.Core.Business.NullDefault.DateTimeDefault);
-                                alInitialReading.Add(-1);
-                            }
-                            if (objAccountServicePosition.MoveOutReading > 1)
-                            {
-                                //if not one-off meter reading....get actual reading date and corresponding serial number..
-                                //or else set null date and -1 (only one one-off reading per meter reading request allowed).
-                                //Units first get details
-                                objResult += GetMeterReadingDetails(objAccountServicePosition.MoveOutReading, serviceDefAssetType, out alFinalReading);
-                            }
-                            else
-                            {
-                                //one off...no actual date...
-                                alFinalReading.Add(Welririx.Core.Business.NullDefault.DateTimeDefault);
-                                alFinalReading.Add(-1);
-                            }
-
                             if (objAccountServicePosition != null)
                             {
+                                serviceDefAssetType = objAccountServicePosition.AssetType;
+
+                                alFinalReading.Clear();
+                                alInitialReading.Clear();
+
+                                // A reading key above 1 refers to a stored reading, so its date and
+                                // serial are loaded. Otherwise the empty pair of default date and -1
+                                // is used.
+                                if (objAccountServicePosition.MoveInReading > 1)
+                                {
+                                    //if not one-off meter reading....get actual reading date and corresponding serial number..
+                                    //or else set null date and -1 (only one one-off reading per meter reading request allowed).
+                                    //Units first get details
+                                    objResult += GetMeterReadingDetails(objAccountServicePosition.MoveInReading, serviceDefAssetType, out alInitialReading);
+                                }
+                                else
+                                {
+                                    //one off...no actual date...
+                                    alInitialReading.Add(Welririx.Core.Business.NullDefault.DateTimeDefault);
+                                    alInitialReading.Add(-1);
+                                }
+                                if (objAccountServicePosition.MoveOutReading > 1)
+                                {
+                                    //if not one-off meter reading....get actual reading date and corresponding serial number..
+                                    //or else set null date and -1 (only one one-off reading per meter reading request allowed).
+                                    //Units first get details
+                                    objResult += GetMeterReadingDetails(objAccountServicePosition.MoveOutReading, serviceDefAssetType, out alFinalReading);
+                                }
+                                else
+                                {
+                                    //one off...no actual date...
+                                    alFinalReading.Add(Welririx.Core.Business.NullDefault.DateTimeDefault);
+                                    alFinalReading.Add(-1);
+                                }
+
                                 objResult += BuildAccountServicePositionDataTable(ref dtAccountServicePosition, objAccountServicePosition.AccountServicePositionKey, objAccountServicePosition.Address,
                                      objAccountServicePosition.Position, serviceDefAssetType, objAccountServicePosition.IsSubtractive, objAccountServicePosition.ConsumptionPercentage,
                                      objAccountServicePosition.StartDateTime, objAccountServicePosition.StopDateTime, alInitialReading, alFinalReading, ict);

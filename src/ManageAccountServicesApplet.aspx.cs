@@ -177,12 +177,8 @@ namespace Welririx.Billing
                     if (p_objAccountService.ServiceOptions.ServiceDefinition.ServiceCategory
                         .Equals(ServiceDefinitionCategory.Account))
                     {
-                        // For field 3 the title comes from the account service's own
-                        // ServiceOptions, while its value comes from the address service options.
-                        // Fields 1 and 2 take both title and value from the address service
-                        // options.
                         result += LoadServiceField(p_dgAccountServices, 3,
-                                                   p_objAccountService.ServiceOptions.ServiceField3.Title,
+                                                   p_objAccountService.AddressService.ServiceOptions.ServiceField3.Title,
                                                    Converter.CastToString(p_objAccountService.AddressService.
                                                                           ServiceOptions.ServiceField3.
                                                                           DefaultValue),
@@ -193,7 +189,7 @@ namespace Welririx.Billing
                     else
                     {
                         result += LoadServiceField(p_dgAccountServices, 3,
-                                                   p_objAccountService.ServiceOptions.
+                                                   p_objAccountService.AddressService.ServiceOptions.
                                                    ServiceField3.Title,
                                                    Converter.CastToString(p_objAccountService.AddressService.
                                                                           ServiceField3Value),

@@ -1290,7 +1290,7 @@ namespace Welririx.Billing
                     DataRow[] row = dtServicePosition.Select(strExprssion);
                     if (row.Length > 0)
                     {
-                        dtServicePosition.Rows[iCurrentPositionIndex].Delete();
+                        row[0].Delete();
                         dtServicePosition.AcceptChanges();
                     }
                     IAccountService objService = CompList.GetByID(m_SERVICE) as IAccountService;

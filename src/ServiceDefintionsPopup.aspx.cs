@@ -22,7 +22,7 @@ namespace Welririx.Billing
 		protected System.Web.UI.HtmlControls.HtmlForm form1;
 		protected SearchGridLayout sglAddressServices;
 		protected GroupArea gaAddressServices;
-		protected Grid gdAddressServices;
+		protected Grid gdServices;
 		protected GridColumn gcAddressServiceKey;
 		protected GridColumn gcAddressKey;
 		protected GridColumn gcServiceOptionsKey;

@@ -309,8 +309,7 @@ namespace Welririx.Billing
 					&& dtOldSuspendedTo != NullDefault.DateTimeDefault)
 				{
 					// Reverse was asked for while the dates still equal the earlier suspension, so
-					// only a message is shown; the window still closes below with bReverseCredit
-					// true.
+					// a message is shown and the window closes below with bReverseCredit false.
 					if (bReverseCredit && dtOldSuspendedFrom == objAccountService.SuspendFromDate
 						&& dtOldSuspendedTo == objAccountService.SuspendToDate)
 					{
@@ -318,6 +317,7 @@ namespace Welririx.Billing
 						Strings.LoadLocalString(ref sMsg, this, "NOREVERSEACTION", 
 							dtOldSuspendedFrom.Date.ToShortDateString(), dtOldSuspendedTo.Date.ToShortDateString());
 						this.OpenMessageBox(sMsg);
+						bReverseCredit = false;
 					}
 				}
 

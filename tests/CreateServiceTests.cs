@@ -35,6 +35,9 @@ namespace Welririx.Billing.Tests
             l_Site.Click("btnSelect", "gdSearch$sel", "1");
             Assert.Equal("14 Harbour Road, Eastport E1 4AB", l_Site.Value("ebAddress"));
             Assert.Equal("W-2101", l_Site.Value("ebCurrentMeterId"));
+            l_Site.Click("btnNext", "chkUseFordaysBetweenReading", "on");
+            Assert.Equal("Another service position is already used for days between readings. Use this one instead?", l_Site.MessageBox);
+            l_Site.Click("__msg|No");
             l_Site.Click("btnNext");
             l_Site.Click("btnNo");
 

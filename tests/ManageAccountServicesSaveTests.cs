@@ -90,6 +90,9 @@ namespace Welririx.Billing.Tests
             l_Site.Click(l_Site.EventOf("lblModify"));
             l_Site.Click("btnOk", "cbReverseCharges", "on");
             Assert.Equal("The suspension from 02/01/2026 to 02/10/2026 is unchanged: there is no credit to reverse.", l_Site.MessageBox);
+            l_Site.Click("__msg|Ok");
+            l_Site.Click(l_Site.EventOf("lblModify"));
+            Assert.DoesNotMatch("<input[^>]*cbReverseCharges[^>]*checked", l_Site.Html);
         }
 
         [Fact]
