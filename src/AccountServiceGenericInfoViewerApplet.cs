@@ -221,22 +221,22 @@ namespace Welririx.Billing
         /// <summary>
         /// Handles the response from the modify service stop service pop up.
         /// </summary>
-        public Result OnCloseServicePopup(params object[] obj)
+        public Result OnCloseServicePopup(params object[] arrInfo)
         {
             Result rslt = Result.Success;
 
-            if (obj != null && obj.Length > 0)
+            if (arrInfo != null && arrInfo.Length > 0)
             {
                 // Stored before the branches, so that even an unrecognised reply reaches the
                 // caller when the viewer is closed.
-                SaveStateValue(m_STATE_Returnvalue, obj[0]);
+                SaveStateValue(m_STATE_Returnvalue, arrInfo[0]);
 
-                if (Converter.CastToString(obj[0]).Equals("Close"))
+                if (Converter.CastToString(arrInfo[0]).Equals("Close"))
                 {
                     //Stop service successfull, close the info viewer.
-                    rslt += CloseModalView(true, new object[] { obj[0] });
+                    rslt += CloseModalView(true, new object[] { arrInfo[0] });
                 }
-                else if (Converter.CastToString(obj[0]).Equals("Refresh"))
+                else if (Converter.CastToString(arrInfo[0]).Equals("Refresh"))
                 {
                     //Modify service success full, reload the info viewer.
                     IAccountService objService = (IAccountService)CompList.GetByID(m_COMPID_Service);

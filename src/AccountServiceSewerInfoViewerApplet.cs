@@ -237,25 +237,25 @@ namespace Welririx.Billing
 			Result result = Result.Success;
 
 			String sPriorMeterKeyDevider = "lblViewPriorMeters";
-			int iPriorMeterKey = NullDefault.IntDefault;
+			int iDividerIndex = NullDefault.IntDefault;
 			// SourceID is expected to end with "lblViewPriorMeters" followed by the service
 			// position key, e.g. "...lblViewPriorMeters42" gives 42; the check is > 0, so a marker
 			// at the very start of the id is treated as not found.
-			iPriorMeterKey = this.VContext.SourceID.IndexOf(sPriorMeterKeyDevider);
-			if (iPriorMeterKey > 0)
+			iDividerIndex = this.VContext.SourceID.IndexOf(sPriorMeterKeyDevider);
+			if (iDividerIndex > 0)
 			{
-				int iDeviderPos = NullDefault.IntDefault;
+				int iServicePositionKey = NullDefault.IntDefault;
 				// Everything after the marker is taken as the key; if it does not convert to a
 				// positive number the click is ignored and the view stays as it is.
-				String sPriorMeterPositionKey = this.VContext.SourceID.Remove(0, iPriorMeterKey + sPriorMeterKeyDevider.Length);
-				iDeviderPos = Converter.CastToInt(sPriorMeterPositionKey);
-				if (iDeviderPos > 0)
+				String sPriorMeterPositionKey = this.VContext.SourceID.Remove(0, iDividerIndex + sPriorMeterKeyDevider.Length);
+				iServicePositionKey = Converter.CastToInt(sPriorMeterPositionKey);
+				if (iServicePositionKey > 0)
 				{
 					// Only one service position at a time shows its prior meters; saving a new key
 					// replaces the earlier one, and the swap rebuilds every position so the
 					// earlier one collapses back to its current meter.
 					this.ClearStateValue(m_STATE_PriorMetersViewedServicePositionKey);
-					this.SaveStateValue(m_STATE_PriorMetersViewedServicePositionKey, iDeviderPos);
+					this.SaveStateValue(m_STATE_PriorMetersViewedServicePositionKey, iServicePositionKey);
 					result += this.SwapView("uccServicePositions", PagePath + "/AccountServiceInfoViewerSwap.ascx");
 				}
 			}
@@ -274,12 +274,12 @@ namespace Welririx.Billing
 		public Result OnClickMeterID(object[] arrInfo)
 		{
 			Result result = Result.Success;
-			String sTerminal = this.VContext.SourceID;
+			String sSource = this.VContext.SourceID;
 			// The asset key is the text after the last "-" in the clicked control's id, which
 			// DisplayMeter builds as "ebMeterID" + unique number + "-" + asset key, e.g.
 			// "ebMeterID1043-7781" gives 7781. If no "-" is present, LastIndexOf returns -1 and
 			// the whole id is used.
-			string sKey = sTerminal.Substring(sTerminal.LastIndexOf(("-")) + 1, sTerminal.Length - sTerminal.LastIndexOf(("-")) - 1);
+			string sKey = sSource.Substring(sSource.LastIndexOf(("-")) + 1, sSource.Length - sSource.LastIndexOf(("-")) - 1);
 			int iAssetKey = Converter.CastToInt(sKey);
 			result += this.CallChildApplet("Welririx.AssetManagement.Sewer.SewerMeterInfoViewerApplet", null, iAssetKey);
 			return result;
@@ -340,23 +340,23 @@ namespace Welririx.Billing
 		/// <summary>
 		/// Event returned from modify service and stop service applets
 		/// </summary>
-		/// <param name="obj">Returned value from the applet that is called from this applet.</param>
+		/// <param name="arrInfo">Returned value from the applet that is called from this applet.</param>
 		/// <returns></returns>
-		public Result OnCloseServicePopup(params object[] obj)
+		public Result OnCloseServicePopup(params object[] arrInfo)
 		{
 			Result result = Result.Success;
-			if (obj != null && obj.Length > 0)
+			if (arrInfo != null && arrInfo.Length > 0)
 			{
 				// Saved before acting so the close button can still hand the value back if this
 				// viewer stays open.
-				this.SaveStateValue(m_STATE_Returnvalue, obj[0]);
+				this.SaveStateValue(m_STATE_Returnvalue, arrInfo[0]);
 				// "Close" closes this viewer at once; "Refresh" reloads the service and rebuilds
 				// positions; any other value is only stored.
-				if (Converter.CastToString(obj[0]).Equals("Close"))
+				if (Converter.CastToString(arrInfo[0]).Equals("Close"))
 				{
-					result += this.CloseModalView(true, obj[0]);
+					result += this.CloseModalView(true, arrInfo[0]);
 				}
-				else if (Converter.CastToString(obj[0]).Equals("Refresh"))
+				else if (Converter.CastToString(arrInfo[0]).Equals("Refresh"))
 				{
 					IAccountService objAccountService;
 
@@ -405,9 +405,9 @@ namespace Welririx.Billing
 				ILocationHistoryCollection objPriorMeters = (ILocationHistoryCollection)NewComponent("Welririx.AssetManagement.LocationHistoryCollection", CurrentUser);
 				if (objPriorMeters != null)
 				{
-					// The trailing 23 is passed unchanged to both GetHistoricalMeters and
+					// The sewer meter asset type is passed to both GetHistoricalMeters and
 					// GetCurrentAsset below, so both lookups use the same value for this position.
-					result += objPriorMeters.GetHistoricalMeters(objServicePosition.Address.AddressKey, iPosition, 23);
+					result += objPriorMeters.GetHistoricalMeters(objServicePosition.Address.AddressKey, iPosition, (int)MtrPrimaryParameterID.SewerMeter);
 					if (result.IsSuccess && objPriorMeters.Count > 0)
 					{
 						bHasPriorMeters = true;
@@ -494,7 +494,7 @@ namespace Welririx.Billing
 					ILocationHistory objCurrentMeter = (ILocationHistory)NewComponent("Welririx.AssetManagement.LocationHistory", CurrentUser);
 					if (objCurrentMeter != null)
 					{
-						result += objCurrentMeter.GetCurrentAsset(objServicePosition.Address.AddressKey, iPosition, 23);
+						result += objCurrentMeter.GetCurrentAsset(objServicePosition.Address.AddressKey, iPosition, (int)MtrPrimaryParameterID.SewerMeter);
 						// A LocationKey of 0 or less is taken to mean no meter is currently
 						// installed at this position.
 						if (result.IsSuccess && objCurrentMeter.LocationKey > 0)
@@ -965,7 +965,7 @@ namespace Welririx.Billing
 			IAccountService objAccountService = this.CompList.GetByID(m_COMPID_Service) as IAccountService;
 			if (objAccountService != null)
 			{
-				const int iLabelWidth = 95;
+				const int iLabelOffset = 95;
 
 				int iRow = 0;
 
@@ -982,7 +982,7 @@ namespace Welririx.Billing
 						false,
 						false,
 						200,
-						iLabelWidth);
+						iLabelOffset);
 					ebName.MaxLength = 8;
 
 					ebName.Text = objAccountService.ServiceOptions.ServiceDefinition.Service;
@@ -1010,7 +1010,7 @@ namespace Welririx.Billing
 						false,
 						false,
 						200,
-						iLabelWidth);
+						iLabelOffset);
 					ebServiceFromDate.Required = false;
 					ebServiceFromDate.Text = objAccountService.StartDateTime.Date.ToShortDateString();
 					gaMain.PositionedControls.AddAtPosition(ebServiceFromDate, 1, iRow);
@@ -1042,7 +1042,7 @@ namespace Welririx.Billing
 						false,
 						false,
 						200,
-						iLabelWidth);
+						iLabelOffset);
 					ebServiceStatus.MaxLength = 6;
 					ebServiceStatus.Text = objAccountService.Status.Code;
 					ebServiceStatus.OnTextChangedRule = "OnChangeServiceStatus";
@@ -1073,7 +1073,7 @@ namespace Welririx.Billing
 						false,
 						false,
 						200,
-						iLabelWidth);
+						iLabelOffset);
 					ebServiceClassName.MaxLength = 6;
 					ebServiceClassName.Text = objAccountService.ServiceClass1.Code;
 					ebServiceClassName.OnTextChangedRule = "OnChangeServiceClass";
@@ -1103,7 +1103,7 @@ namespace Welririx.Billing
 						false,
 						false,
 						200,
-						iLabelWidth);
+						iLabelOffset);
 					ebServiceAreaName.OnTextChangedRule = "OnChangeServiceArea";
 					ebServiceAreaName.Text = objAccountService.Area.Code;
 					ebServiceAreaName.MaxLength = 10;
@@ -1136,7 +1136,7 @@ namespace Welririx.Billing
 							false,
 							false,
 							200,
-							iLabelWidth);
+							iLabelOffset);
 						if (objAccountService.ServiceField1Value > NullDefault.DoubleDefault)
 						{
 							ebCustomField1.Text = objAccountService.ServiceField1Value.ToString();
@@ -1161,7 +1161,7 @@ namespace Welririx.Billing
 							false,
 							false,
 							200,
-							iLabelWidth);
+							iLabelOffset);
 						if (objAccountService.ServiceField2Value > NullDefault.DoubleDefault)
 						{
 							ebCustomField2.Text = objAccountService.ServiceField2Value.ToString();
@@ -1183,7 +1183,7 @@ namespace Welririx.Billing
 							false,
 							false,
 							200,
-							iLabelWidth);
+							iLabelOffset);
 						ebCustomField3.RangeMinValid = "0";
 						ebCustomField3.DecimalPlaces = 2;
 						ebCustomField3.MaxLength = 12;
@@ -1205,7 +1205,7 @@ namespace Welririx.Billing
 							false,
 							false,
 							200,
-							iLabelWidth);
+							iLabelOffset);
 						// Frequency is displayed as its character code, cast from the enum value.
 						ebBillingFrequency.Text = Converter.CastToString((char)objAccountService.ServiceOptions.Frequency);
 						gaMain.PositionedControls.AddAtPosition(ebBillingFrequency, 1, iRow);
@@ -1234,7 +1234,7 @@ namespace Welririx.Billing
 								false,
 								false,
 								200,
-								iLabelWidth);
+								iLabelOffset);
 							gaMain.PositionedControls.AddAtPosition(ebLastBilledFromDate, 1, iRow);
 
 							EditBox ebLastBilledToDate = CreateEditBox("ebLastBilledToDate",
@@ -1270,19 +1270,19 @@ namespace Welririx.Billing
 		private Result RenderServiceSummaryPage(IAccountService p_objAccountService)
 		{
 			Result result = Result.Success;
-			GroupArea gaMain = FindControl(GetDecoratedName("gaProratedService")) as GroupArea;
-			if (gaMain != null)
+			GroupArea gaProratedService = FindControl(GetDecoratedName("gaProratedService")) as GroupArea;
+			if (gaProratedService != null)
 			{
 				if (p_objAccountService.ServiceOptions.IsProratedWhenServiceStarts)
 				{
 					TextTemplate ttProratedServiceStart = CreateTextTemplate("ttProratedServiceStart", "Annual Amount is Prorated When Service Starts");
 					// Start and stop notes use fixed rows 0 and 1 of the prorate area.
-					gaMain.PositionedControls.AddAtPosition(ttProratedServiceStart, 1, 0);
+					gaProratedService.PositionedControls.AddAtPosition(ttProratedServiceStart, 1, 0);
 				}
 				if (p_objAccountService.ServiceOptions.IsProratedWhenServiceStops)
 				{
 					TextTemplate ttProratedServiceStop = CreateTextTemplate("ttProratedServiceStop", "Annual Amount is Prorated When Service Stops");
-					gaMain.PositionedControls.AddAtPosition(ttProratedServiceStop, 1, 1);
+					gaProratedService.PositionedControls.AddAtPosition(ttProratedServiceStop, 1, 1);
 				}
 			}
 			return result;

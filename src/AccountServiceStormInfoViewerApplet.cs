@@ -248,20 +248,20 @@ namespace Welririx.Billing
             return res;
         }
 
-        public Result OnCloseServicePopup(params object[] obj)
+        public Result OnCloseServicePopup(params object[] arrInfo)
         {
             Result res = Result.Success;
-            if (obj != null && obj.Length > 0)
+            if (arrInfo != null && arrInfo.Length > 0)
             {
-                this.SaveStateValue(m_STATE_Returnvalue, obj[0]);
+                this.SaveStateValue(m_STATE_Returnvalue, arrInfo[0]);
                 // The child's return value is kept so that a later close of this viewer can hand
                 // it back to the opener. "Close" closes this viewer at once, and "Refresh" reloads
                 // the service and rebuilds the positions. Any other value is only stored.
-                if (Converter.CastToString(obj[0]).Equals("Close"))
+                if (Converter.CastToString(arrInfo[0]).Equals("Close"))
                 {
-                    res += CloseModalView(true, new object[] { obj[0] });
+                    res += CloseModalView(true, new object[] { arrInfo[0] });
                 }
-                else if (Converter.CastToString(obj[0]).Equals("Refresh"))
+                else if (Converter.CastToString(arrInfo[0]).Equals("Refresh"))
                 {
                     IAccountService objService = (IAccountService)CompList.GetByID(m_COMPID_Service);
                     if (objService != null)
@@ -312,7 +312,7 @@ namespace Welririx.Billing
 
                 if (objMeters != null)
                 {
-                    res += objMeters.GetHistoricalMeters(objServicePosition.Address.AddressKey, iPosition, 88);
+                    res += objMeters.GetHistoricalMeters(objServicePosition.Address.AddressKey, iPosition, (int)MtrPrimaryParameterID.StormMeter);
 
                     // bMetersAll only means the position has history. It decides whether the "View
                     // Prior Meters" link is offered and whether the history is listed.
@@ -328,11 +328,11 @@ namespace Welririx.Billing
                 if (res.IsSuccess)
                 {
                     #region Check if Show all is clicked
-                    object iShowingAllMeters = (this.GetStateValue(m_STATE_PriorMetersViewedServicePositionKey));
+                    object objViewedPositionKey = (this.GetStateValue(m_STATE_PriorMetersViewedServicePositionKey));
 
                     // The position counts as expanded only when the saved key equals this
                     // position's key, so every other position keeps its collapsed view.
-                    if (iShowingAllMeters != null && Converter.CastToInt(iShowingAllMeters) == iServicePositionKey)
+                    if (objViewedPositionKey != null && Converter.CastToInt(objViewedPositionKey) == iServicePositionKey)
                     {
                         bShowAllViewCurrentMetersText = true;
                     }
@@ -460,7 +460,7 @@ namespace Welririx.Billing
 
                         if (objCurrentMeter != null)
                         {
-                            res += objCurrentMeter.GetCurrentAsset(objServicePosition.Address.AddressKey, iPosition, 88);
+                            res += objCurrentMeter.GetCurrentAsset(objServicePosition.Address.AddressKey, iPosition, (int)MtrPrimaryParameterID.StormMeter);
 
                             // A current meter counts only when the lookup succeeds and returns a
                             // positive location key.
@@ -804,16 +804,16 @@ namespace Welririx.Billing
             ebItem.Enabled = bIsEnabled;
             ebItem.LabelOffset = Unit.Pixel(iLabelOffSet);
             ebItem.LabelText = sLabelText;
-            ebItem.Width = (Unit)iWidth;
+            ebItem.Width = iWidth;
             ebItem.LabelTip = sLabelTip;
             ebItem.FormatType = ebFormat;
             string strTextValue = NullDefault.StringDefault;
             if (ebFormat == EditBox.TextFormats.Date)
             {
-                DateTime dtTextValue_d = (DateTime)oTextValue;
-                if (dtTextValue_d != NullDefault.DateTimeDefault)
+                DateTime dtTextValue = (DateTime)oTextValue;
+                if (dtTextValue != NullDefault.DateTimeDefault)
                 {
-                    strTextValue = dtTextValue_d.ToShortDateString();
+                    strTextValue = dtTextValue.ToShortDateString();
                 }
             }
             else
@@ -1145,18 +1145,18 @@ namespace Welririx.Billing
         private Result RenderServiceSummaryPage(IAccountService p_objAccountService)
         {
             Result res = Result.Success;
-            GroupArea gaMainServices = FindControl(GetDecoratedName("gaProratedService")) as GroupArea;
-            if (gaMainServices != null)
+            GroupArea gaProratedService = FindControl(GetDecoratedName("gaProratedService")) as GroupArea;
+            if (gaProratedService != null)
             {
                 if (p_objAccountService.ServiceOptions.IsProratedWhenServiceStarts)
                 {
                     TextTemplate txtProratedTemplateInitial = CreateTextTemplate("ttProratedServiceStart", "Annual Amount is Prorated When Service Starts");
-                    gaMainServices.PositionedControls.AddAtPosition(txtProratedTemplateInitial, 1, 0);
+                    gaProratedService.PositionedControls.AddAtPosition(txtProratedTemplateInitial, 1, 0);
                 }
                 if (p_objAccountService.ServiceOptions.IsProratedWhenServiceStops)
                 {
                     TextTemplate txtProratedTemplateSubsequent = CreateTextTemplate("ttProratedServiceStop", "Annual Amount is Prorated When Service Stops");
-                    gaMainServices.PositionedControls.AddAtPosition(txtProratedTemplateSubsequent, 1, 1);
+                    gaProratedService.PositionedControls.AddAtPosition(txtProratedTemplateSubsequent, 1, 1);
                 }
             }
             return res;

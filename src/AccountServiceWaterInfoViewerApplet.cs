@@ -247,7 +247,7 @@ namespace Welririx.Billing
 				// the key.
 				string sNumSuffix = VContext.SourceID.Remove(0, intIndex + sMatch.Length);
 
-				intServicePositionKey = (int) Converter.CastToInt(sNumSuffix);
+				intServicePositionKey = Converter.CastToInt(sNumSuffix);
 
 				// reload the meter data if the position is valid
 				if (intServicePositionKey > 0)
@@ -321,23 +321,23 @@ namespace Welririx.Billing
             return res;
         }
 
-        public Result OnCloseServicePopup(params object[] obj)
+        public Result OnCloseServicePopup(params object[] arrInfo)
         {
             Result res = Result.Success;
 
-            if (obj != null && obj.Length > 0)
+            if (arrInfo != null && arrInfo.Length > 0)
             {
                 // The dialog's first return value is kept so that closing this viewer can pass it
                 // back later.
-                SaveStateValue(m_STATE_Returnvalue, obj[0]);
+                SaveStateValue(m_STATE_Returnvalue, arrInfo[0]);
                 
                 // "Close" closes this viewer as well. "Refresh" reloads the service and redraws
                 // the positions so the changes show. Other values are only stored.
-                if (Converter.CastToString(obj[0]).Equals("Close"))
+                if (Converter.CastToString(arrInfo[0]).Equals("Close"))
                 {
-                    res += CloseModalView(true, obj[0]);
+                    res += CloseModalView(true, arrInfo[0]);
                 }
-                else if (Converter.CastToString(obj[0]).Equals("Refresh"))
+                else if (Converter.CastToString(arrInfo[0]).Equals("Refresh"))
                 {
                     IAccountService objAccountService = (IAccountService) CompList.GetByID(m_COMPID_Service);
 
