@@ -982,8 +982,7 @@ namespace Welririx.Billing
                 // is created straight away.
                 if (bIsUseForDaysFlagSelected && bIsExistingPositionExists != false)
                 {
-                    EventDelegate EventHandler = new EventDelegate(OnClickUseForDaysErrorMessageBoxClose);
-                    res += DisplayMessage("FOUNDUseForDaysReadingFlag", NullDefault.StringDefault, EventHandler);
+                    res += DisplayMessage("FOUNDUseForDaysReadingFlag", NullDefault.StringDefault, new EventDelegate(OnClickUseForDaysErrorMessageBoxClose));
                 }
                 else
                 {
@@ -1082,8 +1081,7 @@ namespace Welririx.Billing
             IAccountService objAccountService = NewComponent(m_MONIKER_SERVICE, CurrentUser) as IAccountService;
             if (objAccountService != null)
             {
-                Result res1 = objAccountService.GetActiveAccountService(p_iAccountKey, p_iServiceDefinitionKey);
-                res += res1;
+                res += objAccountService.GetActiveAccountService(p_iAccountKey, p_iServiceDefinitionKey);
                 // Keys of 1 or less mean no active service was found. If the lookup fails, the
                 // flag stays true and the service is treated as existing.
                 if (res.IsSuccess && objAccountService.AccountServiceKey <= 1)
@@ -1151,7 +1149,7 @@ namespace Welririx.Billing
                 int iAssetType = (int)p_objService.ServiceOptions.AssetType;
                 // Asset types of 1 or less mean no metered asset, so the position pages are
                 // skipped and the summary comes next.
-                if (iAssetType > 1)
+                if (iAssetType > (int)ServiceDefinitionAssetType.NoMeter)
                 {
                     //if asset type is found
                     int iAddressKey = p_objService.Account.Address.AddressKey;
@@ -1739,7 +1737,7 @@ namespace Welririx.Billing
                 {
                     // When the control is not on the server page, the attribute is sent to the
                     // client as a command.
-                    res += Page.Commands.Add(new CmdSetControlAttribute(this.GetDecoratedName(m_ID_eb_ddb_Position), "Required", (object)(!p_bRequired)), true, "");
+                    res += Page.Commands.Add(new CmdSetControlAttribute(this.GetDecoratedName(m_ID_eb_ddb_Position), "Required", !p_bRequired), true, "");
                 }
             }
             else //editbox
@@ -1751,7 +1749,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += Page.Commands.Add(new CmdSetControlAttribute(this.GetDecoratedName(m_ID_eb_ddb_Position), "Required", (object)(!p_bRequired)), true, "");
+                    res += Page.Commands.Add(new CmdSetControlAttribute(this.GetDecoratedName(m_ID_eb_ddb_Position), "Required", !p_bRequired), true, "");
                 }
             }
 
@@ -1762,7 +1760,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += Page.Commands.Add(new CmdSetControlAttribute(this.GetDecoratedName(m_ID_ebAddress), "Required", (object)(!p_bRequired)), true, "");
+                res += Page.Commands.Add(new CmdSetControlAttribute(this.GetDecoratedName(m_ID_ebAddress), "Required", !p_bRequired), true, "");
             }
 
             EditBox objServicePeriodFromInfo = FindControl(m_ID_ebServicePeriodFromInfo) as EditBox;
@@ -1772,7 +1770,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += Page.Commands.Add(new CmdSetControlAttribute(this.GetDecoratedName(m_ID_ebServicePeriodFromInfo), "Required", (object)(!p_bRequired)), true, "");
+                res += Page.Commands.Add(new CmdSetControlAttribute(this.GetDecoratedName(m_ID_ebServicePeriodFromInfo), "Required", !p_bRequired), true, "");
             }
 
             return res;
@@ -1962,8 +1960,7 @@ namespace Welririx.Billing
                                 if (res.IsSuccess && !bIsUpdated)
                                 {
                                     //Set the continuing function for messagebox on closing
-                                    EventDelegate EventHandler = new EventDelegate(OnClickUseForDaysErrorMessageBoxClose);
-                                    res += DisplayMessage("FOUNDUseForDaysReadingFlag", NullDefault.StringDefault, EventHandler);
+                                    res += DisplayMessage("FOUNDUseForDaysReadingFlag", NullDefault.StringDefault, new EventDelegate(OnClickUseForDaysErrorMessageBoxClose));
                                 }
                             }
                         }
@@ -2211,10 +2208,10 @@ namespace Welririx.Billing
             // this format is used, because it is cast directly.
             if (p_ebFormat == EditBox.TextFormats.DateTime)
             {
-                DateTime objTextValue = (DateTime)p_oTextValue;
-                if (objTextValue != NullDefault.DateTimeDefault)
+                DateTime dtTextValue = (DateTime)p_oTextValue;
+                if (dtTextValue != NullDefault.DateTimeDefault)
                 {
-                    strTextValue = objTextValue.ToShortDateString();
+                    strTextValue = dtTextValue.ToShortDateString();
                 }
             }
             else
@@ -2620,10 +2617,10 @@ namespace Welririx.Billing
         private TextTemplate CreateTextTemplate(string p_strControlID, string p_strText)
         {
             //create a label object
-            Label labelAXX = CreateLabel(p_strControlID, p_strText, NullDefault.StringDefault, NullDefault.StringDefault);
+            Label objLabel = CreateLabel(p_strControlID, p_strText, NullDefault.StringDefault, NullDefault.StringDefault);
             TextTemplate textTemplate = new TextTemplate();
             textTemplate.ID = "tt" + p_strControlID;
-            textTemplate.Labels.Add(labelAXX);
+            textTemplate.Labels.Add(objLabel);
             // Labels are rendered after a bullet image in a 450 pixel box.
             textTemplate.Template = "{img:BulletImage.gif}      {0}";
             textTemplate.Width = Unit.Pixel(450);
@@ -2976,7 +2973,7 @@ namespace Welririx.Billing
             // commands. Strings, ints and dates are set on the server control when it is found.
             if (p_objControlValue is bool)
             {
-                res += Page.AddCommand(new CmdSetControlAttribute(p_strControlName, "checked", (object)(p_objControlValue)));
+                res += Page.AddCommand(new CmdSetControlAttribute(p_strControlName, "checked", p_objControlValue));
             }
             else
             {
@@ -2994,7 +2991,7 @@ namespace Welririx.Billing
                     else if (p_objControlValue is double)
                     {
                         double dControlValue = Converter.CastToDouble(p_objControlValue);
-                        res += Page.AddCommand(new CmdSetControlAttribute(p_strControlName, "TextValue", (object)(dControlValue)));
+                        res += Page.AddCommand(new CmdSetControlAttribute(p_strControlName, "TextValue", dControlValue));
                     }
                     else if (p_objControlValue is DateTime)
                     {
@@ -3042,7 +3039,7 @@ namespace Welririx.Billing
         {
             EditBox eb = new EditBox();
             eb.LabelOffset = new Unit(160d, UnitType.Pixel);
-            eb.Width = new Unit((double)p_iWidth, UnitType.Pixel);
+            eb.Width = new Unit(p_iWidth, UnitType.Pixel);
             eb.Enabled = p_bEnabled;
             eb.HasPopupButton = p_bHasPopup;
             eb.LabelOffset = p_iLabelOffset;

@@ -562,8 +562,8 @@ namespace Welririx.Billing
             if (result.IsSuccess)
             {
                 // The answer is compared with the literal "Yes"; any other answer counts as No.
-                string sResults = Converter.CastToString(p_objResponse[0]);
-                if (sResults == "Yes")
+                string sResponse = Converter.CastToString(p_objResponse[0]);
+                if (sResponse == "Yes")
                 {
                     result += SetExistingServicePositionUseForDaysFlagFalse();
                     if (result.IsSuccess && !sCurrentPage.Equals(m_PAGE_MODIFYSERVICE_SUMMARY))
@@ -805,8 +805,7 @@ namespace Welririx.Billing
                 // the service is saved straight away.
                 if (bUseForDaysFlagEntered && bUseForDaysReadingValid == true)
                 {
-                    EventDelegate Delegate = OnClickUseForDaysErrorMessageBoxClose;
-                    result += DisplayMessage("FOUNDUseForDaysReadingFlag", NullDefault.StringDefault, Delegate);
+                    result += DisplayMessage("FOUNDUseForDaysReadingFlag", NullDefault.StringDefault, OnClickUseForDaysErrorMessageBoxClose);
                 }
                 else
                 {
@@ -933,7 +932,7 @@ namespace Welririx.Billing
                 int iAssetType = (int)p_objService.ServiceOptions.AssetType;
                 // Asset types of 1 or less have no meter positions, so the wizard goes straight to
                 // the summary.
-                if (iAssetType > 1)
+                if (iAssetType > (int)ServiceDefinitionAssetType.NoMeter)
                 {
                     iAddressKey = p_objService.Account.Address.AddressKey;
                     result += GetMaximumPosition(iAssetType, iAddressKey, out iMaxPosition);
@@ -1078,12 +1077,12 @@ namespace Welririx.Billing
                 Label objMessageLabel = this.FindControl(m_ID_lblMessage) as Label;
                 if (objMessageLabel != null)
                 {
-                    string localStringStatus = p_strMsgID;
-                    result += Strings.LoadLocalString(ref localStringStatus, this, p_strMsgID);
-                    if (result.IsSuccess && localStringStatus != null)
+                    string strResourceValue = p_strMsgID;
+                    result += Strings.LoadLocalString(ref strResourceValue, this, p_strMsgID);
+                    if (result.IsSuccess && strResourceValue != null)
                     {
                         // The localized text is placed in the label as HTML, in red.
-                        objMessageLabel.Text = "<Font color=Red >" + localStringStatus + "</Font>";
+                        objMessageLabel.Text = "<Font color=Red >" + strResourceValue + "</Font>";
                     }
                 }
                 else
@@ -1767,8 +1766,7 @@ namespace Welririx.Billing
                                 result += ValidateUseForDaysBetweenReadingFlag(p_iCurrentPositionIndex, iServicePositionKey, out bIsValid);
                                 if (result.IsSuccess && !bIsValid)
                                 {
-                                    EventDelegate Delegate = OnClickUseForDaysErrorMessageBoxClose;
-                                    result += DisplayMessage("FOUNDUseForDaysReadingFlag", NullDefault.StringDefault, Delegate);
+                                    result += DisplayMessage("FOUNDUseForDaysReadingFlag", NullDefault.StringDefault, OnClickUseForDaysErrorMessageBoxClose);
                                 }
                             }
                         }
@@ -1994,7 +1992,7 @@ namespace Welririx.Billing
             objEditBox.Enabled = p_bIsEnabled;
             objEditBox.LabelOffset = Unit.Pixel(p_iLabelOffSet);
             objEditBox.LabelText = p_strLabelText;
-            objEditBox.Width = (Unit)p_iWidth;
+            objEditBox.Width = p_iWidth;
             objEditBox.FormatType = p_ebFormat;
             // For Date format, p_oTextValue must be a DateTime. The default date shows as empty
             // text.
@@ -2105,8 +2103,8 @@ namespace Welririx.Billing
             if (bIsSubtractive)
             {
                 iLineItem++;
-                string strIsSubTive = "Service Position is Subtractive";
-                TextTemplate ttIsSubtractive = CreateTextTemplate("ttIsSubtractive" + strUniqueNumber, strIsSubTive);
+                string strSubtractive = "Service Position is Subtractive";
+                TextTemplate ttIsSubtractive = CreateTextTemplate("ttIsSubtractive" + strUniqueNumber, strSubtractive);
                 objPositionGroupArea.PositionedControls.AddAtPosition(ttIsSubtractive, 1, iLineItem);
             }
 
@@ -2327,15 +2325,15 @@ namespace Welririx.Billing
 
         private TextTemplate CreateTextTemplate(string p_strControlID, string p_strText)
         {
-            Label lblIsSubiTive = CreateLabel(p_strControlID, p_strText, NullDefault.StringDefault, NullDefault.StringDefault);
-            TextTemplate ttSubTive = new TextTemplate();
-            ttSubTive.ID = "tt" + p_strControlID;
-            ttSubTive.Labels.Add(lblIsSubiTive);
+            Label lblText = CreateLabel(p_strControlID, p_strText, NullDefault.StringDefault, NullDefault.StringDefault);
+            TextTemplate ttTemplate = new TextTemplate();
+            ttTemplate.ID = "tt" + p_strControlID;
+            ttTemplate.Labels.Add(lblText);
             // The template puts a bullet image in front of the label text; the outer id is "tt" +
             // the given id.
-            ttSubTive.Template = "{img:BulletImage.gif}      {0}";
-            ttSubTive.Width = Unit.Pixel(450);
-            return ttSubTive;
+            ttTemplate.Template = "{img:BulletImage.gif}      {0}";
+            ttTemplate.Width = Unit.Pixel(450);
+            return ttTemplate;
         }
 
         private Result SetServiceSummaryPage()
@@ -2360,12 +2358,12 @@ namespace Welririx.Billing
                     int iAssetType = (int)objService.ServiceOptions.AssetType;
                     // The positions area is built only for asset types above 1, the same rule as
                     // in FindNextModifyServicePage.
-                    if (iAssetType > 1)
+                    if (iAssetType > (int)ServiceDefinitionAssetType.NoMeter)
                     {
                         GroupArea objParentGroupArea = this.FindControl("gaServicePositions") as GroupArea;
                         if (objParentGroupArea != null)
                         {
-                            int iNoPositions = NullDefault.IntDefault;
+                            int iUnusedPositions = NullDefault.IntDefault;
                             DataTable dtServicePosition;
                             result += GetDataTableStateValue(out dtServicePosition);
                             if (result.IsSuccess && dtServicePosition.Rows.Count > 0)
@@ -2383,13 +2381,13 @@ namespace Welririx.Billing
                                     }
                                     else
                                     {
-                                        iNoPositions++;
+                                        iUnusedPositions++;
                                     }
                                 }
                             }
                             // A notice is shown when the table is empty, when every row is unused,
                             // or when building a row failed.
-                            if (result.IsSuccess == false || dtServicePosition.Rows.Count <= 0 || iNoPositions == dtServicePosition.Rows.Count)
+                            if (result.IsSuccess == false || dtServicePosition.Rows.Count <= 0 || iUnusedPositions == dtServicePosition.Rows.Count)
                             {
                                 DisplayNoServicePositionCreatedMessage(objParentGroupArea);
                             }
@@ -2632,10 +2630,10 @@ namespace Welririx.Billing
                     }
                     else if (p_objControlValue is double)
                     {
-                        double dWinterAverage = Converter.CastToDouble(p_objControlValue);
+                        double dControlValue = Converter.CastToDouble(p_objControlValue);
                         // Doubles are sent as a "TextValue" client command instead of being
                         // written to Text.
-                        result += this.Page.AddCommand(new CmdSetControlAttribute(p_strControlName, "TextValue", dWinterAverage)); ;
+                        result += this.Page.AddCommand(new CmdSetControlAttribute(p_strControlName, "TextValue", dControlValue)); ;
                     }
                     else if (p_objControlValue is DateTime)
                     {
@@ -2675,23 +2673,23 @@ namespace Welririx.Billing
         private Result DisplayMessage(string p_strMsgID, string p_strControlID, EventDelegate p_Delegate)
         {
             Result result = Result.Success;
-            string localStringStatus = p_strMsgID;
-            result += Welririx.Core.ServerApplication.Strings.LoadLocalString(ref localStringStatus, this, p_strMsgID);
+            string strResourceValue = p_strMsgID;
+            result += Welririx.Core.ServerApplication.Strings.LoadLocalString(ref strResourceValue, this, p_strMsgID);
             if (result.IsSuccess)
             {
                 if (p_Delegate != null)
                 {
                     // Result is replaced here, so a failure added earlier is dropped. "No" is the
                     // default button.
-                    result = OpenMessageBox(localStringStatus, CmdShowMessageBox.MessageBoxType.YesNo, p_Delegate, CmdShowMessageBox.MessageBoxButton.No);
+                    result = OpenMessageBox(strResourceValue, CmdShowMessageBox.MessageBoxType.YesNo, p_Delegate, CmdShowMessageBox.MessageBoxButton.No);
                 }
                 else if (p_strControlID.Equals(NullDefault.StringDefault))
                 {
-                    result += OpenMessageBox(localStringStatus, CmdShowMessageBox.MessageBoxType.OKOnly);
+                    result += OpenMessageBox(strResourceValue, CmdShowMessageBox.MessageBoxType.OKOnly);
                 }
                 else
                 {
-                    result += SetValidationMessage(p_strControlID, localStringStatus);
+                    result += SetValidationMessage(p_strControlID, strResourceValue);
                 }
                 if (!result.IsSuccess)
                 {
@@ -2753,14 +2751,14 @@ namespace Welririx.Billing
             if (objService != null)
             {
                 // define dcs controls
-                int iMaxCharacter = 95;
+                int iLabelOffset = 95;
                 int iControlPosition = 0;
 
                 // render main group, create label/edit box/button panel
                 GroupArea gaMain = this.FindControl(GetDecoratedName("gaMain")) as GroupArea;
                 if (gaMain != null)
                 {
-                    EditBox ebServiceName = CreateEditBox("ebServiceName", "Service", "Code for the service.", m_MONIKER_SERVICE, "AccountService.ServiceOptions.ServiceDefinition.Service", EditBox.TextFormats.NONE, false, false, 200, iMaxCharacter);
+                    EditBox ebServiceName = CreateEditBox("ebServiceName", "Service", "Code for the service.", m_MONIKER_SERVICE, "AccountService.ServiceOptions.ServiceDefinition.Service", EditBox.TextFormats.NONE, false, false, 200, iLabelOffset);
                     ebServiceName.Text = objService.ServiceOptions.ServiceDefinition.Service;
                     ebServiceName.Required = true;
                     ebServiceName.MaxLength = 8;
@@ -2771,7 +2769,7 @@ namespace Welririx.Billing
                     ebServiceDescription.MaxLength = 30;
                     gaMain.PositionedControls.AddAtPosition(ebServiceDescription, 2, iControlPosition++);
 
-                    EditBox ebServiceFromDate = CreateEditBox("ebServiceFromDate", "Service From", "Date indicating the start of the service.", m_MONIKER_SERVICE, "AccountService.StartDateTime", EditBox.TextFormats.Date, true, true, 200, iMaxCharacter);
+                    EditBox ebServiceFromDate = CreateEditBox("ebServiceFromDate", "Service From", "Date indicating the start of the service.", m_MONIKER_SERVICE, "AccountService.StartDateTime", EditBox.TextFormats.Date, true, true, 200, iLabelOffset);
                     ebServiceFromDate.Required = true;
                     gaMain.PositionedControls.AddAtPosition(ebServiceFromDate, 1, iControlPosition);
 
@@ -2779,7 +2777,7 @@ namespace Welririx.Billing
                     gaMain.PositionedControls.AddAtPosition(ebServiceToDate, 2, iControlPosition++);
 
 
-                    EditBox ebServiceStatusName = CreateEditBox("ebServiceStatusName", "Service Status", "Code for the Service Status.", m_MONIKER_SERVICE, "AccountService.Status.Code", EditBox.TextFormats.NONE, true, true, 200, iMaxCharacter);
+                    EditBox ebServiceStatusName = CreateEditBox("ebServiceStatusName", "Service Status", "Code for the Service Status.", m_MONIKER_SERVICE, "AccountService.Status.Code", EditBox.TextFormats.NONE, true, true, 200, iLabelOffset);
                     ebServiceStatusName.MaxLength = 6;
                     ebServiceStatusName.OnTextChangedRule = "OnChangeServiceStatus";
                     gaMain.PositionedControls.AddAtPosition(ebServiceStatusName, 1, iControlPosition);
@@ -2788,7 +2786,7 @@ namespace Welririx.Billing
                     ebServiceStatusDescription.MaxLength = 30;
                     gaMain.PositionedControls.AddAtPosition(ebServiceStatusDescription, 2, iControlPosition++);
 
-                    EditBox ebServiceClassName = CreateEditBox("ebServiceClassName", "Service Class", "Code for the service class.", m_MONIKER_SERVICE, "AccountService.ServiceClass1.Code", EditBox.TextFormats.NONE, true, true, 200, iMaxCharacter);
+                    EditBox ebServiceClassName = CreateEditBox("ebServiceClassName", "Service Class", "Code for the service class.", m_MONIKER_SERVICE, "AccountService.ServiceClass1.Code", EditBox.TextFormats.NONE, true, true, 200, iLabelOffset);
                     ebServiceClassName.MaxLength = 6;
                     ebServiceClassName.OnTextChangedRule = "OnChangeServiceClass";
                     gaMain.PositionedControls.AddAtPosition(ebServiceClassName, 1, iControlPosition);
@@ -2798,7 +2796,7 @@ namespace Welririx.Billing
                     ebServiceClassDescription.MaxLength = 30;
                     gaMain.PositionedControls.AddAtPosition(ebServiceClassDescription, 2, iControlPosition++);
 
-                    EditBox ebServiceAreaName = CreateEditBox("ebServiceAreaName", "Service Area", "Code for the service area.", m_MONIKER_SERVICE, "AccountService.Area.Code", EditBox.TextFormats.NONE, true, true, 200, iMaxCharacter);
+                    EditBox ebServiceAreaName = CreateEditBox("ebServiceAreaName", "Service Area", "Code for the service area.", m_MONIKER_SERVICE, "AccountService.Area.Code", EditBox.TextFormats.NONE, true, true, 200, iLabelOffset);
                     ebServiceAreaName.OnTextChangedRule = "OnChangeServiceArea";
                     ebServiceAreaName.MaxLength = 10;
                     gaMain.PositionedControls.AddAtPosition(ebServiceAreaName, 1, iControlPosition);
@@ -2831,13 +2829,13 @@ namespace Welririx.Billing
                     IAccountService objService = CompList.GetByID(m_SERVICE) as IAccountService;
                     if (objService != null)
                     {
-                        int iMaxCharacter = 92;
+                        int iLabelOffset = 92;
                         int iControlPosition = 0;
                         GroupArea gaMain = this.FindControl(GetDecoratedName("gaServiceCustomField")) as GroupArea;
 
                         if (p_sField1.Trim() != NullDefault.StringDefault)
                         {
-                            EditBox ebServiceField1 = CreateEditBox("ebCustomField1", p_sField1, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField1Value", EditBox.TextFormats.Numeric, true, true, 200, iMaxCharacter);
+                            EditBox ebServiceField1 = CreateEditBox("ebCustomField1", p_sField1, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField1Value", EditBox.TextFormats.Numeric, true, true, 200, iLabelOffset);
                             // Values of DoubleDefault or less are left blank instead of shown.
                             if (objService.ServiceField1Value > NullDefault.DoubleDefault)
                             {
@@ -2852,7 +2850,7 @@ namespace Welririx.Billing
 
                         if (p_sField2.Trim() != NullDefault.StringDefault)
                         {
-                            EditBox ebServiceField2 = CreateEditBox("ebCustomField2", p_sField2, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField2Value", EditBox.TextFormats.Numeric, true, true, 200, iMaxCharacter);
+                            EditBox ebServiceField2 = CreateEditBox("ebCustomField2", p_sField2, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField2Value", EditBox.TextFormats.Numeric, true, true, 200, iLabelOffset);
                             if (objService.ServiceField2Value > NullDefault.DoubleDefault)
                             {
                                 ebServiceField2.Text = objService.ServiceField2Value.ToString();
@@ -2866,7 +2864,7 @@ namespace Welririx.Billing
 
                         if (p_sField3.Trim() != NullDefault.StringDefault)
                         {
-                            EditBox ebServiceField3 = CreateEditBox("ebCustomField3", p_sField3, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField3Value", EditBox.TextFormats.Numeric, true, true, 200, iMaxCharacter);
+                            EditBox ebServiceField3 = CreateEditBox("ebCustomField3", p_sField3, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField3Value", EditBox.TextFormats.Numeric, true, true, 200, iLabelOffset);
                             ebServiceField3.RangeMinValid = "0";
                             ebServiceField3.DecimalPlaces = 2;
                             ebServiceField3.MaxLength = 12;
@@ -2911,14 +2909,14 @@ namespace Welririx.Billing
             IAccountService objService = CompList.GetByID(m_SERVICE) as IAccountService;
             if (objService != null)
             {
-                int iMaxCharacter = 95;
+                int iLabelOffset = 95;
                 int iControlPosition = 0;
 
                 // render main group
                 GroupArea gaMain = this.FindControl(GetDecoratedName("gaMain")) as GroupArea;
                 if (gaMain != null)
                 {
-                    EditBox ebServiceName = CreateEditBox("ebServiceName", "Service", "Code for the service.", m_MONIKER_SERVICE, "AccountService.ServiceOptions.ServiceDefinition.Service", EditBox.TextFormats.NONE, false, false, 200, iMaxCharacter);
+                    EditBox ebServiceName = CreateEditBox("ebServiceName", "Service", "Code for the service.", m_MONIKER_SERVICE, "AccountService.ServiceOptions.ServiceDefinition.Service", EditBox.TextFormats.NONE, false, false, 200, iLabelOffset);
                     ebServiceName.MaxLength = 8;
                     ebServiceName.Text = objService.ServiceOptions.ServiceDefinition.Service;
                     gaMain.PositionedControls.AddAtPosition(ebServiceName, 1, iControlPosition);
@@ -2928,7 +2926,7 @@ namespace Welririx.Billing
                     ebServiceDescription.Text = objService.ServiceOptions.ServiceDefinition.Description;
                     gaMain.PositionedControls.AddAtPosition(ebServiceDescription, 2, iControlPosition++);
 
-                    EditBox ebServiceFromDate = CreateEditBox("ebServiceFromDate", "Service From", "Date indicating the start of the service.", m_MONIKER_SERVICE, "AccountService.StartDateTime", EditBox.TextFormats.Date, false, false, 200, iMaxCharacter);
+                    EditBox ebServiceFromDate = CreateEditBox("ebServiceFromDate", "Service From", "Date indicating the start of the service.", m_MONIKER_SERVICE, "AccountService.StartDateTime", EditBox.TextFormats.Date, false, false, 200, iLabelOffset);
                     ebServiceFromDate.Required = false;
                     ebServiceFromDate.Text = objService.StartDateTime.Date.ToShortDateString();
                     gaMain.PositionedControls.AddAtPosition(ebServiceFromDate, 1, iControlPosition);
@@ -2940,7 +2938,7 @@ namespace Welririx.Billing
                     }
                     gaMain.PositionedControls.AddAtPosition(ebServiceToDate, 2, iControlPosition++);
 
-                    EditBox ebServiceStatusName = CreateEditBox("ebServiceStatusName", "Service Status", "Code for the Service Status.", m_MONIKER_SERVICE, "AccountService.Status.Code", EditBox.TextFormats.NONE, false, false, 200, iMaxCharacter);
+                    EditBox ebServiceStatusName = CreateEditBox("ebServiceStatusName", "Service Status", "Code for the Service Status.", m_MONIKER_SERVICE, "AccountService.Status.Code", EditBox.TextFormats.NONE, false, false, 200, iLabelOffset);
                     ebServiceStatusName.MaxLength = 6;
                     ebServiceStatusName.Text = objService.Status.Code;
                     ebServiceStatusName.OnTextChangedRule = "OnChangeServiceStatus";
@@ -2951,7 +2949,7 @@ namespace Welririx.Billing
                     ebServiceStatusDescription.Text = objService.Status.Description;
                     gaMain.PositionedControls.AddAtPosition(ebServiceStatusDescription, 2, iControlPosition++);
 
-                    EditBox ebServiceClassName = CreateEditBox("ebServiceClassName", "Service Class", "Code for the service class.", m_MONIKER_SERVICE, "AccountService.ServiceClass1.Code", EditBox.TextFormats.NONE, false, false, 200, iMaxCharacter);
+                    EditBox ebServiceClassName = CreateEditBox("ebServiceClassName", "Service Class", "Code for the service class.", m_MONIKER_SERVICE, "AccountService.ServiceClass1.Code", EditBox.TextFormats.NONE, false, false, 200, iLabelOffset);
                     ebServiceClassName.MaxLength = 6;
                     ebServiceClassName.Text = objService.ServiceClass1.Code;
                     ebServiceClassName.OnTextChangedRule = "OnChangeServiceClass";
@@ -2962,7 +2960,7 @@ namespace Welririx.Billing
                     ebServiceClassDescription.MaxLength = 30;
                     gaMain.PositionedControls.AddAtPosition(ebServiceClassDescription, 2, iControlPosition++);
 
-                    EditBox ebServiceAreaName = CreateEditBox("ebServiceAreaName", "Service Area", "Code for the service area.", m_MONIKER_SERVICE, "AccountService.Area.Code", EditBox.TextFormats.NONE, false, false, 200, iMaxCharacter);
+                    EditBox ebServiceAreaName = CreateEditBox("ebServiceAreaName", "Service Area", "Code for the service area.", m_MONIKER_SERVICE, "AccountService.Area.Code", EditBox.TextFormats.NONE, false, false, 200, iLabelOffset);
                     ebServiceAreaName.OnTextChangedRule = "OnChangeServiceArea";
                     ebServiceAreaName.Text = objService.Area.Code;
                     ebServiceAreaName.MaxLength = 10;
@@ -2975,7 +2973,7 @@ namespace Welririx.Billing
 
                     if (objService.ServiceOptions.ServiceField1.Title != NullDefault.StringDefault)
                     {
-                        EditBox ebServiceField1 = CreateEditBox("ebCustomField1", objService.ServiceOptions.ServiceField1.Title, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField1Value", EditBox.TextFormats.Numeric, false, false, 200, iMaxCharacter);
+                        EditBox ebServiceField1 = CreateEditBox("ebCustomField1", objService.ServiceOptions.ServiceField1.Title, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField1Value", EditBox.TextFormats.Numeric, false, false, 200, iLabelOffset);
                         if (objService.ServiceField1Value > NullDefault.DoubleDefault)
                         {
                             ebServiceField1.Text = objService.ServiceField1Value.ToString();
@@ -2988,7 +2986,7 @@ namespace Welririx.Billing
                     }
                     if (objService.ServiceOptions.ServiceField2.Title != NullDefault.StringDefault)
                     {
-                        EditBox ebServiceField2 = CreateEditBox("ebCustomField2", objService.ServiceOptions.ServiceField2.Title, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField2Value", EditBox.TextFormats.Numeric, false, false, 200, iMaxCharacter);
+                        EditBox ebServiceField2 = CreateEditBox("ebCustomField2", objService.ServiceOptions.ServiceField2.Title, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceField2Value", EditBox.TextFormats.Numeric, false, false, 200, iLabelOffset);
                         if (objService.ServiceField2Value > NullDefault.DoubleDefault)
                         {
                             ebServiceField2.Text = objService.ServiceField2Value.ToString();
@@ -3001,7 +2999,7 @@ namespace Welririx.Billing
 
                     if (objService.ServiceOptions.ServiceField3.Title != NullDefault.StringDefault)
                     {
-                        EditBox ebServiceField3 = CreateEditBox("ebCustomField3", objService.ServiceOptions.ServiceField3.Title, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceOptions.ServiceValue3", EditBox.TextFormats.Numeric, false, false, 200, iMaxCharacter);
+                        EditBox ebServiceField3 = CreateEditBox("ebCustomField3", objService.ServiceOptions.ServiceField3.Title, "Service Custom Field", m_MONIKER_SERVICE, "AccountService.ServiceOptions.ServiceValue3", EditBox.TextFormats.Numeric, false, false, 200, iLabelOffset);
                         ebServiceField3.RangeMinValid = "0";
                         ebServiceField3.DecimalPlaces = 2;
                         ebServiceField3.MaxLength = 12;

@@ -243,8 +243,7 @@ namespace Welririx.Billing
 					// The stop date is checked against the start date before StopAccountService,
 					// so an end date on or before the start is shown as a field message and never
 					// saved.
-					bool res1 = ValidateDate(service.StartDateTime, service.StopDateTime);
-					if (res1 == false)
+					if (ValidateDate(service.StartDateTime, service.StopDateTime) == false)
 					{
 						// The To Date is less that the FROM date
 						// Run Common Validation
@@ -423,12 +422,12 @@ namespace Welririx.Billing
 				// Rows are laid out in pairs: a code in column 1 and its description in column 2
 				// share a row, and only the column-2 add moves to the next row by
 				// post-incrementing.
-				int iSummaryValueWidth = 95;
+				int iLabelOffset = 95;
 				int iVerticalSpacing = 0;
 				GroupArea gaArea = this.FindControl(GetDecoratedName("gaMain")) as GroupArea;
 				if (gaArea != null)
 				{
-					EditBox ebServiceName = CreateEditBox("ebServiceName", "Service", "Code for the service.", m_MONIKER_SERVICE, "AccountService.ServiceOptions.ServiceDefinition.Service", EditBox.TextFormats.Default, false, false, 200, iSummaryValueWidth);	
+					EditBox ebServiceName = CreateEditBox("ebServiceName", "Service", "Code for the service.", m_MONIKER_SERVICE, "AccountService.ServiceOptions.ServiceDefinition.Service", EditBox.TextFormats.Default, false, false, 200, iLabelOffset);	
 					ebServiceName.MaxLength = 8;
 					ebServiceName.Text = service.ServiceOptions.ServiceDefinition.Service;
 					gaArea.PositionedControls.AddAtPosition(ebServiceName, 1, iVerticalSpacing);
@@ -438,7 +437,7 @@ namespace Welririx.Billing
 					ebServiceDescription.Text = service.ServiceOptions.ServiceDefinition.Description;
 					gaArea.PositionedControls.AddAtPosition(ebServiceDescription, 2, iVerticalSpacing++);
 					
-					EditBox ebServiceFromDate = CreateEditBox("ebServiceFromDate", "Service From", "Date indicating the start of the service.", m_MONIKER_SERVICE, "AccountService.StartDateTime", EditBox.TextFormats.Date, false, false, 200, iSummaryValueWidth);	
+					EditBox ebServiceFromDate = CreateEditBox("ebServiceFromDate", "Service From", "Date indicating the start of the service.", m_MONIKER_SERVICE, "AccountService.StartDateTime", EditBox.TextFormats.Date, false, false, 200, iLabelOffset);	
 					ebServiceFromDate.Required = false;
 					ebServiceFromDate.Text = service.StartDateTime.Date.ToShortDateString();
 					gaArea.PositionedControls.AddAtPosition(ebServiceFromDate, 1, iVerticalSpacing);
@@ -455,7 +454,7 @@ namespace Welririx.Billing
 					}
 					gaArea.PositionedControls.AddAtPosition(ebServiceToDate, 2, iVerticalSpacing++);
 
-					EditBox ebServiceStatusName = CreateEditBox("ebServiceStatusName", "Service Status", "Code for the Service Status.", m_MONIKER_SERVICE, "AccountService.Status.Code", EditBox.TextFormats.Default, false, false, 200, iSummaryValueWidth);	
+					EditBox ebServiceStatusName = CreateEditBox("ebServiceStatusName", "Service Status", "Code for the Service Status.", m_MONIKER_SERVICE, "AccountService.Status.Code", EditBox.TextFormats.Default, false, false, 200, iLabelOffset);	
 					ebServiceStatusName.MaxLength = 6;
 					ebServiceStatusName.Text = service.Status.Code;
 					ebServiceStatusName.OnTextChangedRule = "OnChangeServiceStatus";
@@ -466,7 +465,7 @@ namespace Welririx.Billing
 					ebServiceStatusDescription.Text = service.Status.Description;
 					gaArea.PositionedControls.AddAtPosition (ebServiceStatusDescription, 2, iVerticalSpacing++);
 				
-					EditBox ebServiceClassName = CreateEditBox("ebServiceClassName", "Service Class", "Code for the service class.", m_MONIKER_SERVICE, "AccountService.ServiceClass1.Code", EditBox.TextFormats.Default, false, false, 200, iSummaryValueWidth);	
+					EditBox ebServiceClassName = CreateEditBox("ebServiceClassName", "Service Class", "Code for the service class.", m_MONIKER_SERVICE, "AccountService.ServiceClass1.Code", EditBox.TextFormats.Default, false, false, 200, iLabelOffset);	
 					ebServiceClassName.MaxLength = 6;
 					ebServiceClassName.Text = service.ServiceClass1.Code;
 					ebServiceClassName.OnTextChangedRule = "OnChangeServiceClass";
@@ -477,7 +476,7 @@ namespace Welririx.Billing
 					ebServiceClassDescription.MaxLength = 30;
 					gaArea.PositionedControls.AddAtPosition (ebServiceClassDescription, 2, iVerticalSpacing++);
 
-					EditBox ebServiceAreaName = CreateEditBox("ebServiceAreaName", "Service Area", "Code for the service area.", m_MONIKER_SERVICE, "AccountService.Area.Code", EditBox.TextFormats.Default, false, false, 200, iSummaryValueWidth);	
+					EditBox ebServiceAreaName = CreateEditBox("ebServiceAreaName", "Service Area", "Code for the service area.", m_MONIKER_SERVICE, "AccountService.Area.Code", EditBox.TextFormats.Default, false, false, 200, iLabelOffset);	
 					ebServiceAreaName.OnTextChangedRule = "OnChangeServiceArea";
 					ebServiceAreaName.Text = service.Area.Code;
 					ebServiceAreaName.MaxLength = 10;
@@ -492,7 +491,7 @@ namespace Welririx.Billing
 					// it is above the default, so an unset value shows as blank.
 					if (service.ServiceOptions.ServiceField1.Title != NullDefault.StringDefault)
 					{
-						EditBox ebCustomField1 = CreateEditBox("ebCustomField1", service.ServiceOptions.ServiceField1.Title, "Service Custom Field", "Welririx.Billing.Service", "Service.ServiceValue1", EditBox.TextFormats.Double, false, false, 200, iSummaryValueWidth);	
+						EditBox ebCustomField1 = CreateEditBox("ebCustomField1", service.ServiceOptions.ServiceField1.Title, "Service Custom Field", "Welririx.Billing.Service", "Service.ServiceValue1", EditBox.TextFormats.Double, false, false, 200, iLabelOffset);	
 						if (service.ServiceField1Value > NullDefault.DoubleDefault)
 						{
 							ebCustomField1.Text = service.ServiceField1Value.ToString();
@@ -507,7 +506,7 @@ namespace Welririx.Billing
 
 					if (service.ServiceOptions.ServiceField2.Title != NullDefault.StringDefault)
 					{
-						EditBox ebCustomField2 = CreateEditBox("ebCustomField2", service.ServiceOptions.ServiceField2.Title, "Service Custom Field", "Welririx.Billing.Service", "Service.ServiceValue2", EditBox.TextFormats.Double, false, false, 200, iSummaryValueWidth);	
+						EditBox ebCustomField2 = CreateEditBox("ebCustomField2", service.ServiceOptions.ServiceField2.Title, "Service Custom Field", "Welririx.Billing.Service", "Service.ServiceValue2", EditBox.TextFormats.Double, false, false, 200, iLabelOffset);	
 						if (service.ServiceField2Value > NullDefault.DoubleDefault)
 						{
 							ebCustomField2.Text = service.ServiceField2Value.ToString();
@@ -520,7 +519,7 @@ namespace Welririx.Billing
 
 					if (service.ServiceOptions.ServiceField3.Title != NullDefault.StringDefault)
 					{
-						EditBox ebCustomField3 = CreateEditBox("ebCustomField3", service.ServiceOptions.ServiceField3.Title, "Service Custom Field", "Welririx.Billing.Service", "Service.ServiceValue3", EditBox.TextFormats.Double, false, false, 200, iSummaryValueWidth);	
+						EditBox ebCustomField3 = CreateEditBox("ebCustomField3", service.ServiceOptions.ServiceField3.Title, "Service Custom Field", "Welririx.Billing.Service", "Service.ServiceValue3", EditBox.TextFormats.Double, false, false, 200, iLabelOffset);	
 						ebCustomField3.RangeMinValid = "0";
 						ebCustomField3.DecimalPlaces = 2;
 						ebCustomField3.MaxLength = 12;

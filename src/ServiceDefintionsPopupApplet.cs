@@ -162,7 +162,7 @@ namespace Welririx.Billing
                             {
                                 // This error is added but the check below stops the bind, so the
                                 // grid is left empty.
-                                res += new Result(this, (long)ResultCodesApplet.NULLComponent
+                                res += new Result(this, ResultCodesApplet.NULLComponent
                                     , ResultSeverity.Error, "Unable to create object of AddressServiceCollection in InitView().");
                             }
 
@@ -174,7 +174,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						res += new Result(this, (long)ResultCodesApplet.NULLComponent
+						res += new Result(this, ResultCodesApplet.NULLComponent
 							, ResultSeverity.Error, "Unable to create object of Account in InitView().");
 					}
 				}
@@ -231,7 +231,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				res += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+				res += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
 					"Null Grid Control gdServices in BindServicesGrid().");
 			}
 
@@ -272,7 +272,7 @@ namespace Welririx.Billing
             }
             catch (System.Exception e)
             {
-                res += new Result(this, (long)ResultCodesApplet.FAILEDOperation
+                res += new Result(this, ResultCodesApplet.FAILEDOperation
                     , ResultSeverity.Error, e.Message + " in CreateServicesDataTable().");
             }
 

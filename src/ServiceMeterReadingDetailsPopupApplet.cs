@@ -153,13 +153,13 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            res += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+                            res += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                 "Null Grid Control gdReadings in InitialLoad().");
                         }					
 					}
 					else
 					{
-						res += new Result(this, (long)ResultCodesApplet.NULLComponent
+						res += new Result(this, ResultCodesApplet.NULLComponent
 							, ResultSeverity.Error, "Unable to create object of LocationHistoryCollection in InitialLoad().");
 					}
 				}

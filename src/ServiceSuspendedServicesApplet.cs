@@ -140,7 +140,7 @@ namespace Welririx.Billing
 				// This error is added only when the base defaults failed; if creating the
 				// component returns null, nothing is reported here and InitView later reports the
 				// null object.
-				res += new Result(this, (long)AppletResultCodes.FAILEDOperation
+				res += new Result(this, AppletResultCodes.FAILEDOperation
 					, ResultSeverity.Error, "Unable to execute SetDefaultValues().");
 			}
 			return res;
@@ -209,7 +209,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				res += new Result(this, (long)AppletResultCodes.NULLComponent
+				res += new Result(this, AppletResultCodes.NULLComponent
 					, ResultSeverity.Error, "Null Account Service object in InitView().");
 			}
 
@@ -333,7 +333,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				res += new Result(this, (long)AppletResultCodes.NULLComponent
+				res += new Result(this, AppletResultCodes.NULLComponent
 					, ResultSeverity.Error, "Null Account Service object in OnSaveSuspendAccountService().");
 			}
 
@@ -441,7 +441,7 @@ namespace Welririx.Billing
 				{
 					// A missing status adds an error but leaves p_bValid true; the save handler
 					// still won't close because res is no longer a success.
-					res += new Result(this, (long)AppletResultCodes.NULLComponent 
+					res += new Result(this, AppletResultCodes.NULLComponent 
 						, ResultSeverity.Error, "Null Status State object in ValidatePage().");
 				}
 			}
