@@ -331,9 +331,7 @@ namespace Welririx.Billing
                         // This converts the same value again, so inside this branch it always
                         // equals the default, and the no-initial-reading prompt is raised whenever
                         // a start date exists.
-                        DateTime dtInitialReading = Convert.ToDateTime(objInitialReadingDateTime);
-
-                        if (dtInitialReading.Equals(Welririx.Core.Business.NullDefault.DateTimeDefault))
+                        if (Convert.ToDateTime(objInitialReadingDateTime).Equals(Welririx.Core.Business.NullDefault.DateTimeDefault))
                         {
                             // This message names OnContinueSaveAccountSerPosition as its callback,
                             // so the user can confirm and continue saving. The missing-date
@@ -520,11 +518,9 @@ namespace Welririx.Billing
 
                             if (objResult.IsSuccess)
                             {
-                                int iDefault = 1;
-
                                 objResult += BuildAccountServicePositionDataTable(ref dtAccountServicePosition, objAccountServicePosition.AccountServicePositionKey, objAccountServicePosition.Address, 0
                                     , objAccountServicePosition.AssetType, objAccountServicePosition.IsSubtractive, objAccountServicePosition.ConsumptionPercentage,
-                                    objAccountServicePosition.StartDateTime, objAccountServicePosition.StopDateTime, alInitialReading, alFinalReading, iDefault);
+                                    objAccountServicePosition.StartDateTime, objAccountServicePosition.StopDateTime, alInitialReading, alFinalReading, 1);
                                 objResult += RenderServicePositionSectionsInGrid(objDGAccountServices, dtAccountServicePosition, true);
                             }
                         }

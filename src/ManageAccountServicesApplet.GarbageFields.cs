@@ -18,7 +18,7 @@ namespace Welririx.Billing
         {
             Result l_rResult = Result.Success;
 
-            Int32 l_iGarbageItemControlColPosition = NullDefault.IntDefault;
+            Int32 l_iGarbageFieldTitleRowPosition = NullDefault.IntDefault;
             Int32 l_iGarbageFieldCtrlColPosition;
             Int32 l_iGarbageFieldCtrlRowPosition;
             String l_sGarbageFieldKey;
@@ -29,7 +29,7 @@ namespace Welririx.Billing
                 l_iGarbageFieldCtrlColPosition = 1;
                 l_iGarbageFieldCtrlRowPosition = NullDefault.IntDefault;
                 l_sGarbageFieldKey = Converter.CastToString(l_igfGarbageField.GarbageField.GarbageFieldKey);
-                l_rResult += CreateControlsForGarbageFields(p_dgAccountServices, p_iGarbageFieldLength, l_iGarbageItemControlColPosition, l_igfGarbageField.GarbageField.Title, l_igfGarbageField.GarbageField.Description, ref l_iGarbageFieldCtrlColPosition, l_sGarbageFieldKey);
+                l_rResult += CreateControlsForGarbageFields(p_dgAccountServices, p_iGarbageFieldLength, l_iGarbageFieldTitleRowPosition, l_igfGarbageField.GarbageField.Title, l_igfGarbageField.GarbageField.Description, ref l_iGarbageFieldCtrlColPosition, l_sGarbageFieldKey);
                 if (l_rResult.IsSuccess)
                 {
                     l_iGarbageItemCtrlColPosition = 2;
@@ -46,7 +46,7 @@ namespace Welririx.Billing
                     l_iGarbageFieldCtrlRowPosition++;
 
                     p_dgAccountServices.SetParent("gaGarbageField" + l_sGarbageFieldKey);
-                    foreach (IAccountGarbageItem l_igiGarbageField in l_igfGarbageField.AccountGarbageItems)
+                    foreach (IAccountGarbageItem l_igiGarbageItem in l_igfGarbageField.AccountGarbageItems)
                     {
                         // The parent is set again for each item because
                         // CreateControlsForGarbageItems leaves it on the item's text template.
@@ -60,7 +60,7 @@ namespace Welririx.Billing
                             p_iGarbageItemLength = "Contents - ".Length + l_igfGarbageField.GarbageField.Contents.Length;
                         }
 
-                        l_rResult += CreateControlsForGarbageItems(p_dgAccountServices, p_iGarbageItemLength, l_iGarbageItemCtrlColPosition, ref l_iGarbageFieldCtrlRowPosition, Converter.CastToString(l_igfGarbageField.GarbageField.GarbageFieldKey), Converter.CastToString(l_igiGarbageField.GarbageItem.GarbageItemKey), Converter.CastToString(l_igiGarbageField.GarbageItem.Capacity), l_igiGarbageField.GarbageItem.CapacityUOM, l_igiGarbageField.QuantityAtAddress, l_igiGarbageField.GarbageItem.MaximumQuantity, l_igiGarbageField.GarbageItem.MinimumQuantity);
+                        l_rResult += CreateControlsForGarbageItems(p_dgAccountServices, p_iGarbageItemLength, l_iGarbageItemCtrlColPosition, ref l_iGarbageFieldCtrlRowPosition, Converter.CastToString(l_igfGarbageField.GarbageField.GarbageFieldKey), Converter.CastToString(l_igiGarbageItem.GarbageItem.GarbageItemKey), Converter.CastToString(l_igiGarbageItem.GarbageItem.Capacity), l_igiGarbageItem.GarbageItem.CapacityUOM, l_igiGarbageItem.QuantityAtAddress, l_igiGarbageItem.GarbageItem.MaximumQuantity, l_igiGarbageItem.GarbageItem.MinimumQuantity);
                         // A failure stops the item loop, and the check below also stops the field
                         // loop, so rendering halts at the first failing control.
                         if (!l_rResult.IsSuccess)
@@ -110,7 +110,7 @@ namespace Welririx.Billing
         {
             Result l_rResult = Result.Success;
 
-            Int32 l_iGarbageItemControlColPosition = NullDefault.IntDefault;
+            Int32 l_iGarbageFieldTitleRowPosition = NullDefault.IntDefault;
             Int32 l_iGarbageFieldCtrlColPosition;
             Int32 l_iGarbageFieldCtrlRowPosition;
             String l_sGarbageFieldKey;
@@ -121,7 +121,7 @@ namespace Welririx.Billing
                 l_iGarbageFieldCtrlColPosition = 1;
                 l_iGarbageFieldCtrlRowPosition = NullDefault.IntDefault;
                 l_sGarbageFieldKey = Converter.CastToString(l_igfGarbageField.GarbageField.GarbageFieldKey);
-                l_rResult += CreateControlsForGarbageFields(p_dgAccountServices, p_iGarbageFieldLength, l_iGarbageItemControlColPosition, l_igfGarbageField.GarbageField.Title, l_igfGarbageField.GarbageField.Description, ref l_iGarbageFieldCtrlColPosition, l_sGarbageFieldKey);
+                l_rResult += CreateControlsForGarbageFields(p_dgAccountServices, p_iGarbageFieldLength, l_iGarbageFieldTitleRowPosition, l_igfGarbageField.GarbageField.Title, l_igfGarbageField.GarbageField.Description, ref l_iGarbageFieldCtrlColPosition, l_sGarbageFieldKey);
                 if (l_rResult.IsSuccess)
                 {
                     l_iGarbageItemCtrlColPosition = 2;
@@ -137,7 +137,7 @@ namespace Welririx.Billing
                     l_iGarbageFieldCtrlRowPosition++;
 
                     p_dgAccountServices.SetParent("gaGarbageField" + l_sGarbageFieldKey);
-                    foreach (IAddressGarbageItem l_igiGarbageField in l_igfGarbageField.AddressGarbageItems)
+                    foreach (IAddressGarbageItem l_igiGarbageItem in l_igfGarbageField.AddressGarbageItems)
                     {
                         p_dgAccountServices.SetParent("gaGarbageField" + l_sGarbageFieldKey);
 
@@ -146,7 +146,7 @@ namespace Welririx.Billing
                             p_iGarbageItemLength = "Contents - ".Length + l_igfGarbageField.GarbageField.Contents.Length;
                         }
 
-                        l_rResult += CreateControlsForGarbageItems(p_dgAccountServices, p_iGarbageItemLength, l_iGarbageItemCtrlColPosition, ref l_iGarbageFieldCtrlRowPosition, Converter.CastToString(l_igfGarbageField.GarbageField.GarbageFieldKey), Converter.CastToString(l_igiGarbageField.GarbageItem.GarbageItemKey), Converter.CastToString(l_igiGarbageField.GarbageItem.Capacity), l_igiGarbageField.GarbageItem.CapacityUOM, l_igiGarbageField.QuantityAtAddress, l_igiGarbageField.GarbageItem.MaximumQuantity, l_igiGarbageField.GarbageItem.MinimumQuantity);
+                        l_rResult += CreateControlsForGarbageItems(p_dgAccountServices, p_iGarbageItemLength, l_iGarbageItemCtrlColPosition, ref l_iGarbageFieldCtrlRowPosition, Converter.CastToString(l_igfGarbageField.GarbageField.GarbageFieldKey), Converter.CastToString(l_igiGarbageItem.GarbageItem.GarbageItemKey), Converter.CastToString(l_igiGarbageItem.GarbageItem.Capacity), l_igiGarbageItem.GarbageItem.CapacityUOM, l_igiGarbageItem.QuantityAtAddress, l_igiGarbageItem.GarbageItem.MaximumQuantity, l_igiGarbageItem.GarbageItem.MinimumQuantity);
                         if (!l_rResult.IsSuccess)
                         {
                             break;
@@ -368,7 +368,7 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    l_rResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object of AccountGarbageField in PopulateAndValidateAccountGarbageFieldsAndItems().");
+                                    l_rResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object of AccountGarbageField in PopulateAndValidateAccountGarbageFieldsAndItems().");
                                 }
 
                                 if (!l_rResult.IsSuccess)
@@ -388,7 +388,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            l_rResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object of AccountGarbageField in PopulateAndValidateAccountGarbageFieldsAndItems().");
+                            l_rResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object of AccountGarbageField in PopulateAndValidateAccountGarbageFieldsAndItems().");
                         }
 
                         if (l_rResult.IsSuccess)
@@ -427,19 +427,19 @@ namespace Welririx.Billing
                 {
                     // Linear search over the keys for each address item; the inner break stops at
                     // the first match, since keys in a dictionary are unique.
-                    foreach (Int32 l_iQtyAtAddress in p_dQtyAtAddressAndKey.Keys)
+                    foreach (Int32 l_iGarbageItemKey in p_dQtyAtAddressAndKey.Keys)
                     {
-                        if (l_iQtyAtAddress.Equals(l_addressGarbageItem.GarbageItem.GarbageItemKey))
+                        if (l_iGarbageItemKey.Equals(l_addressGarbageItem.GarbageItem.GarbageItemKey))
                         {                            
-                            if (!l_addressGarbageItem.QuantityAtAddress.Equals(p_dQtyAtAddressAndKey[l_iQtyAtAddress]))
+                            if (!l_addressGarbageItem.QuantityAtAddress.Equals(p_dQtyAtAddressAndKey[l_iGarbageItemKey]))
                             {
                                 p_bIsServiceDataDiffer = true;
-                                l_addressGarbageItem.QuantityAtAddress = p_dQtyAtAddressAndKey[l_iQtyAtAddress];
+                                l_addressGarbageItem.QuantityAtAddress = p_dQtyAtAddressAndKey[l_iGarbageItemKey];
                             }
                             // Entered quantities count toward the field total whether or not they
                             // differ, so the total reflects every matched item. Example: entries 2
                             // and 3 give a field total of 5.
-                            l_iGarbageFieldQuantityAtAddress += p_dQtyAtAddressAndKey[l_iQtyAtAddress];
+                            l_iGarbageFieldQuantityAtAddress += p_dQtyAtAddressAndKey[l_iGarbageItemKey];
 
                             break;
                         }

@@ -61,7 +61,7 @@ namespace Welririx.Billing
 			}
 			catch (Exception exc)
 			{
-				oResult += new Result(this, 1, ResultSeverity.Error, exc.Message + " in CreateTrackedMeterReadingsDataTable().");
+				oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, exc.Message + " in CreateTrackedMeterReadingsDataTable().");
 			}
 			return oResult;
 		}
@@ -88,12 +88,12 @@ namespace Welririx.Billing
 				}
 				if(!oResult.IsSuccess)
 				{
-					oResult += new Result(this, 1, ResultSeverity.Error, "Unable to load RouteAddressesInformation in GetRouteAddressInfo().");
+					oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load RouteAddressesInformation in GetRouteAddressInfo().");
 				}
 			}
 			else
 			{
-				oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object of RouteAddresses in GetRouteAddressInfo().");
+				oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object of RouteAddresses in GetRouteAddressInfo().");
 			}
 
 			return oResult;
@@ -147,7 +147,7 @@ namespace Welririx.Billing
 							}
 							else
 							{
-								oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object of WaterMeter in GetMeterDetails().");
+								oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object of WaterMeter in GetMeterDetails().");
 							}
 						}
 						else if(p_eAssetType.Equals(ServiceDefinitionAssetType.SewerMeter))
@@ -165,7 +165,7 @@ namespace Welririx.Billing
 							}
 							else
 							{
-								oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object of SewerMeter in GetMeterDetails().");
+								oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object of SewerMeter in GetMeterDetails().");
 							}
 						}
 						else if(p_eAssetType.Equals(ServiceDefinitionAssetType.StormMeter))
@@ -183,7 +183,7 @@ namespace Welririx.Billing
 							}
 							else
 							{
-								oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object of StormMeter in GetMeterDetails().");
+								oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object of StormMeter in GetMeterDetails().");
 							}
 						}
 					}
@@ -192,12 +192,12 @@ namespace Welririx.Billing
 				// the result.
 				if(!oResult.IsSuccess)
 				{
-					oResult += new Result(this, 1, ResultSeverity.Error, "Unable to load assets in GetMeterDetails().");
+					oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load assets in GetMeterDetails().");
 				}
 			}
 			else
 			{
-				oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object of HistoryLocationCollection in GetMeterDetails().");
+				oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object of HistoryLocationCollection in GetMeterDetails().");
 			}
 
 			return oResult;
@@ -216,7 +216,7 @@ namespace Welririx.Billing
 
 			if(!p_dtFinalReadingDateTime.Equals(NullDefault.DateTimeDefault))
 			{
-				p_dtToDateTime = Convert.ToDateTime(p_dtFinalReadingDateTime);
+				p_dtToDateTime = p_dtFinalReadingDateTime;
 			}
 			else if(!p_dtStopDateTime.Equals(NullDefault.DateTimeDefault))
 			{
@@ -265,7 +265,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				oResult += new Result(this, 0, ResultSeverity.Error, "Null object AccountServicePosition in CompList in SetInitialMeterReadingFields().");
+				oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountServicePosition in CompList in SetInitialMeterReadingFields().");
 			}
 
 			return oResult;
@@ -303,7 +303,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				oResult += new Result(this, 0, ResultSeverity.Error, "Null object AccountServicePosition in CompList in SetFinalMeterReadingFields().");
+				oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountServicePosition in CompList in SetFinalMeterReadingFields().");
 			}
 
 			return oResult;
@@ -533,7 +533,7 @@ namespace Welririx.Billing
 			}
 			catch (Exception exc)
 			{
-				oResult += new Result(this, 1, ResultSeverity.Error, exc.Message + " in SetControlsIDAndValues().");
+				oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, exc.Message + " in SetControlsIDAndValues().");
 			}
 
 			return oResult;
@@ -548,7 +548,7 @@ namespace Welririx.Billing
 			oResult += SwapView(_QUANTITYGARBAGEFIELDUserControlContainer, this.PagePath + _ACCOUNTQTYGARBAGESERVICEPOSFIELDSPage);
 			if(!oResult.IsSuccess)
 			{
-				oResult += new Result(this, 1, ResultSeverity.Error, "Unable to perform swap operation in RenderServicePosUsingAddressService().");
+				oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform swap operation in RenderServicePosUsingAddressService().");
 			}
 
 			if(oResult.IsSuccess)
@@ -602,7 +602,7 @@ namespace Welririx.Billing
 							}
 							if (!oResult.IsSuccess)
 							{
-								oResult += new Result(this, 1, ResultSeverity.Error, "Unable to load Address in RenderServicePosUsingAddressService().");
+								oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load Address in RenderServicePosUsingAddressService().");
 								// The loop stops at the first address that fails to load;
 								// positions added before it stay in CompList and in the table.
 								break;
@@ -630,7 +630,7 @@ namespace Welririx.Billing
 						}
 						else
 						{
-							oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object of AccountServicePosition in RenderServicePosUsingAddressService().");
+							oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object of AccountServicePosition in RenderServicePosUsingAddressService().");
 							break;
 						}
 					}
@@ -640,7 +640,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					oResult += new Result(this, 2, ResultSeverity.Error, "Null Control gaGarbageQuantityField in RenderServicePosUsingAddressService().");
+					oResult += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Null Control gaGarbageQuantityField in RenderServicePosUsingAddressService().");
 				}
 			}
 

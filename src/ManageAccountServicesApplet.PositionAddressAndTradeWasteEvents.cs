@@ -78,7 +78,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            res += new Result(this, 1, ResultSeverity.Error, "Unable to load title from resource file in DisplayMessage().");
+                            res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load title from resource file in DisplayMessage().");
                         }
                     }
                 }
@@ -236,7 +236,7 @@ namespace Welririx.Billing
                         {
                             // A missing component ends the scan. Entries after it are never
                             // checked, so a duplicate further on can go unreported.
-                            result += new Result(this, 0, ResultSeverity.Error, "Null object AddressServicePosition_" +
+                            result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressServicePosition_" +
                                 Welririx.Core.Converter.CastToString(componentCode) + " in CompList in ValidateDuplicatePositionOnSameAddress().");
                             break;
                         }
@@ -504,7 +504,7 @@ namespace Welririx.Billing
             if (!isSuccessOnGettingNextPrevRecord)
             {
                 // no more records
-                result += new Result(this, 3, ResultSeverity.Error, "End of record reached.");
+                result += new Result(this, AppletResultCodes.ENDOFRECORD, ResultSeverity.Error, "End of record reached.");
             }
 
             return result;
@@ -594,7 +594,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in OnClickAddNewWasteType().");
+                result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in OnClickAddNewWasteType().");
             }
 
             return result;
@@ -671,7 +671,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 2, ResultSeverity.Error, "Null Control gaServiceField in RenderServiceFields().");
+                        result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Null Control gaServiceField in RenderServiceFields().");
                     }
                 }
                 #endregion
@@ -714,7 +714,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, 0, ResultSeverity.Error, "Unable to create AccountTWFieldCollection object in LoadAccountTWFields().");
+                    result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AccountTWFieldCollection object in LoadAccountTWFields().");
                 }
             }
 
@@ -901,7 +901,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object ServiceOption in CompList in RenderTradeWasteEditBoxes().");
+                result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object ServiceOption in CompList in RenderTradeWasteEditBoxes().");
             }
 
             return result;

@@ -205,7 +205,7 @@ namespace Welririx.Billing
                         String strMeterId;
                         String strMeterType;
                         DateTime dtInstalledDate = NullDefault.DateTimeDefault;
-                        Boolean isCpmpound = false;
+                        Boolean isCompound = false;
 
                         theResult += GetMeterDetails(
                             p_eAssetType,
@@ -215,7 +215,7 @@ namespace Welririx.Billing
                             out strMeterId,
                             out strMeterType,
                             out dtInstalledDate,
-                            out isCpmpound);
+                            out isCompound);
 
                         if (theResult.IsSuccess)
                         {
@@ -264,7 +264,7 @@ namespace Welririx.Billing
                                         iSequenceNo,
                                         containerID,
                                         ref p_iControlTabIndex,
-                                        isCpmpound,
+                                        isCompound,
                                         acctSrvPos.AccountServicePositionKey
                                     );
                                 }
@@ -340,7 +340,7 @@ namespace Welririx.Billing
                 String strMeterId;
                 String strMeterType;
                 DateTime dtInstalledDate = NullDefault.DateTimeDefault;
-                Boolean isCpmpound = false;
+                Boolean isCompound = false;
 
                 theResult += GetMeterDetails(
                     p_eAssetType,
@@ -350,7 +350,7 @@ namespace Welririx.Billing
                     out strMeterId,
                     out strMeterType,
                     out dtInstalledDate,
-                    out isCpmpound);
+                    out isCompound);
 
                 if (theResult.IsSuccess)
                 {
@@ -394,7 +394,7 @@ namespace Welririx.Billing
                                                             strMeterType,
                                                             sRouteName + " - " + iSequenceNo.ToString(),
                                                             dtInstalledDate,
-                                                            isCpmpound,
+                                                            isCompound,
                                                             uniqueKey
                                                             );
                         }
@@ -415,7 +415,7 @@ namespace Welririx.Billing
                                                             strMeterType,
                                                             sRouteName + " - " + iSequenceNo.ToString(),
                                                             dtInstalledDate,
-                                                            isCpmpound,
+                                                            isCompound,
                                                             uniqueKey
                                                             );
                         }
@@ -505,18 +505,18 @@ namespace Welririx.Billing
             {
                 if (assetType == ServiceDefinitionAssetType.Water)
                 {
-                    Billing.IWaterTrackedReading objWdt = ServerApplication.NewComponent<Billing.IWaterTrackedReading>();
-                    theResult += objWdt.LoadByMeterReadingKeys(lstReadignKeys, ref dtTrackedMeterReadings);
+                    Billing.IWaterTrackedReading objTrackedReading = ServerApplication.NewComponent<Billing.IWaterTrackedReading>();
+                    theResult += objTrackedReading.LoadByMeterReadingKeys(lstReadignKeys, ref dtTrackedMeterReadings);
                 }
                 else if (assetType == ServiceDefinitionAssetType.Sewer)
                 {
-                    Billing.ISewerTrackedReading objWdt = ServerApplication.NewComponent<Billing.ISewerTrackedReading>();
-                    theResult += objWdt.LoadByMeterReadingKeys(lstReadignKeys, ref dtTrackedMeterReadings);
+                    Billing.ISewerTrackedReading objTrackedReading = ServerApplication.NewComponent<Billing.ISewerTrackedReading>();
+                    theResult += objTrackedReading.LoadByMeterReadingKeys(lstReadignKeys, ref dtTrackedMeterReadings);
                 }
                 else if (assetType == ServiceDefinitionAssetType.Storm)
                 {
-                    Billing.IStormTrackedReading objWdt = ServerApplication.NewComponent<Billing.IStormTrackedReading>();
-                    theResult += objWdt.LoadByMeterReadingKeys(lstReadignKeys, ref dtTrackedMeterReadings);
+                    Billing.IStormTrackedReading objTrackedReading = ServerApplication.NewComponent<Billing.IStormTrackedReading>();
+                    theResult += objTrackedReading.LoadByMeterReadingKeys(lstReadignKeys, ref dtTrackedMeterReadings);
                 }
             }
 

@@ -115,7 +115,7 @@ namespace Welririx.Billing
                 lobjResult += p_dgAccountServices.AddLabel("lblQtyItem" + p_sQtyItemKey, p_sTitle,
                                                            NullDefault.StringDefault, false,
                                                            DynamicGUI.ControlAlignment.AlignLeftDefault, false,
-                                                           0, p_sTitle, true);
+                                                           NullDefault.IntDefault, p_sTitle, true);
             }
 
             // Every item's controls after the title go into the field's group area, which
@@ -207,7 +207,7 @@ namespace Welririx.Billing
                     lobjResult += p_dgAccountServices.AddLabel("lblQtyField" + p_sQtyFieldKey, p_sTitle + " - " + p_sDesc,
                                                                NullDefault.StringDefault, false,
                                                                DynamicGUI.ControlAlignment.AlignLeftDefault, false,
-                                                               0, p_sTitle + " - " + p_sDesc, true);
+                                                               NullDefault.IntDefault, p_sTitle + " - " + p_sDesc, true);
                 }
 
 
@@ -383,7 +383,7 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    lobjResult += new Result(this, 0, ResultSeverity.Error,
+                                    lobjResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error,
                                                              "Unable to create object of AccountQuantityItem in PopulateAndValidateAccountQtyFieldsAndItems().");
                                 }
 
@@ -399,7 +399,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            lobjResult += new Result(this, 0, ResultSeverity.Error,
+                            lobjResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error,
                                                          "Unable to create object of AccountQuantityField in PopulateAndValidateAccountQtyFieldsAndItems().");
                         }
 
@@ -554,7 +554,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    lobjResult += new Result(this, 2, ResultSeverity.Error,
+                    lobjResult += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error,
                                              "Null Control gaGarbageQuantityServiceFieldPos in RenderGarbageSection().");
                 }
 
@@ -612,14 +612,14 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        lobjResult += new Result(this, 1, ResultSeverity.Error, "Unable to load GarbageItems in GetLengthForGarbageFieldForAccountBasedService().");
+                        lobjResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageItems in GetLengthForGarbageFieldForAccountBasedService().");
                         break;
 
                     }
                 }
                 else
                 {
-                    lobjResult += new Result(this, 0, ResultSeverity.Error, "Unable to create GarbageItemCollection object in GetLengthForGarbageFieldForAccountBasedService().");
+                    lobjResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create GarbageItemCollection object in GetLengthForGarbageFieldForAccountBasedService().");
                     break;
                 }
             }
@@ -763,7 +763,7 @@ namespace Welririx.Billing
                                             }
                                             else
                                             {
-                                                lobjResult += new Result(this, 0, ResultSeverity.Error,
+                                                lobjResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error,
                                                                          "Unable to create AccountGarbageItemCollection object in RenderGarbageFieldsForAccountBasedService().");
                                                 break;
 
@@ -777,13 +777,13 @@ namespace Welririx.Billing
                                     }
                                     else
                                     {
-                                        lobjResult += new Result(this, 1, ResultSeverity.Error, "Unable to load GarbageItemCollection in RenderGarbageFieldsForAccountBasedService().");
+                                        lobjResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageItemCollection in RenderGarbageFieldsForAccountBasedService().");
                                         break;
                                     }
                                 }
                                 else
                                 {
-                                    lobjResult += new Result(this, 0, ResultSeverity.Error,
+                                    lobjResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error,
                                                              "Unable to create GarbageItemCollection object in RenderGarbageFieldsForAccountBasedService().");
                                     break;
 
@@ -803,7 +803,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            lobjResult += new Result(this, 0, ResultSeverity.Error,
+                            lobjResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error,
                                                      "Unable to create AccountGarbageFieldCollection object in RenderGarbageFieldsForAccountBasedService().");
                             break;
                         }
@@ -813,7 +813,7 @@ namespace Welririx.Billing
             }
             else
             {
-                lobjResult += new Result(this, 0, ResultSeverity.Error,
+                lobjResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error,
                                          "Null object AccountService in CompList in RenderGarbageFieldsForAccountBasedService().");
             }
             return lobjResult;

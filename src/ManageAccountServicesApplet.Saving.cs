@@ -127,7 +127,7 @@ namespace Welririx.Billing
                                         controlSuffix = Converter.CastToInt(GetControlIDSuffix(Converter.CastToString(dictionaryEntry.Key)));
                                         if (controlSuffix > 0)
                                         {
-                                            dTotalAdjustmentAmount = (decimal)NullDefault.IntDefault;
+                                            dTotalAdjustmentAmount = NullDefault.DecimalDefault;
 
                                             var objAccountServicePosition = CompList.GetByID("AccountServicePosition_" + Converter.CastToString(controlSuffix)) as IAccountServicePosition;
                                             IAccountService objAccountService = ServerApplication.NewComponent<IAccountService>();
@@ -251,7 +251,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in OnSaveAccountService().");
+                result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in OnSaveAccountService().");
             }
 
             return result;
@@ -452,7 +452,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in OnSaveAccountService().");
+                result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in OnSaveAccountService().");
             }
 
 
@@ -478,7 +478,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error,
+                result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error,
                                     "Null object AddressService in CompList in PopulateServiceOptions().");
             }
 
@@ -494,11 +494,11 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
             //service field 1
-            object objEditBoxServiceField1 = null;
+            object objServiceFieldValue = null;
             // Fields are validated in order 1, 2, 3, and validation stops at the first invalid
             // one. Fields that come after it are neither validated nor assigned.
-            objEditBoxServiceField1 = GetControlValueContaining("ebServiceField1");
-            if (objEditBoxServiceField1 != null)
+            objServiceFieldValue = GetControlValueContaining("ebServiceField1");
+            if (objServiceFieldValue != null)
             {
                 result += ValidateServiceFieldValues(1,
                                                         ref p_bIsValidServiceFields);
@@ -508,7 +508,7 @@ namespace Welririx.Billing
                     {
                         // The value is assigned only when the field's control exists; a field with
                         // no control keeps its current value.
-                        p_objAccountService.ServiceField1Value = Converter.CastToDouble(objEditBoxServiceField1);
+                        p_objAccountService.ServiceField1Value = Converter.CastToDouble(objServiceFieldValue);
                     }
                 }
             }
@@ -517,8 +517,8 @@ namespace Welririx.Billing
             //service field 2
             if (p_bIsValidServiceFields)
             {
-                objEditBoxServiceField1 = GetControlValueContaining("ebServiceField2");
-                if (objEditBoxServiceField1 != null)
+                objServiceFieldValue = GetControlValueContaining("ebServiceField2");
+                if (objServiceFieldValue != null)
                 {
                     result += ValidateServiceFieldValues(2,
                                                             ref p_bIsValidServiceFields);
@@ -526,7 +526,7 @@ namespace Welririx.Billing
                     {
                         if (p_bIsValidServiceFields)
                         {
-                            p_objAccountService.ServiceField2Value = Converter.CastToDouble(objEditBoxServiceField1);
+                            p_objAccountService.ServiceField2Value = Converter.CastToDouble(objServiceFieldValue);
                         }
                     }
                 }
@@ -536,8 +536,8 @@ namespace Welririx.Billing
             //service field 3
             if (p_bIsValidServiceFields)
             {
-                objEditBoxServiceField1 = GetControlValueContaining("ebServiceField3");
-                if (objEditBoxServiceField1 != null)
+                objServiceFieldValue = GetControlValueContaining("ebServiceField3");
+                if (objServiceFieldValue != null)
                 {
                     result += ValidateServiceFieldValues(3,
                                                             ref p_bIsValidServiceFields);
@@ -545,7 +545,7 @@ namespace Welririx.Billing
                     {
                         if (p_bIsValidServiceFields)
                         {
-                            p_objAccountService.ServiceField3Value = Converter.CastToDouble(objEditBoxServiceField1);
+                            p_objAccountService.ServiceField3Value = Converter.CastToDouble(objServiceFieldValue);
                         }
                     }
                 }
@@ -799,7 +799,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, 2, ResultSeverity.Error, "Suspend From not found in RenderSuspendAccount().");
+                    result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Suspend From not found in RenderSuspendAccount().");
                 }
 
                 if (result.IsSuccess)
@@ -813,7 +813,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 2, ResultSeverity.Error, "Suspend Modify not found in RenderSuspendAccount().");
+                        result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Suspend Modify not found in RenderSuspendAccount().");
                     }
                 }
             }
@@ -827,7 +827,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, 2, ResultSeverity.Error, "Suspend Service not found in RenderSuspendAccount().");
+                    result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Suspend Service not found in RenderSuspendAccount().");
                 }
 
                 if (result.IsSuccess)
@@ -850,7 +850,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 2, ResultSeverity.Error, "Suspend From not found in RenderSuspendAccount().");
+                        result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Suspend From not found in RenderSuspendAccount().");
                     }
                 }
             }

@@ -61,7 +61,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in OnConfirmDeleteAccountService().");
+                    res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in OnConfirmDeleteAccountService().");
                 }
             }
             return res;
@@ -82,35 +82,35 @@ namespace Welririx.Billing
                 IAccountService objAccountSerice = CompList.GetByID("AccountService") as IAccountService;
                 if (objAccountSerice != null)
                 {
-                    bool blnIsSuspend = false;
-                    bool blnIsResume = false;
-                    string strReason = NullDefault.StringDefault;
-                    DateTime dtResumeDate = NullDefault.DateTimeDefault;
-                    DateTime dtSuspendDate = NullDefault.DateTimeDefault;
+                    bool blnChangeSuspendedFrom = false;
+                    bool blnChangeSuspendedTo = false;
+                    string strScenario = NullDefault.StringDefault;
+                    DateTime dtOldSuspendedFrom = NullDefault.DateTimeDefault;
+                    DateTime dtOldSuspendedTo = NullDefault.DateTimeDefault;
                     // "Yes" and "No" run the same save path and differ only in the prompt option
                     // stored in state, which the later save steps can read back. Any other value
                     // besides "Cancel" does nothing.
                     if (Converter.CastToString(p_objPromptOptions[0]).Equals("Yes"))
                     {
                         SaveStateValue(_SVPROMPTOPTIONFORACCOUNTSERVICE, "Yes");
-                        res += SaveSuspendService(objAccountSerice, out blnIsSuspend, out blnIsResume, out strReason, out dtResumeDate, out dtSuspendDate);
+                        res += SaveSuspendService(objAccountSerice, out blnChangeSuspendedFrom, out blnChangeSuspendedTo, out strScenario, out dtOldSuspendedFrom, out dtOldSuspendedTo);
                         if (res.IsSuccess)
                         {
                             // When SaveSuspendService reports a suspension or a resumption, that
                             // call is left to save the service itself. The plain save runs only
                             // when neither happened, so the service is never saved twice.
-                            if ((!blnIsSuspend) && (!blnIsResume))
-                                res += SaveAccountServiceWithSuspend(objAccountSerice, false, blnIsSuspend, blnIsResume, strReason, dtResumeDate, dtSuspendDate);
+                            if ((!blnChangeSuspendedFrom) && (!blnChangeSuspendedTo))
+                                res += SaveAccountServiceWithSuspend(objAccountSerice, false, blnChangeSuspendedFrom, blnChangeSuspendedTo, strScenario, dtOldSuspendedFrom, dtOldSuspendedTo);
                         }
                     }
                     else if (Converter.CastToString(p_objPromptOptions[0]).Equals("No"))
                     {
                         SaveStateValue(_SVPROMPTOPTIONFORACCOUNTSERVICE, "No");
-                        res += SaveSuspendService(objAccountSerice, out blnIsSuspend, out blnIsResume, out strReason, out dtResumeDate, out dtSuspendDate);
+                        res += SaveSuspendService(objAccountSerice, out blnChangeSuspendedFrom, out blnChangeSuspendedTo, out strScenario, out dtOldSuspendedFrom, out dtOldSuspendedTo);
                         if (res.IsSuccess)
                         {
-                            if ((!blnIsSuspend) && (!blnIsResume))
-                                res += SaveAccountServiceWithSuspend(objAccountSerice, false, blnIsSuspend, blnIsResume, strReason, dtResumeDate, dtSuspendDate);
+                            if ((!blnChangeSuspendedFrom) && (!blnChangeSuspendedTo))
+                                res += SaveAccountServiceWithSuspend(objAccountSerice, false, blnChangeSuspendedFrom, blnChangeSuspendedTo, strScenario, dtOldSuspendedFrom, dtOldSuspendedTo);
                         }
                     }
                     else if (Converter.CastToString(p_objPromptOptions[0]).Equals("Cancel"))
@@ -127,7 +127,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in OnConfirmSaveAccountService().");
+                    res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in OnConfirmSaveAccountService().");
                 }
             }           
             return res;
@@ -230,19 +230,19 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                res += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in Complist in OnSelectServiceDefinition().");
+                                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in Complist in OnSelectServiceDefinition().");
                             }
                         }
                         // Any failure in the block above, not only a load failure, adds this
                         // generic load error on top of the earlier results.
                         if (!res.IsSuccess)
                         {
-                            res += new Result(this, 1, ResultSeverity.Error, "Unable to load either AddressService/ServiceOptions in OnSelectServiceDefinition().");
+                            res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load either AddressService/ServiceOptions in OnSelectServiceDefinition().");
                         }
                     }
                     else
                     {
-                        res += new Result(this, 0, ResultSeverity.Error, "Null object AddressService in Complist in OnSelectServiceDefinition().");
+                        res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressService in Complist in OnSelectServiceDefinition().");
                     }
                 }
             }
@@ -282,7 +282,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 0, ResultSeverity.Error, "Null object AddressService in CompList in OnContinueRenderDuplicate().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressService in CompList in OnContinueRenderDuplicate().");
             }
             return res;
         }
@@ -337,11 +337,11 @@ namespace Welririx.Billing
             Result res = Result.Success;
             if (ValidatePageControls())
             {
-                IAccountServicePosition obj = CompList.GetByID(m_DUMMYACCOUNTSERVICEPOSITION) as IAccountServicePosition;
+                IAccountServicePosition objAccountServicePosition = CompList.GetByID(m_DUMMYACCOUNTSERVICEPOSITION) as IAccountServicePosition;
                 // When the scratch position has unsaved edits, the direction is stored in m_NEXT
                 // and navigation is deferred to OnContinueSaveAccountServicePosition. That handler
                 // reads the direction back after the prompt is answered.
-                if (obj.IsDirty())
+                if (objAccountServicePosition.IsDirty())
                 {
                     SaveStateValue(m_NEXT, true);
                     string strSaveChanges = NullDefault.StringDefault;
@@ -378,8 +378,8 @@ namespace Welririx.Billing
             Result res = Result.Success;
             if (ValidatePageControls())
             {
-                IAccountServicePosition obj = CompList.GetByID(m_DUMMYACCOUNTSERVICEPOSITION) as IAccountServicePosition;
-                if (obj.IsDirty())
+                IAccountServicePosition objAccountServicePosition = CompList.GetByID(m_DUMMYACCOUNTSERVICEPOSITION) as IAccountServicePosition;
+                if (objAccountServicePosition.IsDirty())
                 {
                     // false means move to the previous row. It is read back through
                     // CastToBoolFromBoolOrStr once the save prompt is answered.
@@ -483,7 +483,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 2, ResultSeverity.Error, LoadLocalString("OnEditAddressServicePosition"));
+                res += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, LoadLocalString("OnEditAddressServicePosition"));
             }
             return res;
         }
@@ -503,11 +503,11 @@ namespace Welririx.Billing
             // Scans every component whose ID contains ACCOUNTSERVICEPOSITION and has a positive
             // numeric suffix, and takes the highest Position among them. For example, positions 1,
             // 3 and 2 give 3, so the new position becomes 4.
-            foreach (DictionaryEntry ctrl in CompList)
+            foreach (DictionaryEntry objEntry in CompList)
             {
-                if (Converter.CastToString(ctrl.Key).ToUpper().Contains("ACCOUNTSERVICEPOSITION"))
+                if (Converter.CastToString(objEntry.Key).ToUpper().Contains("ACCOUNTSERVICEPOSITION"))
                 {
-                    controlidsuffix = Converter.CastToInt(GetControlIDSuffix(Converter.CastToString(ctrl.Key)));
+                    controlidsuffix = Converter.CastToInt(GetControlIDSuffix(Converter.CastToString(objEntry.Key)));
                     if (controlidsuffix > 0)
                     {
                         IAccountServicePosition o_objAccountServicePosition = CompList.GetByID("AccountServicePosition_" + Converter.CastToString(controlidsuffix)) as IAccountServicePosition;
@@ -574,8 +574,7 @@ namespace Welririx.Billing
                     if (gs.Data.Table.Rows.Count > 1)
                     {
                         //remove the position only if it is not the only one
-                        string strCompID = GetComponentidFromComplist(intAccountPosKey, intAddressKey, intPosition);
-                        CompList.RemoveByID(strCompID);
+                        CompList.RemoveByID(GetComponentidFromComplist(intAccountPosKey, intAddressKey, intPosition));
                     }
                     else
                     {
@@ -591,7 +590,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 2, ResultSeverity.Error, LoadLocalString("OnEditAccountServicePosition"));
+                res += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, LoadLocalString("OnEditAccountServicePosition"));
             }
             return res;
         }
@@ -623,14 +622,14 @@ namespace Welririx.Billing
                     {
                         //load AccountServicePosition for specified Address and Position.
                         objAccountServicePosition.Address.AddressKey = intAddressKey;
-                        string strMeterSize = NullDefault.StringDefault;
+                        string strMeterID = NullDefault.StringDefault;
                         string strMeterType = NullDefault.StringDefault;
-                        DateTime dtLastReading = NullDefault.DateTimeDefault;
+                        DateTime dtInstalledDate = NullDefault.DateTimeDefault;
                         string strRouteDescription = NullDefault.StringDefault;
                         int intMeterIndex = NullDefault.IntDefault;
                         bool isMultiMeter = false;
                         res += GetMeterDetails(objAccountServicePosition.AssetType, objAccountServicePosition.Position, objAccountServicePosition.Address.AddressKey,
-                                                ServerApplication.GetDateNow(), out strMeterSize, out strMeterType, out dtLastReading, out isMultiMeter);
+                                                ServerApplication.GetDateNow(), out strMeterID, out strMeterType, out dtInstalledDate, out isMultiMeter);
                         if (res.IsSuccess)
                         {
                             // Route description and meter index are looked up only for the WRKCNT
@@ -652,13 +651,13 @@ namespace Welririx.Billing
                         }
                         if (res.IsSuccess)
                         {
-                            res += SetMeterDetailSectionControlsValue(strMeterSize, strMeterType, dtLastReading, strRouteDescription, intMeterIndex);
+                            res += SetMeterDetailSectionControlsValue(strMeterID, strMeterType, dtInstalledDate, strRouteDescription, intMeterIndex);
                         }
                     }
                     else
                     {
                         //Do not load meter details if address or position is not valid
-                        res += SetMeterDetailSectionControlsValue(NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.DateTimeDefault, NullDefault.StringDefault, 0);
+                        res += SetMeterDetailSectionControlsValue(NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.DateTimeDefault, NullDefault.StringDefault, NullDefault.IntDefault);
 
                         //clear the readings grid if AccountServicePosition is not valid.
                         if (res.IsSuccess)
@@ -678,7 +677,7 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                res += new Result(this, 2, ResultSeverity.Error, "Unable to find gsReadings GridState in OnClickLoadMeterDetails().");
+                                res += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Unable to find gsReadings GridState in OnClickLoadMeterDetails().");
                             }
                         }
                     }
@@ -686,7 +685,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 0, ResultSeverity.Error, "Null object AddressServicePosition in CompList in OnClickLoadMeterDetails().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressServicePosition in CompList in OnClickLoadMeterDetails().");
             }
             return res;
         }
@@ -729,7 +728,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null object AccountServicePosition in Complist in OnClickSetFinalMeterReadings().");
+                    res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountServicePosition in Complist in OnClickSetFinalMeterReadings().");
                 }
             }
             return res;
@@ -774,7 +773,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 0, ResultSeverity.Error, "Null object AccountServicePosition in Complist in OnClickSetInitialMeterReadings().");
+                    res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountServicePosition in Complist in OnClickSetInitialMeterReadings().");
                 }
             }
             return res;

@@ -522,8 +522,8 @@ namespace Welririx.Billing
             
             if (result.IsSuccess)
             {
-                GroupArea ga = this.FindControl(_QTYGARBAGESERVICEPOSFIELDGroupArea) as GroupArea;
-                if (ga != null)
+                GroupArea gaQuantityFields = this.FindControl(_QTYGARBAGESERVICEPOSFIELDGroupArea) as GroupArea;
+                if (gaQuantityFields != null)
                 {
                     // The start row is IntDefault. Every quantity field is given this same row
                     // position. The vertical placement of items depends on the item row position,
@@ -531,12 +531,12 @@ namespace Welririx.Billing
                     int iStartPos        = NullDefault.IntDefault;
                     int iQuantityFieldLength = NullDefault.IntDefault;
                     int iQuantityItemLength  = NullDefault.IntDefault;
-                    ga.Title = "QUANTITY FIELDS";
-                    ga.IconUrl = @"Billing\Account\ServiceApplet\32x32_QuantityFields.gif";
+                    gaQuantityFields.Title = "QUANTITY FIELDS";
+                    gaQuantityFields.IconUrl = @"Billing\Account\ServiceApplet\32x32_QuantityFields.gif";
                     // The group area is cleared so that rendering again on postback does not
                     // duplicate the controls created dynamically earlier.
-                    ga.Controls.Clear();
-                    DynamicGUI dgQuantityFields = new DynamicGUI(ga);
+                    gaQuantityFields.Controls.Clear();
+                    DynamicGUI dgQuantityFields = new DynamicGUI(gaQuantityFields);
                     dgQuantityFields.SetToDefaultParent();
                     
                     // The order of the type checks matters. A collection of quantity field

@@ -118,10 +118,10 @@ namespace Welririx.Billing
                                 // This adds a context message on top of the load failure that is
                                 // already in objResult, so the caller sees both.
                                 if (!objResult.IsSuccess)
-                                    objResult += new Result(this, 1, ResultSeverity.Error, "Unable to load Quantity Fields in RenderQtyGarbageServiceFieldsAndPossSections().");
+                                    objResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load Quantity Fields in RenderQtyGarbageServiceFieldsAndPossSections().");
                             }
                             else
-                                objResult += new Result(this, 0, ResultSeverity.Error, "Unable to create QuantityFieldCollection object in RenderQtyGarbageServiceFieldsAndPossSections().");
+                                objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create QuantityFieldCollection object in RenderQtyGarbageServiceFieldsAndPossSections().");
                         }
                         else
                         {
@@ -151,10 +151,10 @@ namespace Welririx.Billing
                                     objResult += RenderGarbageSection(objGarbageFields);
                                 }
                                 if (!objResult.IsSuccess)
-                                    objResult += new Result(this, 1, ResultSeverity.Error, "Unable to load GarbageFields in RenderQtyGarbageServiceFieldsAndPossSections().");
+                                    objResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageFields in RenderQtyGarbageServiceFieldsAndPossSections().");
                             }
                             else
-                                objResult += new Result(this, 0, ResultSeverity.Error, "Unable to create GarbageFieldCollection object in RenderQtyGarbageServiceFieldsAndPossSections().");
+                                objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create GarbageFieldCollection object in RenderQtyGarbageServiceFieldsAndPossSections().");
                         }
                         else
                         {
@@ -231,10 +231,10 @@ namespace Welririx.Billing
                     p_bIsActiveDuplicateServiceFound = true;
 
                 if (!objResult.IsSuccess)
-                    objResult += new Result(this, 1, ResultSeverity.Error, "Unable to load AccountService object in CheckForDuplicateService().");
+                    objResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load AccountService object in CheckForDuplicateService().");
             }
             else
-                objResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object AccountService in CheckForDuplicateService().");
+                objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object AccountService in CheckForDuplicateService().");
 
             return objResult;
         }
@@ -305,7 +305,7 @@ namespace Welririx.Billing
                     }
                 }
                 else
-                    objResult += new Result(this, 0, ResultSeverity.Error, "Null object AddressService in CompList in PopulateAndValidateServiceOptions().");
+                    objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressService in CompList in PopulateAndValidateServiceOptions().");
             }
 
             return objResult;
@@ -367,10 +367,10 @@ namespace Welririx.Billing
 
                 // objResult is never changed inside this branch, so this error is never added.
                 if (!objResult.IsSuccess)
-                    objResult += new Result(this, 1, ResultSeverity.Error, "Unable to perform operation in OnClickLoadOrEditServiceDefinition().");
+                    objResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnClickLoadOrEditServiceDefinition().");
             }
             else
-                objResult += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in Complist in OnClickLoadOrEditServiceDefinition().");
+                objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in Complist in OnClickLoadOrEditServiceDefinition().");
 
             return objResult;
         }
@@ -385,8 +385,8 @@ namespace Welririx.Billing
             // runs once. A stored 0 cannot be told apart from "not yet looked up", so a real
             // maximum of 0 triggers the lookup again on every call.
             int maxPosition = NullDefault.IntDefault;
-            object sValue = GetStateValue(m_MaxPosition);
-            if (Converter.CastToInt(sValue) == 0)
+            object objMaxPosition = GetStateValue(m_MaxPosition);
+            if (Converter.CastToInt(objMaxPosition) == 0)
             {
                 IAccountService accountService = CompList.GetByID(_ACCOUNTSERVICE) as IAccountService;
                 if (accountService != null)
@@ -413,7 +413,7 @@ namespace Welririx.Billing
                 }
             }
             else
-                maxPosition = Converter.CastToInt(sValue);
+                maxPosition = Converter.CastToInt(objMaxPosition);
             return maxPosition;
         }
 
@@ -482,7 +482,7 @@ namespace Welririx.Billing
             // the swap.
             objResult += this.SwapView(_QUANTITYGARBAGEFIELDUserControlContainer, this.PagePath + _ACCOUNTQTYGARBAGESERVICEPOSFIELDSPage);
             if (!objResult.IsSuccess)
-                objResult += new Result(this, 1, ResultSeverity.Error, "Unable to perform swap operation in RenderServicePosUsingAccountService().");
+                objResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform swap operation in RenderServicePosUsingAccountService().");
 
             if (objResult.IsSuccess)
             {
@@ -571,7 +571,7 @@ namespace Welririx.Billing
                             }
                         }
                         else
-                            objResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object AccountServicePosition in RenderServicePosUsingAccountService().");
+                            objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object AccountServicePosition in RenderServicePosUsingAccountService().");
 
                         // The first failure stops the loop. The grid is still rendered below with
                         // the rows built so far.
@@ -581,7 +581,7 @@ namespace Welririx.Billing
                     objResult += RenderServicePositionSectionsInGrid(dgui, dtTable, false);
                 }
                 else
-                    objResult += new Result(this, 2, ResultSeverity.Error, "Null Control gaGarbageQuantityField in RenderServicePosUsingAccountService().");
+                    objResult += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Null Control gaGarbageQuantityField in RenderServicePosUsingAccountService().");
             }
 
             return objResult;
@@ -634,7 +634,7 @@ namespace Welririx.Billing
                     }
                 }
                 else
-                    objResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object Water.MeterReadingCollection in GetMeterReadingDetailsOnGivenReadingDateTime().");
+                    objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object Water.MeterReadingCollection in GetMeterReadingDetailsOnGivenReadingDateTime().");
             }
             else if (p_eAssetType.Equals(ServiceDefinitionAssetType.Sewer))
             {
@@ -658,7 +658,7 @@ namespace Welririx.Billing
                     }
                 }
                 else
-                    objResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object Sewer.MeterReadingCollection in GetMeterReadingDetailsOnGivenReadingDateTime().");
+                    objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object Sewer.MeterReadingCollection in GetMeterReadingDetailsOnGivenReadingDateTime().");
             }
             else if (p_eAssetType.Equals(ServiceDefinitionAssetType.Storm))
             {
@@ -682,7 +682,7 @@ namespace Welririx.Billing
                     }
                 }
                 else
-                    objResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object Storm.MeterReadingCollection in GetMeterReadingDetailsOnGivenReadingDateTime().");
+                    objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object Storm.MeterReadingCollection in GetMeterReadingDetailsOnGivenReadingDateTime().");
             }
             return objResult;
         }
@@ -721,7 +721,7 @@ namespace Welririx.Billing
                 }
             }
             else
-                objResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object LocationHistoryCollection in GetAssetOnDateSpecified().");
+                objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object LocationHistoryCollection in GetAssetOnDateSpecified().");
 
             return objResult;
         }

@@ -30,7 +30,7 @@ namespace Welririx.Billing
 
                     //default the initial meter reading value to the selected reading
                     int iMeterReadingKey = Converter.CastToInt(row.Cells["gcReadingKey"].Value);
-                    DateTime dtMeterReadingKey = Convert.ToDateTime(row.Cells["gcReadingDate"].Value);
+                    DateTime dtMeterReadingDate = Convert.ToDateTime(row.Cells["gcReadingDate"].Value);
                     double dblInitialMtrRead = Converter.CastToDouble(row.Cells["gcReading"].Value);
 
                     // An empty suffix means the source control ID gives no meter key, so nothing
@@ -53,7 +53,7 @@ namespace Welririx.Billing
                             res += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName(_CLEARINITMTRREADLabel), "InfoViewerEnable", true));
 
                             // Set the Initial Meter Reading based on the row below
-                            res += SetInitialMeterReadingFields(iMeterReadingKey, dtMeterReadingKey, dblInitialMtrRead);
+                            res += SetInitialMeterReadingFields(iMeterReadingKey, dtMeterReadingDate, dblInitialMtrRead);
                         }
 
                         // Reload the grid based on the setting of initial Meter Reading
@@ -67,7 +67,7 @@ namespace Welririx.Billing
                             if (objFinalMtrReadingDate != null)
                             {
                                 res += ReloadReadingsGrid(sMetermandKeySuffix,
-                                                          dtMeterReadingKey,
+                                                          dtMeterReadingDate,
                                                           Convert.ToDateTime(objFinalMtrReadingDate));
                             }
                         }
@@ -89,7 +89,7 @@ namespace Welririx.Billing
 
                     //default the final meter reading value to the selected reading
                     int iMeterReadingKey = Converter.CastToInt(row.Cells["gcReadingKey"].Value);
-                    DateTime dtMeterReadingKey = Convert.ToDateTime(row.Cells["gcReadingDate"].Value);
+                    DateTime dtMeterReadingDate = Convert.ToDateTime(row.Cells["gcReadingDate"].Value);
                     double dblFinalMtrRead = Converter.CastToDouble(row.Cells["gcReading"].Value);
 
                     string sMetermandKeySuffix = GetControlIDSuffix(VContext.SourceID);
@@ -108,7 +108,7 @@ namespace Welririx.Billing
                             res += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName(_CLEARFINALMTRREADINGSLabel), "InfoViewerEnable", true));
 
                             // Set the Final Meter Reading based on the row below
-                            res += SetFinalMeterReadingFields(iMeterReadingKey, dtMeterReadingKey, dblFinalMtrRead);
+                            res += SetFinalMeterReadingFields(iMeterReadingKey, dtMeterReadingDate, dblFinalMtrRead);
                         }
 
                         // Reload the grid based on the setting of final Meter Reading
@@ -122,7 +122,7 @@ namespace Welririx.Billing
                             {
                                 res += ReloadReadingsGrid(sMetermandKeySuffix,
                                                           Convert.ToDateTime(objInitMtrReadingDate),
-                                                          dtMeterReadingKey);
+                                                          dtMeterReadingDate);
                             }
                         }
                     }
@@ -497,7 +497,7 @@ namespace Welririx.Billing
 
             if (objAccountService != null && objAddressService != null)
             {
-                _Result += (newAccountService.AddressService as IComponent).CopyFrom(objAddressService as IComponent);
+                _Result += newAccountService.AddressService.CopyFrom(objAddressService);
 
                 if (objAccountService.ServiceOptions.ServiceDefinition.ServiceCategory.Equals(ServiceDefinitionCategory.Service))
                 {

@@ -256,10 +256,10 @@ namespace Welririx.Billing
                                     sUnit = sUnitOfMeasurement;
                                 }
 
-                                Result += dynamicGUIConsumption.AddLabel("lblAverageAnnualConsumption", ServerApplication.Strings.LoadLocalString(_AACMONTHLYAVERAGE, this, Converter.CastToString(Math.Round(dbMonthlyAverage, 2)), sUnit), true, Converter.CastToString(dbMonthlyAverage), NullDefault.StringDefault, true, 288, 0, iRow);
+                                Result += dynamicGUIConsumption.AddLabel("lblAverageAnnualConsumption", ServerApplication.Strings.LoadLocalString(_AACMONTHLYAVERAGE, this, Converter.CastToString(Math.Round(dbMonthlyAverage, 2)), sUnit), true, Converter.CastToString(dbMonthlyAverage), NullDefault.StringDefault, true, 288, NullDefault.IntDefault, iRow);
                                 // The base figure goes one row below the monthly average in the
                                 // consumption panel; the date panel has no matching row for it.
-                                Result += dynamicGUIConsumption.AddLabel("lblBaseAverageAnnualConsumption", ServerApplication.Strings.LoadLocalString(_BASEAACMONTHLYAVERAGE, this, Converter.CastToString(Math.Round(dbAdjustedBase, 2)), sUnit), true, Converter.CastToString(dbAdjustedBase), NullDefault.StringDefault, true, 288, 0, iRow + 1);       
+                                Result += dynamicGUIConsumption.AddLabel("lblBaseAverageAnnualConsumption", ServerApplication.Strings.LoadLocalString(_BASEAACMONTHLYAVERAGE, this, Converter.CastToString(Math.Round(dbAdjustedBase, 2)), sUnit), true, Converter.CastToString(dbAdjustedBase), NullDefault.StringDefault, true, 288, NullDefault.IntDefault, iRow + 1);       
 
                                 dynamicGUIConsumption.SetToDefaultParent();
                                 if (Result.IsSuccess == true)
@@ -272,12 +272,12 @@ namespace Welririx.Billing
                     }
                     catch (Exception ex)
                     {
-                        Result += new Result(this, 1L, ResultSeverity.Severe, "Error rendering Winter Averaging and Average Annual Consumption information in RenderWinterAverageAndAverageAnnualConsumption().", ex);
+                        Result += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Severe, "Error rendering Winter Averaging and Average Annual Consumption information in RenderWinterAverageAndAverageAnnualConsumption().", ex);
                     }
                 }
                 else
                 {
-                    Result += new Result(this, 2L, ResultSeverity.Severe, "GroupArea control not found in RenderWinterAverageAndAverageAnnualConsumption().");
+                    Result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Severe, "GroupArea control not found in RenderWinterAverageAndAverageAnnualConsumption().");
                 }
             }
             return Result;
@@ -330,24 +330,24 @@ namespace Welririx.Billing
             double dHundred = 100.0;
             p_dAdjustedBase = NullDefault.DoubleDefault;
             double dbAdjustedAverageUsage = NullDefault.DoubleDefault;
-            foreach (IAccountServicePosition objAccService in p_objAccService.AccountServicePositions)
+            foreach (IAccountServicePosition objAccServicePosition in p_objAccService.AccountServicePositions)
             {
                 // A zero consumption percentage is treated as 100% and written back onto the
                 // position, so the position object is changed as a side effect of computing the
                 // base.
-                if (objAccService.ConsumptionPercentage == 0)
+                if (objAccServicePosition.ConsumptionPercentage == 0)
                 {
-                    objAccService.ConsumptionPercentage = dHundred;
+                    objAccServicePosition.ConsumptionPercentage = dHundred;
                 }
                 // The first position seeds the running product and later positions multiply into
                 // it, so the result is the product of every position's fraction.
                 if (dAdjustedBase == NullDefault.DoubleDefault)
                 {
-                    dAdjustedBase = objAccService.ConsumptionPercentage / dHundred;
+                    dAdjustedBase = objAccServicePosition.ConsumptionPercentage / dHundred;
                 }
                 else
                 {
-                    dAdjustedBase *= objAccService.ConsumptionPercentage / dHundred;
+                    dAdjustedBase *= objAccServicePosition.ConsumptionPercentage / dHundred;
 
                 }
 
@@ -385,13 +385,13 @@ namespace Welririx.Billing
 
             // The unit comes from the first position that has a water meter at its address and
             // position today; positions without one (asset key 1 or less) are skipped.
-            foreach (IAccountServicePosition content in p_objAccountService.AccountServicePositions)
+            foreach (IAccountServicePosition objAccountServicePosition in p_objAccountService.AccountServicePositions)
             {
                 ILocationHistory objLocationHistory = ServerApplication.NewComponent(_LOCATIONHISTORYMoniker, CurrentUser) as ILocationHistory;
                 if (objLocationHistory != null)
                 {
                     int iAsset = NullDefault.IntDefault;
-                    Result += objLocationHistory.GetWaterMeterAtLocation(ServerApplication.GetDateToday(), content.Address.AddressKey, content.Position, ref iAsset);
+                    Result += objLocationHistory.GetWaterMeterAtLocation(ServerApplication.GetDateToday(), objAccountServicePosition.Address.AddressKey, objAccountServicePosition.Position, ref iAsset);
                     if (Result.IsSuccess == true)
                     {
                         if (iAsset > 1)
@@ -409,14 +409,14 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                Result += new Result(this, 0L, ResultSeverity.Severe, "NULL WaterMeter component in GetAccountServiceUOM().");
+                                Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Severe, "NULL WaterMeter component in GetAccountServiceUOM().");
                             }
                         }
                     }
                 }
                 else
                 {
-                    Result += new Result(this, 0L, ResultSeverity.Severe, "NULL LocationHistory component in GetAccountServiceUOM().");
+                    Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Severe, "NULL LocationHistory component in GetAccountServiceUOM().");
                 }
                 // Any failure stops the scan, and whatever unit was found so far, if any, is
                 // returned with the failed result.
@@ -484,7 +484,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, 0L, ResultSeverity.Severe, "Unable to find the component for service position in complist.");
+                    result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Severe, "Unable to find the component for service position in complist.");
                 }
             }
             
@@ -584,25 +584,25 @@ namespace Welririx.Billing
             IAccountServicePosition objDummyAccountServicePosition = this.CompList.GetByID(m_DUMMYACCOUNTSERVICEPOSITION) as IAccountServicePosition;
             IAccountService objAccountService = this.CompList.GetByID(_ACCOUNTSERVICE) as IAccountService;
 
-            IAccountServicePosition AccountServiceToAdd = null;
+            IAccountServicePosition objAccountServicePositionToAdd = null;
             int iCurrentAccountServicePositionKey = Converter.CastToInt(GetStateValue(m_ACCOUNTSERVICEPOSITIONKEY));
             int iCurrentAddressKey = Converter.CastToInt(GetStateValue(m_CURRENTADDRESSKEY));
             int iCurrentPosition = Converter.CastToInt(GetStateValue(m_CURRENTPOSITION));
 
             string strComponentid = NullDefault.StringDefault;
-            string strcomponentidToRemove = NullDefault.StringDefault;
+            string strNewComponentid = NullDefault.StringDefault;
             strComponentid = GetComponentidFromComplist(iCurrentAccountServicePositionKey, iCurrentAddressKey, iCurrentPosition);
             // This ID is built from the working copy's address and position, so a moved position
             // is filed under its new key.
-            strcomponentidToRemove = GetComponentidFromComplist(iCurrentAccountServicePositionKey, objDummyAccountServicePosition.Address.AddressKey, objDummyAccountServicePosition.Position);
+            strNewComponentid = GetComponentidFromComplist(iCurrentAccountServicePositionKey, objDummyAccountServicePosition.Address.AddressKey, objDummyAccountServicePosition.Position);
 
             if (Converter.CastToString(GetStateValue(m_AddUpdateMode)).Equals("ADD"))
             {
-                AccountServiceToAdd = ServerApplication.NewComponent<IAccountServicePosition>();
+                objAccountServicePositionToAdd = ServerApplication.NewComponent<IAccountServicePosition>();
             }
             else
             {
-                AccountServiceToAdd = this.CompList.GetByID(strComponentid) as IAccountServicePosition;
+                objAccountServicePositionToAdd = this.CompList.GetByID(strComponentid) as IAccountServicePosition;
             }
 
              // Existing records that were edited are written to storage straight away, before the
@@ -615,23 +615,23 @@ namespace Welririx.Billing
 
             // The key fields are assigned again after CopyFrom so the list entry carries the
             // working copy's address, keys and readings explicitly.
-            result += AccountServiceToAdd.CopyFrom(objDummyAccountServicePosition);
-            AccountServiceToAdd.Address.AddressKey = objDummyAccountServicePosition.Address.AddressKey;
-            AccountServiceToAdd.AccountServicePositionKey = objDummyAccountServicePosition.AccountServicePositionKey;
-            AccountServiceToAdd.MoveInReading = objDummyAccountServicePosition.MoveInReading;
-            AccountServiceToAdd.MoveOutReading = objDummyAccountServicePosition.MoveOutReading;
+            result += objAccountServicePositionToAdd.CopyFrom(objDummyAccountServicePosition);
+            objAccountServicePositionToAdd.Address.AddressKey = objDummyAccountServicePosition.Address.AddressKey;
+            objAccountServicePositionToAdd.AccountServicePositionKey = objDummyAccountServicePosition.AccountServicePositionKey;
+            objAccountServicePositionToAdd.MoveInReading = objDummyAccountServicePosition.MoveInReading;
+            objAccountServicePositionToAdd.MoveOutReading = objDummyAccountServicePosition.MoveOutReading;
 
             
             if (Converter.CastToString(GetStateValue(m_AddUpdateMode)).Equals("ADD"))
             {
-                this.CompList.Add(AccountServiceToAdd, strcomponentidToRemove);
+                this.CompList.Add(objAccountServicePositionToAdd, strNewComponentid);
             }
             else if (Converter.CastToString(GetStateValue(m_AddUpdateMode)).Equals("EDIT") && iCurrentPosition != objDummyAccountServicePosition.Position)
             {
                 result += UpdateGridStateBasedData(iCurrentPosition, objDummyAccountServicePosition.Position);
 
                 this.CompList.RemoveByID(strComponentid);
-                this.CompList.Add(AccountServiceToAdd, strcomponentidToRemove);
+                this.CompList.Add(objAccountServicePositionToAdd, strNewComponentid);
                 this.SaveStateValue(m_CURRENTPOSITION, objDummyAccountServicePosition.Position);
             }
 
@@ -655,12 +655,12 @@ namespace Welririx.Billing
             Result result = Result.Success;           
             bool bDuplicateFound = false;
             bool dataValid = true;
-            int iAddress = NullDefault.IntDefault;
-            int iAccountServicePositionKey = 1;
-            int iValidAccountServicePositions = 0;
+            int iAddressLength = NullDefault.IntDefault;
+            int iAddressKey = 1;
+            int iPosition = 0;
             if (result.IsSuccess == true)
             {
-                result += UpdateAddressInAddressServicePositions(dummyAccountServicePosition, out dataValid, out iAccountServicePositionKey, out iValidAccountServicePositions, out iAddress);
+                result += UpdateAddressInAddressServicePositions(dummyAccountServicePosition, out dataValid, out iAddressKey, out iPosition, out iAddressLength);
             }
             if (result.IsSuccess == true)
             {
@@ -679,18 +679,18 @@ namespace Welririx.Billing
                 {
                     bValidData = false;
                     // An address that was entered but failed validation shows the invalid-address
-                    // message only when no position key came back; an empty address shows the
+                    // message only when no address key came back; an empty address shows the
                     // required-address message.
-                    if (iAddress > NullDefault.IntDefault)
+                    if (iAddressLength > NullDefault.IntDefault)
                     {
-                        if (iAccountServicePositionKey.Equals(1))
+                        if (iAddressKey.Equals(1))
                         {
-                            result += DisplayMessage(m_INVALIDADDRESS, NullDefault.StringDefault, Converter.CastToString(iValidAccountServicePositions));
+                            result += DisplayMessage(m_INVALIDADDRESS, NullDefault.StringDefault, Converter.CastToString(iPosition));
                         }
                     }
                     else
                     {
-                        result += DisplayMessage(m_REQUIREDADDRESS, NullDefault.StringDefault, Converter.CastToString(iValidAccountServicePositions));
+                        result += DisplayMessage(m_REQUIREDADDRESS, NullDefault.StringDefault, Converter.CastToString(iPosition));
                     }
                 }
             }

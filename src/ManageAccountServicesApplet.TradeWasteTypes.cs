@@ -15,8 +15,7 @@ namespace Welririx.Billing
 	public partial class ManageAccountServicesApplet : Welririx.UI.Web.InfoViewerApplet
 	{
 		/// <summary>
-		/// Result codes this applet attaches to the Result objects it builds. Only NULLComponent is
-		/// used in the code shown.
+		/// Result codes this applet attaches to the Result objects it builds.
 		/// </summary>
 		public struct AppletResultCodes
 		{
@@ -126,9 +125,7 @@ namespace Welririx.Billing
 
                 if (null != objAccountTWFields)
                 {
-                    object[] selectedAccountTWFields = p_selectedAccountTWFields;
-
-                    rslt += StoreEachTradeWaste(selectedAccountTWFields, objAccountTWFields, objAccountService.AccountServiceKey);
+                    rslt += StoreEachTradeWaste(p_selectedAccountTWFields, objAccountTWFields, objAccountService.AccountServiceKey);
 
                     if (rslt.IsSuccess)
                     {

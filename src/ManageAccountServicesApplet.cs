@@ -254,11 +254,11 @@ namespace Welririx.Billing {
                     CompList.Add(l_oDummyAccountServicePosition, m_DUMMYACCOUNTSERVICEPOSITION);
                 }
                 else {
-                    l_oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create AccountService object in SetDefaultValues().");
+                    l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AccountService object in SetDefaultValues().");
                 }
             }
             else {
-                l_oResult += new Result(this, 1, ResultSeverity.Error, "Unable to execute SetDefaultValues().");
+                l_oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to execute SetDefaultValues().");
             }
 
             return l_oResult;
@@ -327,11 +327,11 @@ namespace Welririx.Billing {
                         l_oAccountService.AccountServiceKey = p_iAccountServiceKey;
                     }
                     else {
-                        l_oResult += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in InitView().");
+                        l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in InitView().");
                     }
                 }
                 else {
-                    l_oResult += new Result(this, 1, ResultSeverity.Error, "Unable to open page window in InitView().");
+                    l_oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to open page window in InitView().");
                 }
             }
             return l_oResult;
@@ -359,11 +359,11 @@ namespace Welririx.Billing {
                         l_oAccountService.AccountServiceKey = p_iAccountServiceKey;
                     }
                     else {
-                        l_oResult += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in InitView().");
+                        l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in InitView().");
                     }
                 }
                 else {
-                    l_oResult += new Result(this, 1, ResultSeverity.Error, "Unable to open page window in InitView().");
+                    l_oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to open page window in InitView().");
                 }
             }
             return l_oResult;
@@ -380,8 +380,7 @@ namespace Welririx.Billing {
             if (l_oResult.IsSuccess) {
                 object l_oCalledFromAccountServicePositionPopUp = GetStateValue(m_SESSION_CALLEDFROMACCOUNTERVICEPOSITIONPOPUP);
                 if (l_oCalledFromAccountServicePositionPopUp != null) {
-                    string l_oCalledFrom = Converter.CastToString(l_oCalledFromAccountServicePositionPopUp);
-                    if (l_oCalledFrom.Equals("ACCOUNTSERVICEPOSITIONPOPUP")) {
+                    if (Converter.CastToString(l_oCalledFromAccountServicePositionPopUp).Equals("ACCOUNTSERVICEPOSITIONPOPUP")) {
                         GroupArea l_oGA_AccountServicePositionPopup = FindControl("gaAccountServicePositionPopup") as GroupArea;
                         if (l_oGA_AccountServicePositionPopup != null) {
                             Button l_oBtnNext = FindControl("btnNextSP") as Button;
@@ -440,7 +439,7 @@ namespace Welririx.Billing {
                     l_oResult += RenderAccountServicePage();
                 }
                 else {
-                    l_oResult += new Result(this, 0, ResultSeverity.Error, "Null object AddressService in CompList in InitView().");
+                    l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressService in CompList in InitView().");
                 }
             }
             return l_oResult;
@@ -464,7 +463,7 @@ namespace Welririx.Billing {
                     l_oResult += RenderAccountServicePage();
                 }
                 else {
-                    l_oResult += new Result(this, 0, ResultSeverity.Error, "Null object AddressService in CompList in InitView().");
+                    l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressService in CompList in InitView().");
                 }
             }
             return l_oResult;
@@ -502,11 +501,11 @@ namespace Welririx.Billing {
                         }
                     }
                     else {
-                        foreach (IAddressServicePosition auto in l_oAccountService.AddressService.AddressServicePositions) {
+                        foreach (IAddressServicePosition l_oAddressServicePosition in l_oAccountService.AddressService.AddressServicePositions) {
                             // The key is "AccountServicePosition_" followed by the address key and
                             // the position run together. For example, address 12 at position 3
                             // gives "AccountServicePosition_123".
-                            CompList.RemoveByID("AccountServicePosition" + "_" + Converter.CastToString(auto.Address.AddressKey) + Converter.CastToString(auto.Position));
+                            CompList.RemoveByID("AccountServicePosition" + "_" + Converter.CastToString(l_oAddressServicePosition.Address.AddressKey) + Converter.CastToString(l_oAddressServicePosition.Position));
                         }
                     }
                 }
@@ -517,11 +516,11 @@ namespace Welririx.Billing {
                 // Any earlier failure, including one from the label update, adds this extra error,
                 // and the popup is not opened.
                 if (!l_oResult.IsSuccess) {
-                    l_oResult += new Result(this, 1, ResultSeverity.Error, "Unable to perform operation in OnClickLoadOrEditServiceDefinition().");
+                    l_oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnClickLoadOrEditServiceDefinition().");
                 }
             }
             else {
-                l_oResult += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in Complist in OnClickLoadOrEditServiceDefinition().");
+                l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in Complist in OnClickLoadOrEditServiceDefinition().");
             }
             return l_oResult;
         }
@@ -553,7 +552,7 @@ namespace Welririx.Billing {
                     }
                 }
                 else {
-                    l_oResult += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in OnSaveAccountService().");
+                    l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in OnSaveAccountService().");
                 }
             }
             return l_oResult;
@@ -585,11 +584,11 @@ namespace Welririx.Billing {
                         l_boCannotDelete = true;
                     }
                     if (!l_oResult.IsSuccess) {
-                        l_oResult += new Result(this, 1, ResultSeverity.Error, "Unable to load AccountActivityCollection object in OnDeleteAccountService().");
+                        l_oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load AccountActivityCollection object in OnDeleteAccountService().");
                     }
                 }
                 else {
-                    l_oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object AccountActivityCollection in OnDeleteAccountService().");
+                    l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object AccountActivityCollection in OnDeleteAccountService().");
                 }
 
                 // The line item and rate checks run only if the activity check loaded. Each check
@@ -610,11 +609,11 @@ namespace Welririx.Billing {
                             l_boCannotDelete = true;
                         }
                         if (!l_oResult.IsSuccess) {
-                            l_oResult += new Result(this, 1, ResultSeverity.Error, "Unable to load LineItemRateCollection object in OnDeleteAccountService().");
+                            l_oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load LineItemRateCollection object in OnDeleteAccountService().");
                         }
                     }
                     else {
-                        l_oResult += new Result(this, 0, ResultSeverity.Error, "Unable to create object LineItemRateCollection in OnDeleteAccountService().");
+                        l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create object LineItemRateCollection in OnDeleteAccountService().");
                     }
                 }
 
@@ -631,7 +630,7 @@ namespace Welririx.Billing {
                 
             }
             else {
-                l_oResult += new Result(this, 0, ResultSeverity.Error, "Null object AccountService in CompList in OnDeleteAccountService().");
+                l_oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AccountService in CompList in OnDeleteAccountService().");
             }
             return l_oResult;
         }
