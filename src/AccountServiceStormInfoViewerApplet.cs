@@ -303,8 +303,7 @@ namespace Welririx.Billing
                 bool bMetersAll = NullDefault.BoolDefault;
                 bool bShowAllViewCurrentMetersText = NullDefault.BoolDefault;
 
-                GroupArea gaServicePosition = new GroupArea();
-                gaServicePosition = CreateGroupArea("gaServicePosition" + iServicePositionKey, "SERVICE POSITION", @"\Billing\32x32_ServicePosition.gif");
+                GroupArea gaServicePosition = CreateGroupArea("gaServicePosition" + iServicePositionKey, "SERVICE POSITION", @"\Billing\32x32_ServicePosition.gif");
 
                 Int32 intPositionRow = 0;
 
@@ -555,8 +554,7 @@ namespace Welririx.Billing
                 // are not shown either.
                 if (res.IsSuccess && !res.IsNoDataFound)
                 {
-                    GroupArea gaMeterMain = new GroupArea();
-                    gaMeterMain = CreateGroupArea("gaMainMeter" + m_iUniqueNumber, NullDefault.StringDefault, NullDefault.StringDefault);
+                    GroupArea gaMeterMain = CreateGroupArea("gaMainMeter" + m_iUniqueNumber, NullDefault.StringDefault, NullDefault.StringDefault);
 
                     GroupArea gaMeter = new GroupArea();
                     string strTitle = "STORM METER";
@@ -712,11 +710,9 @@ namespace Welririx.Billing
                     if (res.IsSuccess)
                     {
                         #region Display Information
-                        GroupArea gaMeterReadingMain = new GroupArea();
-                        gaMeterReadingMain = CreateGroupArea("gaMainMeterReading" + m_iUniqueNumber, NullDefault.StringDefault, NullDefault.StringDefault);
+                        GroupArea gaMeterReadingMain = CreateGroupArea("gaMainMeterReading" + m_iUniqueNumber, NullDefault.StringDefault, NullDefault.StringDefault);
 
-                        GroupArea gaMeterReading = new GroupArea();
-                        gaMeterReading = CreateGroupArea("gaMeterReading" + m_iUniqueNumber, "READINGS", @"\Billing\32x32_Account.gif");
+                        GroupArea gaMeterReading = CreateGroupArea("gaMeterReading" + m_iUniqueNumber, "READINGS", @"\Billing\32x32_Account.gif");
 
                         Grid grdMeterReading = new Grid();
                         grdMeterReading.FollowsRightEdge = true;
@@ -983,7 +979,7 @@ namespace Welririx.Billing
                     EditBox txtServiceField3;
                     EditBox txtServiceFrequency;
                     EditBox txtServiceFrequencyDescription;
-                    EditBox txtREadFromDate;
+                    EditBox txtReadFromDate;
                     EditBox txtReadToDate;
 
                     txtServiceName = this.CreateEditBox("ebServiceName", "Service", "Code for the service.", "Welririx.Billing.AccountService", "AccountService.ServiceOptions.ServiceDefinition.Service", EditBox.TextFormats.String, false, false, 200, LABEL_OFFSET);
@@ -1115,11 +1111,11 @@ namespace Welririx.Billing
                         // greater than 1.
                         if (objAccountService.AddressService.AddressServiceKey > 1)
                         {
-                            txtREadFromDate = CreateEditBox("ebLastBilledFromDate", "Last Billed",
+                            txtReadFromDate = CreateEditBox("ebLastBilledFromDate", "Last Billed",
                                 "Last Billed From Date.",
                                 "Welririx.Billing.AccountService", "AccountService.AddressService.FixedChargeFromDate",
                                 EditBox.TextFormats.Date, false, false, 200, LABEL_OFFSET);
-                            gaMainServices.PositionedControls.AddAtPosition(txtREadFromDate, 1, iPosition);
+                            gaMainServices.PositionedControls.AddAtPosition(txtReadFromDate, 1, iPosition);
 
                             txtReadToDate = CreateEditBox("ebLastBilledToDate", "To", "Last Billed To Date.", "Welririx.Billing.AccountService", "AccountService.AddressService.FixedChargeToDate", EditBox.TextFormats.Date, false, false, 125, 17);
                             gaMainServices.PositionedControls.AddAtPosition(txtReadToDate, 2, iPosition);

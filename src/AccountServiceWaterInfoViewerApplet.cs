@@ -459,40 +459,40 @@ namespace Welririx.Billing
 				if (cmdResult.IsSuccess)
 				{
 				    string sTemp;
-                    TextTemplate ttServicePositionLable;
+                    TextTemplate ttServicePositionLabel;
                     if (objServicePosition.IsSubtractive)
 					{
 					    sTemp = "Service Position is Subtractive";
-					    ttServicePositionLable = CreateTextTemplate("ttIsSubtractive" + iServicePositionKey, sTemp);
-					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLable, 1, iServicePositionControlRowCnt);
+					    ttServicePositionLabel = CreateTextTemplate("ttIsSubtractive" + iServicePositionKey, sTemp);
+					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLabel, 1, iServicePositionControlRowCnt);
                         iServicePositionControlRowCnt++;
 					}
                     if (objServicePosition.UseForDaysBetweenReadings)
 					{
 					    sTemp = "Service Position used for Days Between Readings Evaluation";
-					    ttServicePositionLable = CreateTextTemplate("ttIsUseForDays" + iServicePositionKey, sTemp);
-					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLable, 1, iServicePositionControlRowCnt);
+					    ttServicePositionLabel = CreateTextTemplate("ttIsUseForDays" + iServicePositionKey, sTemp);
+					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLabel, 1, iServicePositionControlRowCnt);
                         iServicePositionControlRowCnt++;
 					}
                     if (objServicePosition.IncludeUsageHistoryInBillOutput)
 					{
 					    sTemp = "Readings are Included in Usage History";
-					    ttServicePositionLable = CreateTextTemplate("ttAreReadingsIncluded" + iServicePositionKey, sTemp);
-					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLable, 1, iServicePositionControlRowCnt);
+					    ttServicePositionLabel = CreateTextTemplate("ttAreReadingsIncluded" + iServicePositionKey, sTemp);
+					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLabel, 1, iServicePositionControlRowCnt);
                         iServicePositionControlRowCnt++;
 					}
                     if (objServicePosition.IsGraphable)
 					{
 					    sTemp = "Readings are Included in Consumption Graph";
-					    ttServicePositionLable = CreateTextTemplate("ttAreReadingsGraphable" + iServicePositionKey, sTemp);
-					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLable, 1, iServicePositionControlRowCnt);
+					    ttServicePositionLabel = CreateTextTemplate("ttAreReadingsGraphable" + iServicePositionKey, sTemp);
+					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLabel, 1, iServicePositionControlRowCnt);
                         iServicePositionControlRowCnt++;
 					}
                     if (objServicePosition.HideReadingsOnBill)
 					{
 					    sTemp = "Readings are not shown on Bill";
-					    ttServicePositionLable = CreateTextTemplate("ttHideReadings" + iServicePositionKey, sTemp);
-					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLable, 1, iServicePositionControlRowCnt);
+					    ttServicePositionLabel = CreateTextTemplate("ttHideReadings" + iServicePositionKey, sTemp);
+					    gaServicePositions.PositionedControls.AddAtPosition(ttServicePositionLabel, 1, iServicePositionControlRowCnt);
 						iServicePositionControlRowCnt++;
 					}
 					
@@ -590,8 +590,7 @@ namespace Welririx.Billing
                 // confirm that the meter was found, these values may already be loaded
                 if (res.IsSuccess && !res.IsNoDataFound)
                 {
-                    GroupArea gaMainMeter = new GroupArea();
-                    gaMainMeter = CreateGroupArea("gaMainMeter" + m_iUniqueNumber, NullDefault.StringDefault, NullDefault.StringDefault);
+                    GroupArea gaMainMeter = CreateGroupArea("gaMainMeter" + m_iUniqueNumber, NullDefault.StringDefault, NullDefault.StringDefault);
 
 
                     GroupArea gaMeter = new GroupArea();
@@ -615,8 +614,8 @@ namespace Welririx.Billing
                     EditBox ebMeterTypeDescription = CreateEditBox("ebMeterTypeDescription" + m_iUniqueNumber, false, 0, NullDefault.StringDefault, 272, objWaterMeter.UnitType.Description, "Description of meter", EditBox.TextFormats.Default);
                     gaMeter.PositionedControls.AddAtPosition(ebMeterTypeDescription, 2, 1);
                     
-                    EditBox ebMetereInstalled = CreateEditBox("ebServiceFrom" + m_iUniqueNumber, false, 110, "Service From", 200, dtInstalledDate, "Added date", EditBox.TextFormats.Date);
-                    gaMeter.PositionedControls.AddAtPosition(ebMetereInstalled, 1, 2);
+                    EditBox ebServiceFrom = CreateEditBox("ebServiceFrom" + m_iUniqueNumber, false, 110, "Service From", 200, dtInstalledDate, "Added date", EditBox.TextFormats.Date);
+                    gaMeter.PositionedControls.AddAtPosition(ebServiceFrom, 1, 2);
 
                     EditBox ebMeterRemoved = CreateEditBox("ebServiceTo" + m_iUniqueNumber, false, 20, "To", 120, dtRemovedDate, "Date the entry is no longer valid", EditBox.TextFormats.Date);
                     gaMeter.PositionedControls.AddAtPosition(ebMeterRemoved, 2, 2);
@@ -767,12 +766,10 @@ namespace Welririx.Billing
 
             if (res.IsSuccess)
             {
-                  GroupArea gaMainMeterReading = new GroupArea();
-                  gaMainMeterReading = CreateGroupArea("gaMainMeterReading" + m_iUniqueNumber, NullDefault.StringDefault, NullDefault.StringDefault);
+                  GroupArea gaMainMeterReading = CreateGroupArea("gaMainMeterReading" + m_iUniqueNumber, NullDefault.StringDefault, NullDefault.StringDefault);
 
 
-                  GroupArea gaMeterReading = new GroupArea();
-                  gaMeterReading = CreateGroupArea("gaMeterReading" + m_iUniqueNumber, "READINGS", "\\Billing\\32x32_Account.gif");
+                  GroupArea gaMeterReading = CreateGroupArea("gaMeterReading" + m_iUniqueNumber, "READINGS", "\\Billing\\32x32_Account.gif");
 
                   Grid grdMeterReadings = new Grid();
                   grdMeterReadings.FollowsRightEdge = true;

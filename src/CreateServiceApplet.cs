@@ -2250,8 +2250,7 @@ namespace Welririx.Billing
         {
             string strMessage = "<Font color=Red > No service position created!</Font>";
 
-            GroupArea group = new GroupArea();
-            group = CreateGroupArea("gaServicePosition" + 1, "Service Position", "\\Billing\\32x32_ServicePosition.gif");
+            GroupArea group = CreateGroupArea("gaServicePosition" + 1, "Service Position", "\\Billing\\32x32_ServicePosition.gif");
 
             TextTemplate ttMessage = CreateTextTemplate("ttNoServicePosition" + 1, strMessage);
             group.PositionedControls.AddAtPosition(ttMessage, 1, 0);
@@ -2290,8 +2289,7 @@ namespace Welririx.Billing
             string strUniqueNumber = Converter.CastToString(iAddressKey) + "-" + Converter.CastToString(iPosition);
 
             //create group area container for each service position
-            GroupArea group = new GroupArea();
-            group = CreateGroupArea("gaServicePosition" + strUniqueNumber, "Service Position", "\\Billing\\32x32_ServicePosition.gif");
+            GroupArea group = CreateGroupArea("gaServicePosition" + strUniqueNumber, "Service Position", "\\Billing\\32x32_ServicePosition.gif");
 
             //Populate the service position information
             int iServicePositionRowIndex = 0;
@@ -2442,8 +2440,7 @@ namespace Welririx.Billing
                 {
                     int iAssetKey = Converter.CastToInt(htMeterInformation["AssetKey"]);
 
-                    GroupArea group = new GroupArea();
-                    group = CreateGroupArea("gaMeter" + iAssetKey, "METER INFORMATION", "\\Billing\\32x32_Meters.gif");
+                    GroupArea group = CreateGroupArea("gaMeter" + iAssetKey, "METER INFORMATION", "\\Billing\\32x32_Meters.gif");
 
                     EditBox ebMeterID = CreateEditBox("ebMeterID" + iAssetKey, false, 107, "Current Meter ID", 200, Converter.CastToString(htMeterInformation["MeterID"]), "Unique identifier for meter", EditBox.TextFormats.General);
                     group.PositionedControls.AddAtPosition(ebMeterID, 1, 0);
@@ -2496,8 +2493,7 @@ namespace Welririx.Billing
         private void DisplayNoInstalledMeterFoundInformation(GroupArea p_gaMainServicePositions, string p_strUniqueNumber, int p_iRowPosition)
         {
             //Create group area container for each service position
-            GroupArea group = new GroupArea();
-            group = CreateGroupArea("gaMeter" + p_strUniqueNumber, "METER INFORMATION", "\\Billing\\32x32_Meters.gif");
+            GroupArea group = CreateGroupArea("gaMeter" + p_strUniqueNumber, "METER INFORMATION", "\\Billing\\32x32_Meters.gif");
 
             string strSummaryMessage = "<Font color=Red > No current meter found!</Font>";
             Label labelNoMeter = CreateLabel("lblNoMeter" + p_strUniqueNumber, strSummaryMessage, NullDefault.StringDefault, NullDefault.StringDefault);

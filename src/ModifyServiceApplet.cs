@@ -335,19 +335,19 @@ namespace Welririx.Billing
             IAccountService objService = CompList.GetByID(m_SERVICE) as IAccountService;
             if (objService != null)
             {
-                IServiceStatusCollection objServieStatus = this.NewComponent(m_MONIKER_SERVICE_STATUSS, CurrentUser) as IServiceStatusCollection;
-                if (objServieStatus != null)
+                IServiceStatusCollection objServiceStatuses = this.NewComponent(m_MONIKER_SERVICE_STATUSS, CurrentUser) as IServiceStatusCollection;
+                if (objServiceStatuses != null)
                 {
-                    objServieStatus.MaxCollectionRecords = 0;
-                    objServieStatus.Code = objService.Status.Code;
-                    result += objServieStatus.Load();
+                    objServiceStatuses.MaxCollectionRecords = 0;
+                    objServiceStatuses.Code = objService.Status.Code;
+                    result += objServiceStatuses.Load();
                     // Same rule as for the service area: one match loads, no match or several
                     // matches blank the description.
-                    if (result.IsSuccess && objServieStatus.Count == 1)
+                    if (result.IsSuccess && objServiceStatuses.Count == 1)
                     {
                         result += objService.Status.LoadByID();
                     }
-                    if (result.IsSuccess && (result.IsNoDataFound || objServieStatus.Count > 1))
+                    if (result.IsSuccess && (result.IsNoDataFound || objServiceStatuses.Count > 1))
                     {
                         objService.Status.Description = NullDefault.StringDefault;
                     }
@@ -1106,10 +1106,10 @@ namespace Welririx.Billing
             {
                 for (int iPosition = 1; iPosition <= p_iMaxPosition; iPosition++)
                 {
-                    DropDownItem positonItem = new DropDownItem();
-                    positonItem.Text = Converter.CastToString(iPosition);
-                    positonItem.Value = Converter.CastToString(iPosition);
-                    objPositionDropDownBox.AddItem(positonItem);
+                    DropDownItem positionItem = new DropDownItem();
+                    positionItem.Text = Converter.CastToString(iPosition);
+                    positionItem.Value = Converter.CastToString(iPosition);
+                    objPositionDropDownBox.AddItem(positionItem);
                 }
                 objPositionDropDownBox.SelectedIndex = p_iSelectedIndex;
             }
@@ -2037,8 +2037,7 @@ namespace Welririx.Billing
         private void DisplayNoServicePositionCreatedMessage(GroupArea p_gaMainServicePositions)
         {
             string sMessage = "<Font color=Red > No service position modified!</Font>";
-            GroupArea objPositionGroupArea = new GroupArea();
-            objPositionGroupArea = CreateGroupArea("gaServicePosition" + 1, "Service Position", @"\Billing\32x32_ServicePosition.gif");
+            GroupArea objPositionGroupArea = CreateGroupArea("gaServicePosition" + 1, "Service Position", @"\Billing\32x32_ServicePosition.gif");
             TextTemplate objServicePosition = CreateTextTemplate("ttNoServicePosition" + 1, sMessage);
             objPositionGroupArea.PositionedControls.AddAtPosition(objServicePosition, 1, 0);
             p_gaMainServicePositions.PositionedControls.AddControlRow(new System.Web.UI.Control[] { objPositionGroupArea });
@@ -2067,8 +2066,7 @@ namespace Welririx.Billing
             // id carries it, and OnClickRemoveServicePositionLink splits it on '-'.
             string strUniqueNumber = Converter.CastToString(iAddressKey) + "-" + Converter.CastToString(iPosition);
 
-            GroupArea objPositionGroupArea = new GroupArea();
-            objPositionGroupArea = CreateGroupArea("gaServicePosition" + strUniqueNumber, "Service Position", @"\Billing\32x32_ServicePosition.gif");
+            GroupArea objPositionGroupArea = CreateGroupArea("gaServicePosition" + strUniqueNumber, "Service Position", @"\Billing\32x32_ServicePosition.gif");
             int iLineItem = 0;
             EditBox ebServicePositionAddress = CreateEditBox("ebServicePositionAddress" + strUniqueNumber, false, 107, "Address", 513, strServicePositionAddress, NullDefault.StringDefault, EditBox.TextFormats.NONE);
             objPositionGroupArea.PositionedControls.AddAtPosition(ebServicePositionAddress, 1, iLineItem);
@@ -2187,8 +2185,7 @@ namespace Welririx.Billing
                 if (htMeterInformation.Count > 0)
                 {
                     int iAssetKey = Converter.CastToInt(htMeterInformation["AssetKey"]);
-                    GroupArea objPositionGroupArea = new GroupArea();
-                    objPositionGroupArea = CreateGroupArea("gaMeter" + iAssetKey, "METER INFORMATION", @"\Billing\32x32_Meters.gif");
+                    GroupArea objPositionGroupArea = CreateGroupArea("gaMeter" + iAssetKey, "METER INFORMATION", @"\Billing\32x32_Meters.gif");
 
                     EditBox ebMeterID = CreateEditBox("ebMeterID" + iAssetKey, false, 107, "Current Meter ID", 200, Converter.CastToString(htMeterInformation["MeterID"]), "Unique identifier for meter", EditBox.TextFormats.NONE);
                     objPositionGroupArea.PositionedControls.AddAtPosition(ebMeterID, 1, 0);
@@ -2234,8 +2231,7 @@ namespace Welririx.Billing
 
         private void DisplayNoInstalledMeterFoundInformation(GroupArea p_gaMainServicePositions, string p_strUniqueNumber, int p_iRowPosition)
         {
-            GroupArea objPositionGroupArea = new GroupArea();
-            objPositionGroupArea = CreateGroupArea("gaMeter" + p_strUniqueNumber, "METER INFORMATION", @"\Billing\32x32_Meters.gif");
+            GroupArea objPositionGroupArea = CreateGroupArea("gaMeter" + p_strUniqueNumber, "METER INFORMATION", @"\Billing\32x32_Meters.gif");
             string sMessage = "<Font color=Red > No current meter found!</Font>";
             Label lblMessage = CreateLabel("lblNoMeter" + p_strUniqueNumber, sMessage, NullDefault.StringDefault, NullDefault.StringDefault);
             objPositionGroupArea.PositionedControls.AddAtPosition(lblMessage, 1, 0);
